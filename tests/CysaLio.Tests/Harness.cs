@@ -1,0 +1,52 @@
+using CysaLio;
+
+namespace CysaLio.Tests;
+
+/// <summary>
+/// Started by the tests as a door process: DOOR_SCENARIO picks what it does, the way the doors call Door.
+/// </summary>
+public static class Harness
+{
+    public static void Main()
+    {
+        Door.OnHangUp += (_, _) => throw new Exception("Caller Dropped Carrier");
+        Door.OnTimeUp += (_, _) => throw new Exception("Ran Out Of Time");
+        try
+        {
+            switch (Environment.GetEnvironmentVariable("DOOR_SCENARIO"))
+            {
+                case "screen":
+                    string option = Door.Startup();
+                    Door.ClrScr();
+                    Door.GotoXY(5, 3);
+                    Door.TextColor(14);
+                    Door.TextBackground(1);
+                    Door.Write("█▀ option " + option + " " + Door.DropInfo.Alias);
+                    Door.WriteLn($"key {(int)Door.ReadKey()!.Value} {Door.ReadKey()}");
+                    Door.WriteLn("field " + Door.TextBox("", CharacterMask.Numeric, '\0', 5, 5, 14));
+                    Door.WriteLn("field " + Door.TextBox("9", CharacterMask.Numeric, '\0', 5, 5, 14, 0));
+                    Door.More();
+                    Door.WriteLn("after more");
+                    Door.Shutdown(7);
+                    break;
+                case "local":
+                    Door.Write($"local {Door.LocalLogin} {Door.DropInfo.Alias} {Directory.Exists(Door.StartupPath)} █");
+                    Door.WriteLn($" key {Door.ReadKey()}");
+                    Door.Shutdown();
+                    break;
+                case "events":
+                    Door.Startup();
+                    Door.CheckEvents();
+                    Door.WriteLn("no event");
+                    Door.ReadKey();
+                    Door.Shutdown(0);
+                    break;
+            }
+        }
+        catch (Exception ex)
+        {
+            Door.WriteLn("ended: " + ex.Message);
+            Door.Shutdown(100);
+        }
+    }
+}
