@@ -57,9 +57,14 @@ namespace CysaLio
         private static readonly int[] AnsiColor = { 0, 4, 2, 6, 1, 5, 3, 7 };
 
         private static readonly object _outputLock = new();
-        private static readonly BlockingCollection<char> _input = new();
+        private static readonly object _inputLock = new();
+        private static readonly Queue<char> _input = new();
         private static readonly Queue<char> _pending = new();
-        private static Thread? _reader;
+        private static readonly byte[] _buffer = new byte[4096];
+        private static Encoding? _cp437;
+        // Waits at most the given milliseconds for input and queues it; false once the connection has closed.
+        private static Func<int, bool>? _fill;
+        private static bool _afterCr;
         private static volatile bool _hungUp;
         private static DateTime _lastKey = DateTime.Now;
         private static DateTime _endTime = DateTime.Now.AddMinutes(60);
@@ -180,8 +185,9 @@ namespace CysaLio
         }
 
         /// <summary>
-        /// Starts the input reader once: the console keyboard for a local login on a terminal,
-        /// otherwise the raw bytes of the caller's connection.
+        /// Picks the caller's input and output once: the console keyboard for a local login on a
+        /// terminal, otherwise the bytes of the caller's connection. Input is read only while a key
+        /// is asked for, so a program started in between (sz) has the connection to itself.
         /// </summary>
         private static void StartIo()
         {
@@ -195,78 +201,130 @@ namespace CysaLio
             }
 
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            Stream? remote = null;
+            _cp437 = Encoding.GetEncoding(437);
+            bool windows = RuntimeInformation.IsOSPlatform(OSPlatform.Windows);
+            Socket? socket = !LocalLogin && windows && DropInfo.SocketHandle != 0
+                ? new Socket(new SafeSocketHandle((IntPtr)DropInfo.SocketHandle, false))
+                : null;
             if (!LocalLogin)
             {
-                remote = RuntimeInformation.IsOSPlatform(OSPlatform.Windows) && DropInfo.SocketHandle != 0
-                    ? new NetworkStream(new Socket(new SafeSocketHandle((IntPtr)DropInfo.SocketHandle, false)), false)
-                    : null;
-                var output = remote ?? Console.OpenStandardOutput();
-                Console.SetOut(new StreamWriter(output, Encoding.GetEncoding(437)) { AutoFlush = true });
+                Stream output = socket != null ? new NetworkStream(socket, false) : Console.OpenStandardOutput();
+                Console.SetOut(new StreamWriter(output, _cp437) { AutoFlush = true });
             }
 
-            if (LocalLogin && !Console.IsInputRedirected)
+            if (socket != null)
             {
-                _reader = new Thread(ReadConsoleKeys) { IsBackground = true };
+                _fill = timeout => !socket.Poll(timeout * 1000, SelectMode.SelectRead) || Queue(socket.Receive(_buffer));
+            }
+            else if (LocalLogin && !Console.IsInputRedirected)
+            {
+                _fill = FillFromConsole;
+            }
+            else if (!windows)
+            {
+                _fill = FillFromStandardInput;
             }
             else
             {
-                var input = remote ?? Console.OpenStandardInput();
-                _reader = new Thread(() => ReadBytes(input)) { IsBackground = true };
-            }
-            _reader.Start();
-        }
-
-        private static void ReadConsoleKeys()
-        {
-            while (true)
-            {
-                ConsoleKeyInfo info = Console.ReadKey(true);
-                char key = info.Key switch
+                var blocks = new BlockingCollection<byte[]>();
+                var stdin = Console.OpenStandardInput();
+                new Thread(() =>
                 {
-                    ConsoleKey.Enter => '\n',
-                    ConsoleKey.UpArrow => '↑',
-                    ConsoleKey.DownArrow => '↓',
-                    ConsoleKey.LeftArrow => '←',
-                    ConsoleKey.RightArrow => '→',
-                    ConsoleKey.PageUp => '⇞',
-                    ConsoleKey.PageDown => '⇟',
-                    _ => info.KeyChar,
-                };
-                if (key != '\0')
-                {
-                    _input.Add(key);
-                }
-            }
-        }
-
-        private static void ReadBytes(Stream input)
-        {
-            var cp437 = Encoding.GetEncoding(437);
-            var buffer = new byte[256];
-            bool afterCr = false;
-            try
-            {
-                int count;
-                while ((count = input.Read(buffer, 0, buffer.Length)) > 0)
-                {
-                    foreach (char c in cp437.GetChars(buffer, 0, count))
+                    int count;
+                    while ((count = stdin.Read(_buffer, 0, _buffer.Length)) > 0)
                     {
-                        // CR, CR LF and CR NUL are one Enter; a bare LF is one too.
-                        if ((c == '\n' || c == '\0') && afterCr)
-                        {
-                            afterCr = false;
-                            continue;
-                        }
-                        afterCr = c == '\r';
-                        _input.Add(c == '\r' ? '\n' : c);
+                        blocks.Add(_buffer[..count]);
                     }
-                }
+                    blocks.Add(Array.Empty<byte>());
+                }) { IsBackground = true }.Start();
+                _fill = timeout =>
+                {
+                    if (!blocks.TryTake(out byte[]? block, timeout))
+                    {
+                        return true;
+                    }
+                    block.CopyTo(_buffer, 0);
+                    return Queue(block.Length);
+                };
             }
-            catch (IOException)
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct PollFd
+        {
+            public int Fd;
+            public short Events;
+            public short Revents;
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int poll([In, Out] PollFd[] fds, uint count, int timeout);
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern nint read(int fd, byte[] buffer, nint count);
+
+        private static bool FillFromStandardInput(int timeout)
+        {
+            const short PollIn = 1;
+            var fds = new[] { new PollFd { Fd = 0, Events = PollIn } };
+            if (poll(fds, 1, timeout) <= 0)
             {
+                return true;
             }
-            _hungUp = true;
+            return Queue((int)read(0, _buffer, _buffer.Length));
+        }
+
+        private static bool FillFromConsole(int timeout)
+        {
+            var waited = DateTime.Now;
+            while (!Console.KeyAvailable)
+            {
+                if ((DateTime.Now - waited).TotalMilliseconds >= timeout)
+                {
+                    return true;
+                }
+                Thread.Sleep(10);
+            }
+            ConsoleKeyInfo info = Console.ReadKey(true);
+            char key = info.Key switch
+            {
+                ConsoleKey.Enter => '\n',
+                ConsoleKey.UpArrow => '↑',
+                ConsoleKey.DownArrow => '↓',
+                ConsoleKey.LeftArrow => '←',
+                ConsoleKey.RightArrow => '→',
+                ConsoleKey.PageUp => '⇞',
+                ConsoleKey.PageDown => '⇟',
+                _ => info.KeyChar,
+            };
+            if (key != '\0')
+            {
+                _input.Enqueue(key);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Queues the first count bytes of _buffer as CP437 characters: CR, CR LF and CR NUL are one
+        /// Enter ('\n'), and so is a bare LF. False when count shows the connection has closed.
+        /// </summary>
+        private static bool Queue(int count)
+        {
+            if (count <= 0)
+            {
+                return false;
+            }
+            foreach (char c in _cp437!.GetChars(_buffer, 0, count))
+            {
+                if ((c == '\n' || c == '\0') && _afterCr)
+                {
+                    _afterCr = false;
+                    continue;
+                }
+                _afterCr = c == '\r';
+                _input.Enqueue(c == '\r' ? '\n' : c);
+            }
+            return true;
         }
 
         /// <summary>
@@ -281,21 +339,16 @@ namespace CysaLio
             }
             StartIo();
             var waited = DateTime.Now;
-            while (true)
+            while (_input.Count == 0 && !_hungUp)
             {
-                if (_input.TryTake(out char c, 100))
+                int left = timeout < 0 ? 1000 : timeout - (int)(DateTime.Now - waited).TotalMilliseconds;
+                if (left <= 0)
                 {
-                    return c;
+                    break;
                 }
-                if (_hungUp && _input.Count == 0)
-                {
-                    return null;
-                }
-                if (timeout >= 0 && (DateTime.Now - waited).TotalMilliseconds >= timeout)
-                {
-                    return null;
-                }
+                _hungUp = !_fill!(left);
             }
+            return _input.Count > 0 ? _input.Dequeue() : null;
         }
 
         /// <summary>
@@ -354,7 +407,11 @@ namespace CysaLio
         /// </summary>
         public static char? ReadKey()
         {
-            char? key = NextKey(-1);
+            char? key;
+            lock (_inputLock)
+            {
+                key = NextKey(-1);
+            }
             if (key == null)
             {
                 HangUp();
@@ -373,15 +430,29 @@ namespace CysaLio
 
         public static bool KeyPressed()
         {
-            StartIo();
-            return _pending.Count > 0 || _input.Count > 0 || _hungUp;
+            lock (_inputLock)
+            {
+                StartIo();
+                if (_pending.Count == 0 && _input.Count == 0 && !_hungUp)
+                {
+                    _hungUp = !_fill!(0);
+                }
+                return _pending.Count > 0 || _input.Count > 0 || _hungUp;
+            }
         }
 
         public static void ClearBuffers()
         {
-            _pending.Clear();
-            while (_input.TryTake(out _))
+            lock (_inputLock)
             {
+                StartIo();
+                _pending.Clear();
+                do
+                {
+                    _input.Clear();
+                    _hungUp |= !_fill!(0);
+                }
+                while (_input.Count > 0);
             }
         }
 
