@@ -218,6 +218,7 @@ namespace CysaLio
                 CysaLio.Door.Write($"Program Error::: {ex.Message}");
                 File.AppendAllText("ex.log", ex.ToString() + Environment.NewLine);
                 CysaLio.Door.ReadKey();
+                rc = false;
             }
 
             return rc;

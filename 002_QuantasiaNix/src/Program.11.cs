@@ -228,7 +228,7 @@ namespace QuantasiaNix
 					foreach (var c in text)
 					{
 						// Windows output is converted to CP437 one character at a time.
-						text = text.Replace(c, A.ConvertToCP437(c));
+						text = text.Replace(c, Cp437Converter.ConvertToCP437(c));
 					}
 				}
 				else

@@ -729,13 +729,13 @@ partial class Program
                 else if(ii >= 40 && ii < 60) { TextColor(12); }
                     
                 // Both paths write the same four glyphs; only the Windows path passes them through
-                // A.ConvertToCP437 first.
+                // Cp437Converter.ConvertToCP437 first.
                 if (_isWindows) 
                 {
-                    if (_currentAngle == 0) { Write(A.ConvertToCP437("▀")); }
-                    if (_currentAngle == 90) { Write(A.ConvertToCP437("▐")); }
-                    if (_currentAngle == 180) { Write(A.ConvertToCP437("▄")); }
-                    if (_currentAngle == 270) { Write(A.ConvertToCP437("▌")); }
+                    if (_currentAngle == 0) { Write(Cp437Converter.ConvertToCP437("▀")); }
+                    if (_currentAngle == 90) { Write(Cp437Converter.ConvertToCP437("▐")); }
+                    if (_currentAngle == 180) { Write(Cp437Converter.ConvertToCP437("▄")); }
+                    if (_currentAngle == 270) { Write(Cp437Converter.ConvertToCP437("▌")); }
                 }
                 else { 
                     if (_currentAngle == 0) { Write("▀"); }

@@ -34,6 +34,11 @@ public static class Harness
                     Door.WriteLn($" key {Door.ReadKey()}");
                     Door.Shutdown();
                     break;
+                case "send":
+                    Door.Startup();
+                    bool sent = LorledorFileTransfer.SendFileWithLrzszBatch(new List<string> { Environment.GetEnvironmentVariable("SEND_FILE")! }).Result;
+                    Door.Shutdown(sent ? 1 : 2);
+                    break;
                 case "events":
                     Door.Startup();
                     Door.CheckEvents();
