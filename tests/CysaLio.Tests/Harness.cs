@@ -39,6 +39,17 @@ public static class Harness
                     bool sent = LorledorFileTransfer.SendFileWithLrzszBatch(new List<string> { Environment.GetEnvironmentVariable("SEND_FILE")! }).Result;
                     Door.Shutdown(sent ? 1 : 2);
                     break;
+                case "quantasia":
+                    // The three chat calls against the LLM stand-in; a key ends each pager.
+                    string url = Environment.GetEnvironmentVariable("STUB_URL")!;
+                    string key = Environment.GetEnvironmentVariable("STUB_KEY")!;
+                    var client = new HttpClient();
+                    Quantasia.ChatOllamaInput("hello ollama", "", client, true, key, "", url + "/api/chat", "llama3", "", 256, false).Wait();
+                    Quantasia.ChatOpenAIInput("hello openai", "", client, true, key, "", url + "/v1/chat/completions", "llama3", "max_tokens", 256, false).Wait();
+                    Quantasia.ChatLMStudioInput("hello lm studio", "", client, true, key, "", url + "/api/v1/chat", "llama3", "", 256, false).Wait();
+                    Quantasia.ChatOllamaInput("wrong key", "", client, true, "wrong", "", url + "/api/chat", "llama3", "", 256, false).Wait();
+                    Door.Shutdown(0);
+                    break;
                 case "events":
                     Door.Startup();
                     Door.CheckEvents();
