@@ -49,7 +49,7 @@ public static class ImageProcessing
                 }));
 
                 // Radius-2 dot at the integer centre of the combined image.
-                backgroundImage.Mutate(ctx => ctx.Fill(Color.Red, new EllipsePolygon(backgroundImage.Width / 2, backgroundImage.Height / 2, 2))); // červená tečka uprostřed
+                backgroundImage.Mutate(ctx => ctx.Fill(SixLabors.ImageSharp.Color.Red, new EllipsePolygon(backgroundImage.Width / 2, backgroundImage.Height / 2, 2))); // červená tečka uprostřed
 
                 // ReduceDpi returns a clone that is not disposed here, and ConvertToSixelNewer
                 // resizes that clone in place to 90%.

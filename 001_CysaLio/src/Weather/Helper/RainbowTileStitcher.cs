@@ -8,6 +8,7 @@ using SixLabors.ImageSharp.Processing;
 namespace CysaLio.Weather.Helper;
 
 using System;
+using Color = SixLabors.ImageSharp.Color;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
