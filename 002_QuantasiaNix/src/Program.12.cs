@@ -130,7 +130,7 @@ namespace QuantasiaNix
         /// the operator pick some to import. Always returns to the sysop menu, including after an
         /// error.
         /// </summary>
-        public static async Task LoadModelForProviderList(string provider)
+        public static async Task ImportModelsFromProviderList(string provider)
         {
             // Cleared on each call so the model numbers typed later match only the list shown this
             // time.
@@ -379,6 +379,88 @@ namespace QuantasiaNix
                 returnResult.message = ex.Message;
             }
             return returnResult;
+        }
+
+        // Colour numbers and key codes used by the bot info and pager screens.
+        const int BLACK = 0;
+        const int LGRAY = 7;
+        const int LCYAN = 11;
+        const int LRED = 12;
+        const int LMAGENTA = 13;
+        const int YELLOW = 14;
+        const int WHITE = 15;
+        const int ESC = 27;
+        const int SPACE = 32;
+
+        /// <summary>
+        /// The opening screen: product, version, board, registration state and the configured intro
+        /// text (its {tokens} and ^[ colour codes expanded), then a key. Skipped with the promo
+        /// screens.
+        /// </summary>
+        private static async Task Intro()
+        {
+            if (_skipPromoScreens)
+            {
+                return;
+            }
+            Door.TextBackground(0);
+            Door.ClrScr();
+            Door.GotoXY(1, 2);
+            Door.Write("\u001B[33;1m" + _productName + " \u001B[37;1mv" + PROG_VER);
+            Door.GotoXY(1, 4);
+            Door.Write("\u001B[0m\u001B[37mWelcome \u001B[33;1m" + Door.DropInfo.Alias + "\u001B[0m\u001B[37m to " + _bbsName);
+            Door.GotoXY(1, 5);
+            Door.Write(_isRegistered
+                ? "\u001B[0m\u001B[37mThis door is registered to: \u001B[33;1m" + _bbsName
+                : "\u001B[0m\u001B[37mThis door is \u001B[33;1mUNREGISTERED\u001B[0m\u001B[37m, limited to 3 LLMs");
+            int row = 7;
+            foreach (string line in ReplaceTokens(_config.Intro).ReplaceColorSymbolsTokens().Split('\n'))
+            {
+                Door.GotoXY(1, row++);
+                Door.WriteMax(line.TrimEnd('\r'), 79);
+            }
+            Door.GotoXY(1, 24);
+            Door.TextColor(11);
+            Door.Write("Any key to continue");
+            Door.ReadKey();
+        }
+
+        /// <summary>
+        /// The exit screen: product, version and registration state, then a key, and the door closes
+        /// with exit code 0.
+        /// </summary>
+        private static void ExitDoor()
+        {
+            if (!_skipPromoScreens)
+            {
+                Door.TextBackground(0);
+                Door.ClrScr();
+                Door.GotoXY(1, 3);
+                Door.Write("\u001B[37;1m" + _productName + " v" + PROG_VER);
+                Door.GotoXY(1, 5);
+                Door.Write(_isRegistered
+                    ? "\u001B[0m\u001B[37mThis door is registered to: \u001B[33;1m" + _bbsName
+                    : "\u001B[0m\u001B[37mThis door is \u001B[33;1mUNREGISTERED");
+                Door.GotoXY(1, 7);
+                Door.Write("\u001B[0m\u001B[37mThanks for chatting, " + Door.DropInfo.Alias + ".");
+                Door.GotoXY(1, 24);
+                Door.TextColor(11);
+                Door.Write("Any key to continue");
+                Door.ReadKey();
+            }
+
+            CloseDoor(0);
+        }
+
+        /// <summary>
+        /// The loaded provider's settings with the environment applied: the key comes from its
+        /// api_environment_variable when that is set, else from api_key.
+        /// </summary>
+        private static void EnvironmentConfigReader(out string url, out string apiKey, out string pullListUrl)
+        {
+            url = _providerUrl;
+            apiKey = Environment.GetEnvironmentVariable(_providerApiEnvironmentVariable) ?? _providerApiKey;
+            pullListUrl = _providerPullListUrl;
         }
 
         private struct TStatusBar

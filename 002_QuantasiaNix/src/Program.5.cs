@@ -723,7 +723,8 @@ namespace QuantasiaNix
 				}
 				if (goodOption == true)
 				{
-					await ListCloudProviders(availableProviders[selectedIndex - 1].Name);
+					await LoadModelForProviderList(availableProviders[selectedIndex - 1].Name);
+					await ImportModelsFromProviderList(availableProviders[selectedIndex - 1].Name);
 					_filteredConfig = TomlUtils.GetFilteredConfig();
 
 				}

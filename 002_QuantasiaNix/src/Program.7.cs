@@ -339,10 +339,10 @@ internal partial class Program
 				var content = await File.ReadAllTextAsync(p);
 				var model = Toml.ToModel(content);
 
-				// The index counts positions in the [[models]] array. An index past its end
+				// The index counts positions in the [[services]] array. An index past its end
 				// throws, and the catch below turns that into a failed result carrying the
 				// message.
-				var x = (TomlArray)model["models"];
+				var x = (TomlTableArray)model["services"];
 				var idx = index;
 				var m = x[idx];
 				// Only a table entry gets updated. If the entry is anything else, the file is
@@ -414,7 +414,7 @@ internal partial class Program
 						}
 					}
 
-					model["models"] = x;
+					model["services"] = x;
 				}
 				// The whole file is regenerated from the model, not patched in place.
 				await File.WriteAllTextAsync(p, Toml.FromModel(model));

@@ -34,24 +34,6 @@ internal partial class Program
 
     private static HttpClient _client;
 
-    private static bool _isRegistered;
-
-    private static bool _enableSixel = false;
-
-    private static bool _sixelSupport = false;
-
-    private static string _sixelResponse1;
-
-    private static string _sixelResponse2;
-
-    private static Configuration _config;
-
-    private static Configuration _filteredConfig;
-
-    private static bool _isWindows;
-    
-    private static string _terminalName;
-
     private static async Task Main(string[] args)
     {
         try
@@ -79,6 +61,7 @@ internal partial class Program
 
             _config = TomlUtils.GetConfig();
             _filteredConfig = TomlUtils.GetFilteredConfig();
+            _bbsName = _filteredConfig.BbsName;
 
             CheckRegistration();
 
