@@ -174,8 +174,7 @@ int? TokenLimit(JsonObject body)
 string Compose(string model, List<string> userTurns, int? tokenLimit)
 {
     string last = userTurns.Count > 0 ? userTurns[^1] : "";
-    string quoted = last.Length > 160 ? last[..160] + "..." : last;
-    var answer = new StringBuilder($"{model} here. You said: \"{quoted}\" ({Words(last)} words). This is turn {userTurns.Count} of our chat.");
+    var answer = new StringBuilder($"{model} here. You said: \"{last}\" ({Words(last)} words). This is turn {userTurns.Count} of our chat.");
     if (userTurns.Count > 1)
     {
         string first = userTurns[0].Length > 60 ? userTurns[0][..60] + "..." : userTurns[0];
