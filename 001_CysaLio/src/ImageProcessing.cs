@@ -229,7 +229,7 @@ public static class ImageProcessing
     /// caller owns the clone.
     /// </summary>
     public static Image<TPixel> ReduceDpi<TPixel>(this Image<TPixel> image, int newDpi)
-           where TPixel : unmanaged, IPixel<TPixel>
+           where TPixel : unmanaged, SixLabors.ImageSharp.PixelFormats.IPixel<TPixel>
     {
         Image<TPixel> check = image.Clone();
         check.Metadata.HorizontalResolution = newDpi;
@@ -241,7 +241,7 @@ public static class ImageProcessing
     /// replaced by the decoded image and is not disposed.
     /// </summary>
     public static Image<TPixel> ReduceQuality<TPixel>(this Image<TPixel> image, int quality)
-        where TPixel : unmanaged, IPixel<TPixel>
+        where TPixel : unmanaged, SixLabors.ImageSharp.PixelFormats.IPixel<TPixel>
     {
         Image<TPixel> outputImg = image.Clone();
         JpegEncoder jpegEncoder = new JpegEncoder

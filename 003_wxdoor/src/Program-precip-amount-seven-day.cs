@@ -10,6 +10,20 @@ namespace wxdoor
 {
   partial class Program
   {
+    // CRT colour numbers: 0-7 dark (backgrounds too), 8-15 bright.
+    private const int BLACK = 0;
+    private const int BLUE = 1;
+    private const int GREEN = 2;
+    private const int RED = 4;
+    private const int LIGHTGRAY = 7;
+    private const int DARKGRAY = 8;
+    private const int LIGHTGREEN = 10;
+    private const int LIGHTCYAN = 11;
+    private const int LIGHTRED = 12;
+    private const int YELLOW = 14;
+    private const int WHITE = 15;
+    private const int BRIGHTWHITE = 15;
+
     private static string _version = "2.1";
     private static bool _isBeta = false;
     private static string _expireDate = "2026-02-01 00:01";

@@ -24,6 +24,27 @@ namespace wxdoor
             else ShowMainAns();
         }
 
+        /// <summary>
+        /// The opening screen: the door's name and version, the board and the registration state,
+        /// then a key.
+        /// </summary>
+        private static void ShowIntro()
+        {
+            Door.TextBackground(0);
+            Door.ClrScr();
+            Door.GotoXY(1, 2);
+            Door.Write("\x1b[33;1m" + _productName + " \x1b[37;1mv" + _version);
+            Door.GotoXY(1, 4);
+            Door.Write("\x1b[36;1mRunning on \x1b[37;1m" + _bbsName);
+            Door.GotoXY(1, 5);
+            if (_isRegistered)
+                Door.Write("\x1b[36;1mThis door is registered to: \x1b[33;1m" + _bbsName);
+            else
+                Door.Write("\x1b[36;1mThis door is \x1b[33;1mUNREGISTERED");
+            Door.GotoXY(1, 24);
+            Door.More();
+        }
+
         private static void IntroductionMenu()
         {
             Door.TextBackground(0);

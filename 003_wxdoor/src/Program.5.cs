@@ -4,7 +4,7 @@ using System.Timers;
 using CysaLio;
 using CysaLio.Weather.Helper;
 using CysaLio.Weather.Models;
-using CysaLio.Weather.Models.WeatherModel;
+using static CysaLio.Weather.Models.WeatherModel;
 
 namespace wxdoor
 {

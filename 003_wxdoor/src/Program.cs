@@ -13,7 +13,7 @@ namespace wxdoor;
 internal partial class Program {
   private static DateTime StartTime = DateTime.Now;
   private static System.Timers.Timer? aTimer;
-  private static readonly HttpClient _client = new HttpClient();
+  private static HttpClient _client = new HttpClient();
 
   private static async Task Main(string[] args) {
     try {

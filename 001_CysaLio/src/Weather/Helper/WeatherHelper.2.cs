@@ -4,7 +4,7 @@ namespace CysaLio.Weather.Helper
     /// Draws 79-column weather scenes on screen rows 2 to 12 using ANSI colour escapes, so the
     /// output only looks right on an ANSI terminal.
     /// </summary>
-    public static class WeatherHelper
+    public static partial class WeatherHelper
     {
 
         /// <summary>
@@ -218,6 +218,32 @@ namespace CysaLio.Weather.Helper
             Door.GotoXY(1, 12);
             Door.Write("\u001b[33;40m▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀");
             Door.TextBackground(0);
+        }
+
+        // The sixel pictures of the current-conditions screen have no art yet: each is a blank
+        // (black) sixel image of the frame's inside, columns 25 to 54 on rows 3 to 11, at 8 by 16
+        // pixels a cell.
+        public static void DrawSunnySixel() => DrawBlankSixel();
+
+        public static void DrawCloudySixel() => DrawBlankSixel();
+
+        public static void DrawRainySixel() => DrawBlankSixel();
+
+        public static void DrawStormySixel() => DrawBlankSixel();
+
+        public static void DrawSnowySixel() => DrawBlankSixel();
+
+        private static void DrawBlankSixel()
+        {
+            const int width = 30 * 8, height = 9 * 16;
+            var sixel = new System.Text.StringBuilder($"\u001bPq\"1;1;{width};{height}#0;2;0;0;0");
+            for (int band = 0; band < height / 6; band++)
+            {
+                sixel.Append($"#0!{width}~-");
+            }
+            sixel.Append("\u001b\\");
+            Door.GotoXY(25, 3);
+            Door.WriteSixel(sixel.ToString());
         }
     }
 }
