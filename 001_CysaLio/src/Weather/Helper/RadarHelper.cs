@@ -341,7 +341,7 @@ public static class RadarHelper
         Door.ClrEol();
         if (!isRegistered)
         {
-            Door.Write("\u001b[0;31;1mUnregistered: the newest frame only. The registered version adds live radar. ");
+            Door.Write("\u001b[0;31;1mThe registered version adds live radar.  ");
         }
         Door.Write("\u001b[36;1mAny key to continue");
         Door.ReadKey();
