@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using Xunit;
 
 namespace CysaLio.Tests;
@@ -41,29 +40,18 @@ public class QuantasiaTests
     public void ChatsWithOllamaOpenAiAndLmStudioAndShowsARefusedKey()
     {
         using var stub = new LlmStub("llama3", "secret");
-        var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-        start.ArgumentList.Add(typeof(Harness).Assembly.Location);
-        start.Environment["DOOR_SCENARIO"] = "quantasia";
-        start.Environment["STUB_URL"] = stub.Url;
-        start.Environment["STUB_KEY"] = "secret";
-        using var door = Process.Start(start)!;
-        var output = new StringBuilder();
-        var reading = Task.Run(() => output.Append(door.StandardOutput.ReadToEnd()));
+        var environment = new Dictionary<string, string> { ["DOOR_SCENARIO"] = "quantasia", ["STUB_URL"] = stub.Url, ["STUB_KEY"] = "secret" };
+        using var door = new DoorProcess(AppContext.BaseDirectory, "CysaLio.Tests", false, environment);
         // Enter leaves each pager and the error message.
-        for (int i = 0; i < 4; i++)
+        foreach (string said in new[] { "You said: \"hello ollama", "You said: \"hello openai", "You said: \"hello lm studio" })
         {
-            Thread.Sleep(1500);
-            door.StandardInput.Write("\n");
-            door.StandardInput.Flush();
+            door.Expect(said);
+            door.Expect("ENTER");
+            door.Send("\n");
         }
-        Assert.True(door.WaitForExit(30000), "the door did not end");
-        reading.Wait(5000);
-        string text = AnsiStripper.StripAnsi(output.ToString());
-
-        Assert.Equal(0, door.ExitCode);
-        Assert.Contains("You said: \"hello ollama", text);
-        Assert.Contains("You said: \"hello openai", text);
-        Assert.Contains("You said: \"hello lm studio", text);
-        Assert.Contains("401", text);
+        door.Expect("401");
+        door.Expect("Any key to continue");
+        door.Send("\n");
+        Assert.Equal(0, door.WaitForExit());
     }
 }

@@ -136,6 +136,17 @@ public class WxDoorTests
         door.Send("V");
         door.Expect("No Alerts found for");
         BackToMenu(door);
+
+        // Outside the US there are no NWS forecasts or alerts, so X and V are not offered.
+        door.Send("S");
+        door.Expect("Enter a City Name or Postal Code:");
+        door.Send("London\r");
+        door.Expect("Location: London, England, United Kingdom");
+        door.Expect("(Q) uit to BBS");
+        string menu = AnsiStripper.StripAnsi(door.Raw);
+        menu = menu[menu.LastIndexOf("Location: London")..];
+        Assert.DoesNotContain("(X) Expanded", menu);
+        Assert.DoesNotContain("(V) iew Alerts", menu);
         door.Send("Q");
         Assert.Equal(0, door.WaitForExit());
     }
