@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO.Compression;
 using System.Text;
 using Xunit;
@@ -89,55 +88,10 @@ public class LorledorFileTests
 /// </summary>
 public class FileTransferTests
 {
-    private static (int ExitCode, string Output) Send(string file, string path, string? receiveFolder)
+    private static DoorProcess Send(string file, string path)
     {
-        var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-        start.ArgumentList.Add(typeof(Harness).Assembly.Location);
-        start.ArgumentList.Add("-D" + DoorTests.DropFile(30));
-        start.Environment["DOOR_SCENARIO"] = "send";
-        start.Environment["SEND_FILE"] = file;
-        start.Environment["PATH"] = path;
-        using var door = Process.Start(start)!;
-        var output = new MemoryStream();
-        Process? rz = null;
-        if (receiveFolder != null)
-        {
-            rz = Process.Start(new ProcessStartInfo("rz", "-y -q") { WorkingDirectory = receiveFolder, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false })!;
-            _ = rz.StandardOutput.BaseStream.CopyToAsync(door.StandardInput.BaseStream).ContinueWith(_ => door.StandardInput.BaseStream.Flush());
-            _ = Task.Run(async () =>
-            {
-                var buffer = new byte[4096];
-                int count;
-                while ((count = await door.StandardOutput.BaseStream.ReadAsync(buffer)) > 0)
-                {
-                    output.Write(buffer, 0, count);
-                    try
-                    {
-                        await rz.StandardInput.BaseStream.WriteAsync(buffer.AsMemory(0, count));
-                        await rz.StandardInput.BaseStream.FlushAsync();
-                    }
-                    catch (IOException)
-                    {
-                    }
-                }
-            });
-        }
-        else
-        {
-            _ = door.StandardOutput.BaseStream.CopyToAsync(output);
-            // The key that ends the error message goes in only once sz has ended and the message shows.
-            for (int wait = 0; wait < 300 && !Encoding.Latin1.GetString(output.ToArray()).Contains("\u001b[22;1H\u001b[K\u001b[22;1H"); wait++)
-            {
-                Thread.Sleep(100);
-            }
-            door.StandardInput.Write("k");
-            door.StandardInput.Flush();
-        }
-        Assert.True(door.WaitForExit(60000), "the door did not end");
-        rz?.WaitForExit(5000);
-        rz?.Kill();
-        Thread.Sleep(200);
-        return (door.ExitCode, Encoding.Latin1.GetString(output.ToArray()));
+        var environment = new Dictionary<string, string> { ["DOOR_SCENARIO"] = "send", ["SEND_FILE"] = file, ["PATH"] = path };
+        return new DoorProcess(AppContext.BaseDirectory, "CysaLio.Tests", true, environment, "-D" + DoorTests.DropFile(30));
     }
 
     [Fact]
@@ -147,9 +101,10 @@ public class FileTransferTests
         File.WriteAllText(file, "weather report");
         string received = Directory.CreateTempSubdirectory().FullName;
 
-        var (exitCode, _) = Send(file, Environment.GetEnvironmentVariable("PATH")!, received);
+        using var door = Send(file, Environment.GetEnvironmentVariable("PATH")!);
+        Assert.Equal(0, door.ReceiveWithRz(received));
 
-        Assert.Equal(1, exitCode);
+        Assert.Equal(1, door.WaitForExit());
         Assert.Equal("weather report", File.ReadAllText(Path.Combine(received, "report.txt")));
     }
 
@@ -159,13 +114,16 @@ public class FileTransferTests
         string file = Path.Combine(Path.GetTempPath(), "no-such-file.txt");
         string noSz = Directory.CreateTempSubdirectory().FullName;
 
-        var (missing, missingOutput) = Send(file, noSz, null);
-        var (failed, failedOutput) = Send(file, Environment.GetEnvironmentVariable("PATH")!, null);
+        // The key that ends the error message goes in only once the message shows.
+        using var missing = Send(file, noSz);
+        missing.Expect("Program Error");
+        missing.Send("k");
+        Assert.Equal(2, missing.WaitForExit());
 
-        Assert.Equal(2, missing);
-        Assert.Contains("Program Error", missingOutput);
-        Assert.Equal(2, failed);
-        Assert.Contains("Transfer failed", failedOutput);
+        using var failed = Send(file, Environment.GetEnvironmentVariable("PATH")!);
+        failed.Expect("Transfer failed");
+        failed.Send("k");
+        Assert.Equal(2, failed.WaitForExit());
     }
 }
 
