@@ -149,7 +149,8 @@ namespace QuantasiaNix
 
 		/// <summary>
 		/// Adds one bot reply to _convo and _chatSession, wrapped to 79 columns, and appends the
-		/// prompt and reply without ANSI codes to _unformattedChatSession.
+		/// reply without ANSI codes to _unformattedChatSession. The second argument is the
+		/// caller's colour name and is not written.
 		/// </summary>
 		private static void FormatBot2BotText(string text, string prompt)
 		{
@@ -210,7 +211,7 @@ namespace QuantasiaNix
 				// A literal "\n" in the reply becomes "^", which splits into a new line below when
 				// the separator is the default.
 				text = text.Replace("\\n", "^");
-				_unformattedChatSession = _unformattedChatSession + "\n\r" + prompt + "\n\r" + text;
+				_unformattedChatSession = _unformattedChatSession + "\n\r" + text;
 				_unformattedChatSession = AnsiStripper.StripAnsi(_unformattedChatSession);
 				// Separators go only between replies, never before the first one.
 				if (_convo.Count > 0)

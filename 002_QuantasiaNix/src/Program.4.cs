@@ -470,9 +470,7 @@ namespace QuantasiaNix
                 if (_chatSession.Count > 0)
                 {
                     _chatSession.Add("---+---");
-                    // prompt already carries the green ESC code and "<You> " from the _convo step
-                    // above, so this adds a second prefix.
-                    prompt = "<You> " + prompt;
+                    // prompt already carries "<You> " from the _convo step above.
                     foreach (string wordWrap in prompt.WordWrap(wordwrap))
                     {
                         _chatSession.Add(wordWrap);

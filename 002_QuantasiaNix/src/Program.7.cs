@@ -205,6 +205,7 @@ internal partial class Program
 				Door.GotoXY(1, 22);
 				Door.TextColor(10);
 				Door.Write("Edit saved, any key to continue.");
+				_filteredConfig = TomlUtils.GetFilteredConfig();
 			}
 			else
 			{

@@ -157,7 +157,8 @@ public class QuantasiaNixTests
     public void LinksTwoBotsVerboseAndCondensedAndGoesOn()
     {
         using var stub = new LlmStub("llama3", "");
-        using var door = Start(stub, false);
+        string downloads = Directory.CreateTempSubdirectory().FullName;
+        using var door = Start(stub, false, environment: new Dictionary<string, string> { ["XDG_DOWNLOAD_DIR"] = downloads });
         door.Send("L\r");
         door.Expect("Separate each by a comma");
         door.Send("1,3\r");
@@ -176,6 +177,14 @@ public class QuantasiaNixTests
         door.Expect("Bot 1: Ollama assistant said.");
         door.Expect("keep your response length to two short paragraphs");
         ToChatInput(door);
+        // The transcript holds the bots' text, not the colour names the screen uses.
+        door.Send("/d\r");
+        door.Expect("Chat saved to your Downloads folder");
+        string[] transcript = File.ReadAllLines(Assert.Single(Directory.GetFiles(downloads, "CHAT_*")));
+        Assert.Contains("A::Bot 1: Ollama assistant said.", transcript);
+        Assert.DoesNotContain(transcript, line => line.Trim() is "green" or "blue" or "magenta" or "red");
+        door.Send("x");
+        door.Expect("Type your");
         door.Send("/go\r");
         door.Expect("Prompting Bot 1: Ollama assistant. (1 of 2)");
         door.Expect("Prompting Bot 2: LM Studio assistant. (2 of 2)");
@@ -230,8 +239,8 @@ public class QuantasiaNixTests
 
         door.Send("I\r");
         door.Expect("Existing Providers:");
-        door.Send("1\r");
-        door.Expect("Ollama Models:");
+        door.Send("2\r");
+        door.Expect("OpenAI Models:");
         door.Expect("03 phi3");
         door.Send("1,2\r");
         door.Expect("Is this correct?");
@@ -241,12 +250,16 @@ public class QuantasiaNixTests
         door.Expect("Import complete");
         door.Send("x");
         door.Expect("Select an option:");
-        Assert.Contains("title = \"*mistral\"", config());
+        // The new service takes the OpenAI template's settings.
+        string imported = config().Split("[[services]]").Single(service => service.Contains("title = \"*mistral\""));
+        Assert.Contains("provider = \"OpenAI\"", imported);
+        Assert.Contains("token_parameter_name = \"max_tokens\"", imported);
+        Assert.Contains("enabled = true", imported);
 
         door.Send("R\r");
         door.Expect("Existing Providers:");
-        door.Send("1\r");
-        door.Expect("Existing Ollama Bots:");
+        door.Send("2\r");
+        door.Expect("Existing OpenAI Bots:");
         door.Expect("02 *mistral");
         door.Send("2\r");
         door.Expect("is this correct?");
@@ -272,6 +285,12 @@ public class QuantasiaNixTests
         door.Send("A\r");
         door.Expect("Enter Bot number to edit");
         door.Send("A\r");
+        door.Expect("Select an option:");
+        // The main menu shows the edited title.
+        door.Send("Q\r");
+        door.Expect("OpenAI helper");
+        door.Expect("Make your selection:");
+        door.Send("S\r");
         door.Expect("Select an option:");
 
         door.Send("F\r");
@@ -333,8 +352,10 @@ public class QuantasiaNixTests
         string received = Directory.CreateTempSubdirectory().FullName;
         Assert.Equal(0, remote.ReceiveWithRz(received));
         remote.Expect("Chat saved to your terminal's defined download folder");
-        string file = Assert.Single(Directory.GetFiles(received, "AI_CHAT_*_1.TXT"));
-        Assert.Contains("Greet Caller from My BBS", File.ReadAllText(file));
+        string file = File.ReadAllText(Assert.Single(Directory.GetFiles(received, "AI_CHAT_*_1.TXT")));
+        Assert.Contains("Greet Caller from My BBS", file);
+        Assert.Contains("<You> tell me more", file);
+        Assert.DoesNotContain("<You> <You>", file);
     }
 
     [Fact]
