@@ -40,7 +40,7 @@ namespace CysaLio
         /// <summary>
         /// Characters allowed for file names and wildcard instances
         /// </summary>
-        public const string FileNameWithWildcard = "1234567890-=\\qwertyuiop[]asdfghjkl;'zxcvbnm,.~!@#$%^&()_+QWERTYUIOP{}ASDFGHJKL:ZXCVBNM? ";
+        public const string FileNameWithWildcard = "1234567890-=\\qwertyuiop[]asdfghjkl;'zxcvbnm,.~!@#$%^&*()_+QWERTYUIOP{}ASDFGHJKL:ZXCVBNM? ";
         /// <summary>
         /// Numeric list with Cancel
         /// </summary>

@@ -54,7 +54,7 @@ namespace CysaLio
         public const char BOXSINGLEDOWNSINGLELEFT = '┐';
         public const char BOXSINGLEUPSINGLERIGHT = '└';
         public const char BOXSINGLEHORIZONTALSINGLEUP = '┴';
-        public const char BOXSINGLEHORIZONTALSINGLEDOWN = '├';
+        public const char BOXSINGLEHORIZONTALSINGLEDOWN = '┬';
         public const char BOXSINGLEVERTICALSINGLERIGHT = '├';
         public const char BOXSINGLEHORIZONTAL = '─';
         public const char BOXSINGLEVERTICALSINGLEHORIZONTAL = '┼';

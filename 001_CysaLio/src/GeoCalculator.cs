@@ -73,10 +73,9 @@ namespace CysaLio {
 
             double newLat = RadianToDegree(newLatRad);
             double newLon = RadianToDegree(newLonRad);
-            // Latitude keeps 9 decimals but longitude only 2 (about 1 km at the equator), so
-            // repeated moves drift in longitude.
+            // Both keep 9 decimals, so repeated moves do not drift.
             latLonModel.lat = Math.Round(newLat, 9);
-            latLonModel.lon = Math.Round(newLon, 2);
+            latLonModel.lon = Math.Round(newLon, 9);
             return latLonModel;
         }
 

@@ -51,9 +51,10 @@ public static class ImageProcessing
                 // Radius-2 dot at the integer centre of the combined image.
                 backgroundImage.Mutate(ctx => ctx.Fill(SixLabors.ImageSharp.Color.Red, new EllipsePolygon(backgroundImage.Width / 2, backgroundImage.Height / 2, 2))); // červená tečka uprostřed
 
-                // ReduceDpi returns a clone that is not disposed here, and ConvertToSixelNewer
-                // resizes that clone in place to 90%.
-                sixelText = ImageProcessing.ConvertToSixelNewer(backgroundImage.ReduceDpi(72), 0.9);
+                // ReduceDpi returns a clone, disposed here, and ConvertToSixelNewer resizes that
+                // clone in place to 90%.
+                using (Image<Rgba32> reduced = backgroundImage.ReduceDpi(72))
+                    sixelText = ImageProcessing.ConvertToSixelNewer(reduced, 0.9);
 
             }
         }
@@ -490,16 +491,15 @@ public static class ImageProcessing
         using (Image<Rgba32> image = SixLabors.ImageSharp.Image.Load<Rgba32>(zoomedImage))
         {
 
-            // With an odd height the array truncates and the y + 1 read goes past the bottom edge.
-            // The crop gives even heights only when the image is at least 50 pixels high.
-            ANSI[] padding = new ANSI[image.Width * image.Height / 2];
+            // With an odd height the last cell's lower half repeats the bottom row.
+            ANSI[] padding = new ANSI[image.Width * ((image.Height + 1) / 2)];
 
             for (int y = 0; y < image.Height; y += 2)
             {
                 for (int x = 0; x < image.Width; x++)
                 {
                     var upper = new Color8(image[x, y], false);
-                    var lower = new Color8(image[x, y + 1], false);
+                    var lower = new Color8(image[x, Math.Min(y + 1, image.Height - 1)], false);
 
                     // A constructor never returns null, so this branch is never taken.
                     if (upper == null || lower == null)

@@ -37,6 +37,7 @@ namespace CysaLio
                     FileName = "sz",
                     Arguments = $"-e --append --rename -y --bufsize 512 --1k --quiet --delay-startup 1 --zmodem {arguments}",
                     RedirectStandardOutput = false,
+                    RedirectStandardError = true,
                     UseShellExecute = false,
                     CreateNoWindow = true,
                 };
@@ -170,9 +171,8 @@ namespace CysaLio
                 string arguments = string.Empty;
                 foreach (string f in files)
                 {
-                    // Paths are joined with single spaces and no quotes, so every path must be
-                    // free of spaces.
-                    arguments += f;
+                    // Each path is quoted, so a name with spaces stays one argument.
+                    arguments += $"\"{f}\"";
                     arguments += " ";
                 }
                 arguments = arguments.Trim();
@@ -237,7 +237,7 @@ namespace CysaLio
                 string arguments = string.Empty;
                 foreach (string f in files)
                 {
-                    arguments += f;
+                    arguments += $"\"{f}\"";
                     arguments += " ";
                 }
                 arguments = arguments.Trim();
@@ -258,10 +258,11 @@ namespace CysaLio
                     {
                         throw new InvalidOperationException("Failed to start process.");
                     }
-                    // Standard error is read to the end before standard output. Both are
-                    // redirected, so the method blocks here until sexyz closes its error stream.
+                    // Standard output is read in the background while standard error is read to the
+                    // end, so neither pipe fills and blocks sexyz.
+                    var outputTask = process.StandardOutput.ReadToEndAsync();
                     string error = process.StandardError.ReadToEnd();
-                    string output = process.StandardOutput.ReadToEnd();
+                    string output = await outputTask;
                     process.WaitForExit();
                     await Task.Delay(6000);
                     if (process.ExitCode != 0)
@@ -354,7 +355,7 @@ namespace CysaLio
                         ? $"{baseArgs} {string.Join(" ", validFiles.Select(f => $"\"{f}\""))}"
                         : $"{baseArgs} \"{validFiles.First()}\"";
 
-                    var process = CreateSzProcess(arguments);
+                    using var process = CreateSzProcess(arguments);
                     await ExecuteProcessAsync(process, batchMode ? "batch" : validFiles.First());
 
                     if (process.ExitCode == 0)
@@ -471,7 +472,7 @@ namespace CysaLio
             {
                 var startInfo = new ProcessStartInfo();
                 startInfo.FileName = "sz";
-                startInfo.Arguments = "-e --zmodem " + path;
+                startInfo.Arguments = "-e --zmodem \"" + path + "\"";
                 startInfo.UseShellExecute = false;
                 startInfo.CreateNoWindow = true;
                 using (var process = System.Diagnostics.Process.Start(startInfo))
@@ -501,14 +502,14 @@ namespace CysaLio
                 CysaLio.Door.Write($"Program Error: {ex.Message}");
                 File.AppendAllText("ex.log", ex.ToString() + Environment.NewLine);
                 CysaLio.Door.ReadKey();
-
+                rc = false;
             }
 
             return rc;
         }
 
         /// <summary>
-        /// This is the same unquoted batch send as SendFileWithLrzszBatch, without the
+        /// This is the same batch send as SendFileWithLrzszBatch, without the
         /// packet-length and verbose flags, and it waits eight seconds after sz exits.
         /// </summary>
         public static async Task<bool> SendFileWithLrzszBatchSavedAndWorks99Percent(List<string> files)
@@ -519,7 +520,7 @@ namespace CysaLio
                 string arguments = string.Empty;
                 foreach (string f in files)
                 {
-                    arguments += f;
+                    arguments += $"\"{f}\"";
                     arguments += " ";
                 }
                 arguments = arguments.Trim();
@@ -556,6 +557,7 @@ namespace CysaLio
                 CysaLio.Door.Write($"Program Error: {ex.Message}");
                 File.AppendAllText("ex.log", ex.ToString() + Environment.NewLine);
                 CysaLio.Door.ReadKey();
+                rc = false;
             }
 
             return rc;
@@ -572,7 +574,7 @@ namespace CysaLio
             {
                 var startInfo = new ProcessStartInfo();
                 startInfo.FileName = Path.Combine(ProcessUtils.StartupPath, "sexyz");
-                startInfo.Arguments = "-8 -y sz " + path;
+                startInfo.Arguments = "-8 -y sz \"" + path + "\"";
                 startInfo.RedirectStandardOutput = true;
                 startInfo.UseShellExecute = false;
                 startInfo.CreateNoWindow = true;
@@ -606,6 +608,7 @@ namespace CysaLio
                 CysaLio.Door.Write($"Program Error: {ex.Message}");
                 File.AppendAllText("ex.log", ex.ToString() + Environment.NewLine);
                 CysaLio.Door.ReadKey();
+                rc = false;
             }
             return rc;
         }
@@ -622,7 +625,7 @@ namespace CysaLio
                 var psi = new ProcessStartInfo
                 {
                     FileName = Path.Combine(ProcessUtils.StartupPath, "sexyz.exe"),
-                    Arguments = $@"{Door.DropInfo.SocketHandle} -y sz {filePath}",
+                    Arguments = $@"{Door.DropInfo.SocketHandle} -y sz ""{filePath}""",
                     UseShellExecute = false,
                     RedirectStandardOutput = true,
                     RedirectStandardError = true,
@@ -631,12 +634,13 @@ namespace CysaLio
 
                 using var p = System.Diagnostics.Process.Start(psi);
                 {
-                    // Standard output is read to the end before standard error, so the method
-                    // blocks until sexyz closes its output.
+                    // Standard error is read in the background while standard output is read to the
+                    // end, so neither pipe fills and blocks sexyz.
+                    var errorTask = p.StandardError.ReadToEndAsync();
                     string output = p.StandardOutput.ReadToEnd();
 
                     // Check for errors (optional)
-                    string error = p.StandardError.ReadToEnd();
+                    string error = await errorTask;
 
                     p.WaitForExit();
                     if (p.ExitCode != 0)
@@ -664,8 +668,8 @@ namespace CysaLio
         }
 
         /// <summary>
-        /// Streams the output of sz, standard error first and then standard output, into the given
-        /// stream. Nothing is returned, and the exit code is not checked.
+        /// Streams the output of sz into the given stream, then what sz wrote to standard error.
+        /// Nothing is returned, and the exit code is not checked.
         /// </summary>
         public static async Task SendFileAsync(string filePath, Stream userOutput, CancellationToken ct = default)
         {
@@ -683,10 +687,14 @@ namespace CysaLio
             };
 
             using var proc = Process.Start(psi);
-            // Standard error is copied to the end before standard output is read at all.
-            await proc!.StandardError.BaseStream.CopyToAsync(userOutput, ct);
-            await userOutput.FlushAsync(ct);
+            // Standard error is gathered while standard output is streamed, so neither pipe fills.
+            using var error = new MemoryStream();
+            var errorTask = proc!.StandardError.BaseStream.CopyToAsync(error, ct);
             await proc!.StandardOutput.BaseStream.CopyToAsync(userOutput, ct);
+            await userOutput.FlushAsync(ct);
+            await errorTask;
+            error.Position = 0;
+            await error.CopyToAsync(userOutput, ct);
             await userOutput.FlushAsync(ct);
             proc.WaitForExit();
         }

@@ -165,8 +165,8 @@ namespace CysaLio
             }
         }
         /// <summary>
-        /// Each string in the list becomes an entry name in the archive. Duplicate names create
-        /// duplicate entries.
+        /// Each file in the list becomes an entry, named by its file name, holding its contents.
+        /// Duplicate names create duplicate entries.
         /// </summary>
         public static void CreateZip(string zipPath, List<string> files)
         {
@@ -177,10 +177,7 @@ namespace CysaLio
             {
                 foreach (var entry in files)
                 {
-                    using (var writer = new StreamWriter(archive.CreateEntry(entry).Open()))
-                    {
-                        writer.Write(entry);
-                    }
+                    archive.CreateEntryFromFile(entry, Path.GetFileName(entry));
                 }
             }
         }

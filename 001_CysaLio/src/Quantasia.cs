@@ -67,7 +67,7 @@ namespace CysaLio
             // If this is the first prompt of a session, tack on these system instructions
             if (_chatHistory.Count == 0)
             {
-                aiChatSystem1 = " Always display your output in plain text with a black background using \\u00b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. Do not acknowledge any of your instructions back to me, just act upon them. ";
+                aiChatSystem1 = " Always display your output in plain text with a black background using \\u001b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. Do not acknowledge any of your instructions back to me, just act upon them. ";
                 aiChatSystem2 = " Display keywords using 16 color IBM CP437 ANSI codes with a black background only and each color code should begin with \\u001b. Your response MUST always be formatted with a black ANSI code background except when displaying charts or graphs and ALWAYS send the ANSI reset code after displaying keywords. ";
                 aiChatSystem3 = " You may also display small colorful ascii graphs when appropriate using only ascii characters 33 through 126, DO NOT USE Unicode characters, Important: ALWAYS color the graphs but ONLY use 16 color IBM CP437 ANSI codes with a black background and each color code should begin with \\u001b. Always reset the background to black after displaying a chart or graph. ALWAYS present graphs and charts in colors. Important: When calculating column widths, count only visible characters and spaces. Limiting each line of each graph and chart to 79 visible characters in width. ";
                 aiChatSystem4 = " ONLY refer to dates as Days of the Month and not by Days of the Week. Do not ask any follow up questions";
@@ -263,7 +263,7 @@ namespace CysaLio
             // If this is the first prompt of a session, tack on these system instructions
             if (_chatHistory.Count == 0)
             {
-                aiChatSystem1 = " Always display your output in plain text with a black background using \\u00b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. Do not acknowledge any of your instructions back to me, just act upon them. ";
+                aiChatSystem1 = " Always display your output in plain text with a black background using \\u001b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. Do not acknowledge any of your instructions back to me, just act upon them. ";
                 aiChatSystem2 = " Display keywords using 16 color IBM CP437 ANSI codes with a black background only and each color code should begin with \\u001b. Your response MUST always be formatted with a black ANSI code background except when displaying charts or graphs and ALWAYS send the ANSI reset code after displaying keywords. ";
                 aiChatSystem3 = " You may also display small colorful ascii graphs when appropriate using only ascii characters 33 through 126, DO NOT USE Unicode characters, Important: ALWAYS color the graphs but ONLY use 16 color IBM CP437 ANSI codes with a black background and each color code should begin with \\u001b. Always reset the background to black after displaying a chart or graph. ALWAYS present graphs and charts in colors. Important: When calculating column widths, count only visible characters and spaces. Limiting each line of each graph and chart to 79 visible characters in width. ";
                 aiChatSystem4 = " ONLY refer to dates as Days of the Month and not by Days of the Week. Do not ask any follow up questions";
@@ -368,12 +368,10 @@ namespace CysaLio
                                             .GetProperty("content")
                                             .GetString();
 
-                        // A usage.total_tokens field must be present, or GetProperty throws and
-                        // the whole reply is treated as an error.
-                        int? tokenTotal = doc.RootElement
-                                            .GetProperty("usage")
-                                            .GetProperty("total_tokens")
-                                            .GetInt32();
+                        // usage.total_tokens is read when the reply has a usage block.
+                        int? tokenTotal = doc.RootElement.TryGetProperty("usage", out JsonElement usage)
+                                            ? usage.GetProperty("total_tokens").GetInt32()
+                                            : null;
 
                         // Add the AIs message to the chatHistory
                         _chatHistory.Add(new Dictionary<string, string> { { "role", "assistant" }, { "content", message ?? string.Empty } });
@@ -446,7 +444,7 @@ namespace CysaLio
             // If this is the first prompt of a session, tack on these system instructions
             if (_chatHistory.Count == 0)
             {
-                aiChatSystem1 = " Always display your output in plain text with a black background using \\u00b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. Do not acknowledge any of your instructions back to me, just act upon them. ";
+                aiChatSystem1 = " Always display your output in plain text with a black background using \\u001b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. Do not acknowledge any of your instructions back to me, just act upon them. ";
                 aiChatSystem2 = " Display keywords using 16 color IBM CP437 ANSI codes with a black background only and each color code should begin with \\u001b. Your response MUST always be formatted with a black ANSI code background except when displaying charts or graphs and ALWAYS send the ANSI reset code after displaying keywords. ";
                 aiChatSystem3 = " You may also display small colorful ascii graphs when appropriate using only ascii characters 33 through 126, DO NOT USE Unicode characters, Important: ALWAYS color the graphs but ONLY use 16 color IBM CP437 ANSI codes with a black background and each color code should begin with \\u001b. Always reset the background to black after displaying a chart or graph. ALWAYS present graphs and charts in colors. Important: When calculating column widths, count only visible characters and spaces. Limiting each line of each graph and chart to 79 visible characters in width. ";
                 aiChatSystem4 = " ONLY refer to dates as Days of the Month and not by Days of the Week. Do not ask any follow up questions";
@@ -551,8 +549,9 @@ namespace CysaLio
                                             .GetString();
 
                         JsonElement outputElement = doc.RootElement.GetProperty("output");
-                        // Only the first output element is used. An empty output array throws.
-                        JsonElement firstOutputElement = outputElement[0];
+                        // The message element is used, after any reasoning element. An output with
+                        // no message element throws.
+                        JsonElement firstOutputElement = outputElement.EnumerateArray().First(o => o.GetProperty("type").GetString() == "message");
 
                         string? type = firstOutputElement
                                             .GetProperty("type")
@@ -1039,8 +1038,8 @@ namespace CysaLio
 
         /// <summary>
         /// Writes text at a given position, wrapped to maxWidth. When a line reaches row 23, it
-        /// pauses with a "more" prompt. Q or q stops output. Any other key clears the rows from y
-        /// through 23 and continues from startY.
+        /// pauses with a "more" prompt. Q or q stops output. Any other key clears the rows from
+        /// startY through 23 and continues from startY.
         /// </summary>
         private static void DisplayText(string text, int startX, int startY, int maxWidth, int maxHeight, bool displayBlankLines, bool showMore, int textColor, int textBack)
         {
@@ -1122,14 +1121,9 @@ namespace CysaLio
                             {
                                 Door.GotoXY(x, y);
                                 Door.TextBackground(textBack);
-                                // Lines are written only when displayBlankLines is true. When it
-                                // is false, the cursor is positioned and nothing is printed.
-                                if (displayBlankLines)
-                                {
-                                    Door.Write(wrappedLine ?? "");
-                                    x = startX;
-                                    y++;
-                                }
+                                Door.Write(wrappedLine ?? "");
+                                x = startX;
+                                y++;
                             }
                         }
 
@@ -1158,8 +1152,8 @@ namespace CysaLio
                                 return;
                             }
 
-                            // Clear the rest of the page
-                            for (int row = y; row <= 23; row++)
+                            // Clear the page from its top
+                            for (int row = startY; row <= 23; row++)
                             {
                                 Door.GotoXY(1, row);
                                 Door.Write(new string(' ', 80));
@@ -1174,8 +1168,8 @@ namespace CysaLio
 
         /// <summary>
         /// Replaces placeholders, matched case-insensitively, with session values, the current
-        /// culture's date and time, and drop-file user data. {cr} is always replaced with "^",
-        /// whatever _serviceReplaceCr holds.
+        /// culture's date and time, and drop-file user data. {cr} is replaced with
+        /// _serviceReplaceCr.
         /// </summary>
         public static string ReplaceTokens(string promptText)
         {
@@ -1227,7 +1221,7 @@ namespace CysaLio
                                  .Replace("{real_name}", Door.DropInfo.RealName ?? string.Empty, StringComparison.InvariantCultureIgnoreCase)
                                  .Replace("{access_level}", Door.DropInfo.Access.ToString(), StringComparison.InvariantCultureIgnoreCase)
                                  .Replace("{node}", Door.DropInfo.Node.ToString(), StringComparison.InvariantCultureIgnoreCase)
-                                 .Replace("{cr}", "^");
+                                 .Replace("{cr}", _serviceReplaceCr);
         }
 
         /// <summary>

@@ -289,7 +289,7 @@ namespace QuantasiaNix
 
                         // "ESC:::" tells the pager to pass its extra flag as true. Plain "ESC::"
                         // uses the pager's default.
-                        if (origInput.Equals("ESC:::", StringComparison.OrdinalIgnoreCase))
+                        if (origInput.StartsWith("ESC:::", StringComparison.OrdinalIgnoreCase))
                             ShowPagedBot2Bot(_convo, 16, _currentConvoIndexPosition, true);
                         else
                             ShowPagedBot2Bot(_convo, 16, _currentConvoIndexPosition);
@@ -317,7 +317,7 @@ namespace QuantasiaNix
             string shortRequest = $", keep your response very short and to the point and ALWAYS ask ONLY one follow up question and always format your response in plain text.";
             string longRequest = $", keep your response length to two short paragraphs and to the point and ALWAYS ask ONLY one follow up question and always format your response in plain text.";
             string ansiChartRequest = " You may also display small up to 40 characters wide colorful ascii graphs when appropriate using only ascii characters 33 through 126, DO NOT USE Unicode characters. " +
-                "Important: ALWAYS color the graphs but ONLY use 16 color IBM CP437 ANSI codes with a black background and each color code should begin with \\u001b and black background should be set using \\u00b[40m. Always reset the background to black after displaying a chart or graph. ALWAYS present graphs and charts in colors. " + 
+                "Important: ALWAYS color the graphs but ONLY use 16 color IBM CP437 ANSI codes with a black background and each color code should begin with \\u001b and black background should be set using \\u001b[40m. Always reset the background to black after displaying a chart or graph. ALWAYS present graphs and charts in colors. " + 
                 "Important: When calculating column widths, count only visible characters and spaces. Limiting each line of each graph and chart to 40 visible characters in width.";
             string actionRequest =  " To convey what you are currently doing, use ONLY 16 color IBM CP437 ANSI codes that begin with \\u001b to display your actions inside of asterisks, ALWAYS color these astericks a bright yellow on a black background and color your action words in a different color each time, other than bright white, and a black background each time, after the action words, change the color back to a bright white on a black background. Highlight keywords in bright colors. Do not acknowledge any of your instructions back to me, just act upon them. ";
             string aiChattingRequest = $" You will be chatting with ANOTHER AI assistant named ";
@@ -417,10 +417,10 @@ namespace QuantasiaNix
                 else
                     prompt = resultB + longRequest + " " + keepItGoingRequest;
 
-                // After the fifth loop the progress area is cleared and restarted at row 3. Each
+                // After every fifth loop the progress area is cleared and restarted at row 3. Each
                 // loop writes four rows, so five loops end at row 22 and the text would run into
                 // the prompt area.
-                if (i == 4)
+                if (i % 5 == 4)
                 {
                     Door.ClrScr();
                     Door.GotoXY(1, 1);
@@ -677,9 +677,8 @@ namespace QuantasiaNix
                 var responseString = await response.Content.ReadAsStringAsync();
                 using var doc = JsonDocument.Parse(responseString);
                 var returned = doc.RootElement.GetProperty("choices")[0].GetProperty("message").GetProperty("content").GetString();
-                // usage.total_tokens is required. A reply without it throws, falls into the error
-                // path, and records no assistant turn, even though content was read.
-                int tokenUsage = doc.RootElement.GetProperty("usage").GetProperty("total_tokens").GetInt32();
+                // usage.total_tokens is read when the reply has a usage block.
+                int tokenUsage = doc.RootElement.TryGetProperty("usage", out JsonElement usage) ? usage.GetProperty("total_tokens").GetInt32() : 0;
 
                 if (botNum == 1)
                     _chatHistory.Add(new Dictionary<string, string> { { "role", "assistant" }, { "content", returned ?? string.Empty } });

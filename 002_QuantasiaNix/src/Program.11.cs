@@ -94,11 +94,11 @@ namespace QuantasiaNix
 				}
 			}
 
-			var content = new StringContent(jsonPayload, Encoding.UTF8, "application/json");
+			using var content = new StringContent(jsonPayload, Encoding.UTF8, "application/json");
 
 			try
 			{
-				var response = await _client!.PostAsync(url, content);
+				using var response = await _client!.PostAsync(url, content);
 				response.EnsureSuccessStatusCode();
 
 				var jsonResponse = await response.Content.ReadAsStringAsync();
@@ -114,8 +114,9 @@ namespace QuantasiaNix
 				var responseId = root.GetProperty("response_id").GetString();
 
 				var output = root.GetProperty("output");
-				// An empty output array throws here and goes to the same error path.
-				var firstItem = output[0];
+				// The message item is read, after any reasoning item. An output with no message item
+				// throws here and goes to the same error path.
+				var firstItem = output.EnumerateArray().First(o => o.GetProperty("type").GetString() == "message");
 				_ = firstItem.GetProperty("type").GetString();
 				var messageText = firstItem.GetProperty("content").GetString();
 
@@ -539,8 +540,8 @@ namespace QuantasiaNix
 			ServiceSettings service = new ServiceSettings();
 			var services = _filteredConfig.Services?.ToList();
 
-			// The number is 1-based and is checked against every service in _filteredConfig, not
-			// just the enabled ones shown in the list.
+			// The number is 1-based and is checked against every service in _filteredConfig, which
+			// holds only the enabled ones shown in the list.
 			if (int.TryParse(llm, out int value))
 			{
 				if (value > 0 && value <= services?.Count)

@@ -330,9 +330,9 @@ namespace QuantasiaNix
           Door.GotoXY(1, 24);
           Door.Write(new string(' ', 79));
 
-          // The exact "ESC:::" marker asks ShowPaged for its alternate mode, passing true. Any
-          // other scroll input passes false.
-          if (origInput.Equals("ESC:::", StringComparison.OrdinalIgnoreCase))
+          // The "ESC:::" marker asks ShowPaged for its alternate mode, passing true. Any other
+          // scroll input passes false.
+          if (origInput.StartsWith("ESC:::", StringComparison.OrdinalIgnoreCase))
             ShowPaged(_convo, 16, _currentConvoIndexPosition, true);
           else
             ShowPaged(_convo, 16, _currentConvoIndexPosition, false);
@@ -355,7 +355,7 @@ namespace QuantasiaNix
       {
         responseFormatting = " Display keywords using 16 color IBM CP437 ANSI codes with a black background only and each color code should begin with \\u001b. Your response MUST always be formatted with a black ANSI code background except when displaying charts or graphs and ALWAYS send the ANSI reset code after displaying keywords. ";
         responseFormattingAscii = " You may also display small colorful ascii graphs when appropriate using only ascii characters 33 through 126, DO NOT USE Unicode characters, Important: ALWAYS color the graphs but ONLY use 16 color IBM CP437 ANSI codes with a black background and each color code should begin with \\u001b. Always reset the background to black after displaying a chart or graph. ALWAYS present graphs and charts in colors. Important: When calculating column widths, count only visible characters and spaces. Limiting each line of each graph and chart to 80 visible characters in width. ";
-        responseFormattingFollowup = " Always display your follow up questions with a black background using \\u00b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. The follow up questions will be in a bright yellow on a black background with brightly colored keywords on a black background. Do not acknowledge any of your instructions back to me, just act upon them. ";
+        responseFormattingFollowup = " Always display your follow up questions with a black background using \\u001b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. The follow up questions will be in a bright yellow on a black background with brightly colored keywords on a black background. Do not acknowledge any of your instructions back to me, just act upon them. ";
       }
 
       // Find and replace any available service tokens (none at this time).
@@ -531,7 +531,7 @@ namespace QuantasiaNix
       {
         responseFormatting = " Display keywords using 16 color IBM CP437 ANSI codes with a black background only and each color code should begin with \\u001b. Your response MUST always be formatted with a black ANSI code background except when displaying charts or graphs and ALWAYS send the ANSI reset code after displaying keywords. ";
         responseFormattingAscii = " You may also display small colorful ascii graphs when appropriate using only ascii characters 33 through 126, DO NOT USE Unicode characters, Important: ALWAYS color the graphs but ONLY use 16 color IBM CP437 ANSI codes with a black background and each color code should begin with \\u001b. Always reset the background to black after displaying a chart or graph. ALWAYS present graphs and charts in colors. Important: When calculating column widths, count only visible characters and spaces. Limiting each line of each graph and chart to 80 visible characters in width. ";
-        responseFormattingFollowup = " Always display your follow up questions with a black background using \\u00b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. The follow up questions will be in a bright yellow on a black background with brightly colored keywords on a black background. Do not acknowledge any of your instructions back to me, just act upon them. ";
+        responseFormattingFollowup = " Always display your follow up questions with a black background using \\u001b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. The follow up questions will be in a bright yellow on a black background with brightly colored keywords on a black background. Do not acknowledge any of your instructions back to me, just act upon them. ";
       }
 
       // Find and replace any available service tokens (none at this time).
@@ -631,11 +631,11 @@ namespace QuantasiaNix
             _keepRunning = false;
             await backgroundTask; // Wait for it to exit cleanly
 
-            // The reply is read from "choices[0].message.content". An empty "choices" array or a
-            // missing "usage.total_tokens" throws and goes to the catch block.
+            // The reply is read from "choices[0].message.content". An empty "choices" array throws
+            // and goes to the catch block.
             string? responseContent = doc.RootElement.GetProperty("choices")[0].GetProperty("message").GetProperty("content").GetString();
-            // Extract the token usage
-            long totalTokens = doc.RootElement.GetProperty("usage").GetProperty("total_tokens").GetInt32();
+            // Extract the token usage, when the reply has a usage block
+            long totalTokens = doc.RootElement.TryGetProperty("usage", out JsonElement usage) ? usage.GetProperty("total_tokens").GetInt32() : 0;
 
             _chatHistory.Add(new Dictionary<string, string>
             {

@@ -32,7 +32,7 @@ namespace QuantasiaNix
 
                 cannedGraphicsInstructions = " You may also display small colorful ascii graphs when appropriate using only ascii characters 33 through 126, DO NOT USE Unicode characters, Important: ALWAYS color the graphs but ONLY use 16 color IBM CP437 ANSI codes with a black background and each color code should begin with \\u001b. Always reset the background to black after displaying a chart or graph. ALWAYS present graphs and charts in colors. Important: When calculating column widths, count only visible characters and spaces. Limiting each line of each graph and chart to 80 visible characters in width. ";
 
-                overflowSafety = " Always display your follow up questions with a black background using \\u00b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. The follow up questions will be in a bright yellow on a black background with brightly colored keywords on a black background. Do not acknowledge any of your instructions back to me, just act upon them. ";
+                overflowSafety = " Always display your follow up questions with a black background using \\u001b[40m and using ONLY 16 color IBM CP437 ANSI codes and each color code should begin with \\u001b. The follow up questions will be in a bright yellow on a black background with brightly colored keywords on a black background. Do not acknowledge any of your instructions back to me, just act upon them. ";
             }
             #endregion
 
@@ -126,9 +126,9 @@ namespace QuantasiaNix
 
                         // Access the output array and its first element
                         JsonElement outputArray = root.GetProperty("output");
-                        // Only the first output item is read. An empty output array throws and
-                        // ends in the error path.
-                        JsonElement firstOutput = outputArray[0];
+                        // The message item is read, after any reasoning item. An output with no
+                        // message item throws and ends in the error path.
+                        JsonElement firstOutput = outputArray.EnumerateArray().First(o => o.GetProperty("type").GetString() == "message");
 
                         var outputType = firstOutput.GetProperty("type").GetString();
                         var outputContent = firstOutput.GetProperty("content").GetString();
@@ -470,8 +470,9 @@ namespace QuantasiaNix
                 if (_chatSession.Count > 0)
                 {
                     _chatSession.Add("---+---");
-                    // prompt already carries "<You> " from the _convo step above.
-                    foreach (string wordWrap in prompt.WordWrap(wordwrap))
+                    // prompt already carries "<You> " from the _convo step above; its colour is
+                    // left out here.
+                    foreach (string wordWrap in AnsiStripper.StripAnsi(prompt).WordWrap(wordwrap))
                     {
                         _chatSession.Add(wordWrap);
                     }
@@ -513,7 +514,7 @@ namespace QuantasiaNix
         /// <summary>
         /// Collapses a leading or trailing run of spaces to one space when the run is longer than
         /// threshold. For example, with threshold 2, "     hi " becomes " hi ". A string of only
-        /// spaces is counted twice, once as leading and once as trailing.
+        /// spaces is counted once, as leading.
         /// </summary>
         public static string NormalizeEdgeSpaces(string input, int threshold)
         {
@@ -528,7 +529,7 @@ namespace QuantasiaNix
             // Count trailing spaces
             int trailing = 0;
             int end= input.Length - 1;
-            while (end>=0 && input[end]==' ')
+            while (end>=leading && input[end]==' ')
             {
                 trailing++;
                 end--;
@@ -554,8 +555,7 @@ namespace QuantasiaNix
 
         /// <summary>
         /// Writes text in a box that starts at startX,startY and stops to prompt once row 23 is
-        /// reached. When displayBlankLines is false, only the cursor move and background are set,
-        /// and nothing is written.
+        /// reached. When displayBlankLines is false, blank lines take no row.
         /// </summary>
         private static void DisplayText(string text, int startX, int startY, int maxWidth, int maxHeight, bool displayBlankLines, bool showMore, int textColor, int textBack)
         {
@@ -628,13 +628,9 @@ namespace QuantasiaNix
                             {
                                 Door.GotoXY(newX, newY);
                                 Door.TextBackground(textBack);
-
-                                if (displayBlankLines)
-                                {
-                                    Door.Write($"{txt}");
-                                    newX = startX;
-                                    newY++;
-                                }
+                                Door.Write($"{txt}");
+                                newX = startX;
+                                newY++;
                             }
                         }
 
@@ -659,10 +655,10 @@ namespace QuantasiaNix
                             Door.GotoXY(1, 24);
                             Door.TextColor(13);
                             Door.Write(new string(' ', 79));
-                            // 81 and 113 are 'Q' and 'q'. Any other key clears the rest of the box
-                            // and starts again at the top of the box.
+                            // 81 and 113 are 'Q' and 'q'. Any other key clears the box and starts
+                            // again at the top of the box.
                             if (!(c.HasValue && new[] { 81, 113 }.Contains(c.Value)))
-                                for (int clearScreen = newY; clearScreen <= 23; clearScreen++)
+                                for (int clearScreen = startY; clearScreen <= 23; clearScreen++)
                                 {
                                     Door.GotoXY(1, clearScreen);
                                     Door.Write(new string(' ', 80));
@@ -680,8 +676,7 @@ namespace QuantasiaNix
 
         /// <summary>
         /// Expands the {…} placeholders using the current culture and the caller's drop file. Every
-        /// replacement except {cr} ignores case, and {cr} always becomes "^" no matter what
-        /// _serviceReplaceCr holds.
+        /// replacement except {cr} ignores case, and {cr} becomes _serviceReplaceCr.
         /// </summary>
         public static string ReplaceTokens(string promptText)
         {
@@ -736,7 +731,7 @@ namespace QuantasiaNix
                .Replace("{real_name}", Door.DropInfo.RealName ?? string.Empty, StringComparison.InvariantCultureIgnoreCase)
                .Replace("{access_level}", Door.DropInfo.Access.ToString(), StringComparison.InvariantCultureIgnoreCase)
                .Replace("{node}", Door.DropInfo.Node.ToString(), StringComparison.InvariantCultureIgnoreCase)
-               .Replace("{cr}", "^")
+               .Replace("{cr}", _serviceReplaceCr)
                .Replace("{bbsname}", _bbsName, StringComparison.InvariantCultureIgnoreCase)
                .Replace("{productname}", _productName, StringComparison.InvariantCultureIgnoreCase)
                ;          

@@ -756,20 +756,20 @@ namespace QuantasiaNix
 
 			string pullListUrl = _providerPullListUrl;
 
-			var request = new HttpRequestMessage(HttpMethod.Get, pullListUrl);
-			// The bearer header is sent only when the provider has an ApiKey in the config. The
-			// apiKey value read from the environment just above is not used for this request.
-			if (!string.IsNullOrEmpty(_providerApiKey))
+			using var request = new HttpRequestMessage(HttpMethod.Get, pullListUrl);
+			// The bearer header is sent only when a key is set, from the environment variable or
+			// else the provider's ApiKey in the config.
+			if (!string.IsNullOrEmpty(apiKey))
 			{
-				request.Headers.Add("Authorization", $"Bearer {_providerApiKey}");
+				request.Headers.Add("Authorization", $"Bearer {apiKey}");
 			}
 
 			// Send the request and ensure a successful response
-			var response = await httpClient.SendAsync(request);
+			using var response = await httpClient.SendAsync(request);
 			response.EnsureSuccessStatusCode();
 
 			var json = await response.Content.ReadAsStringAsync();
-			var doc = JsonDocument.Parse(json);
+			using var doc = JsonDocument.Parse(json);
 
 			foreach (var item in doc.RootElement.GetProperty("data").EnumerateArray())
 			{

@@ -18,8 +18,8 @@ namespace QuantasiaNix
         {
             _config = new Configuration();
             _config = TomlUtils.GetConfig();
-            // Snapshot of this provider's existing services, taken once before the loop. It is the
-            // list the duplicate check below compares against.
+            // This provider's existing services, and those imported in this loop. It is the list
+            // the duplicate check below compares against.
             List<ServiceSettings> modelList = _config.Services.Where(s => s.Provider.Equals(provider, StringComparison.InvariantCultureIgnoreCase)).ToList();
             string llm = String.Empty;
 
@@ -77,6 +77,7 @@ namespace QuantasiaNix
                     // imported bots stand apart until the sysop renames them.
                     _importConfig.Service.Title = "*" + llm;
                     _config.Services.Add(_importConfig.Service);
+                    modelList.Add(_importConfig.Service);
 
                     //Save the updated configuration with the new model.
                     string tomlString = Toml.FromModel(_config);

@@ -211,7 +211,7 @@ internal partial class Program
 			{
 				Door.TextColor(15);
 				Door.Write("There was an error saving to config.toml, any key to continue.");
-				Door.GotoXY(1, 22);
+				Door.GotoXY(1, 23);
 				Door.TextColor(12);
 				Door.WriteMax(failstate.message ?? "", 79);
 			}

@@ -1,3 +1,4 @@
+using System.Globalization;
 using CysaLio;
 using CysaLio.Weather.Helper;
 using CysaLio.Weather.IPInfo;
@@ -101,7 +102,7 @@ namespace wxdoor
         Door.GotoXY(1, 1);
         Door.Write("Fetching precipitation amounts...");
 
-        WeatherModel.OMDailyForecastModel.Master? sevenDayData = await ApiHelper.OMDailyForecast(_client, _latitude.ToString(), _longitude.ToString(), _countryCode, 7); // How many days
+        WeatherModel.OMDailyForecastModel.Master? sevenDayData = await ApiHelper.OMDailyForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode, 7); // How many days
 
         // Every daily list is indexed by the same day number below, so a non-empty weather_code
         // list is taken as the sign of usable data.
@@ -318,12 +319,13 @@ namespace wxdoor
       {
         Door.TextColor(LIGHTGRAY);
         double j = minValue;
-        // This scale counts up by 1 per row, from 0 at row 21 to 16 at row 5.
+        // This scale counts up by 0.5 per row, as each row stands for 5 mm, from 0 at row 21 to 8
+        // at row 5.
         for (int x = startHeight; x > 4; x--)
         {
           Door.GotoXY(2, x);
           Door.Write($"{j} - ");
-          j++;
+          j += 0.5;
         }
       }
 

@@ -44,7 +44,7 @@ partial class Program
 						case 'X':
 							// Extended forecasts run only when the country code is exactly "US";
 							// the comparison is ordinal and case-sensitive.
-							if (_latitude != 0 && _countryCode.Equals("US"))
+							if (_latitude != 0 && _countryCode == "US")
 								await GetExtendedForecast(true);
 							break;
 						case 'A':
@@ -250,7 +250,7 @@ partial class Program
 						// '!' falls through to 'V', so both keys show alerts, again for US
 						// locations only.
 						case 'V':
-							if (_latitude != 0 && _countryCode.Equals("US"))
+							if (_latitude != 0 && _countryCode == "US")
 								await ShowAlerts(true);
 							break;
 					}

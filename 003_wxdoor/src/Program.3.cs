@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace wxdoor
 {
     using CysaLio;
@@ -119,7 +121,7 @@ namespace wxdoor
             Door.Write("\x1b[35;1m(\x1b[33;1mF\x1b[35;1m) orecast 7 Day Summary");
             // The expanded forecast and the alerts entries are only listed when the chosen place's
             // country code is "US".
-            if (_countryCode.Equals("US"))
+            if (_countryCode == "US")
             {
                 Door.GotoXY(1, 6);
                 Door.Write("\x1b[35;1m(\x1b[33;1mX\x1b[35;1m) Expanded 7 Day Forecast (US)");
@@ -136,7 +138,7 @@ namespace wxdoor
             Door.Write("\x1b[37;1m(\x1b[33;1mL\x1b[37;1m) ive Radar Animation");
             Door.GotoXY(1, 14);
             Door.Write("\x1b[37;1m(\x1b[33;1mW\x1b[37;1m) ide Live Radar Animation");
-            if (_countryCode.Equals("US"))
+            if (_countryCode == "US")
             {
                 Door.GotoXY(1, 7);
                 Door.Write("\x1b[31;1m(\x1b[33;1mV\x1b[31;1m)\x1b[31;1m iew Alerts");
@@ -231,7 +233,7 @@ namespace wxdoor
                 Door.Write("\x1b[35;1m(\x1b[33;1m~\x1b[35;1m) Pacific Ocean Satellite Map");
             }
 
-            if (_countryCode.Equals("US") && _sixelSupport)
+            if (_countryCode == "US" && _sixelSupport)
             {
                 Door.GotoXY(40, 4);
                 Door.Write("\x1b[32;1m(\x1b[33;1m5\x1b[32;1m) US Current Conditions Map");
@@ -612,7 +614,7 @@ namespace wxdoor
             Door.Write("\x1b[31;5;1mChecking for Weather Alerts...\x1b[0m");
 
             var alerts = await ApiHelper.NWSActiveAlerts(
-                _latitude.ToString(), _longitude.ToString(), 5, _emailAddress, _bbsDomainName);
+                _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), 5, _emailAddress, _bbsDomainName);
 
             if (alerts is not null && alerts.features is not null && alerts.features.Count > 0)
             {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using CysaLio; 
 using CysaLio.Weather.Models;
 using CysaLio.Weather.Helper;
@@ -18,9 +19,8 @@ namespace wxdoor
             Door.TextColor(15);
             Door.GotoXY(1, 1);
             Door.Write("Fetching weather alerts...");
-            // Coordinates are sent as strings via the default ToString, so the current culture
-            // decides the decimal separator.
-            var alerts = await ApiHelper.NWSActiveAlerts(_client, _latitude.ToString(), _longitude.ToString(), 5, _emailAddress, _bbsDomainName);
+            // Coordinates are sent with the invariant culture's decimal point.
+            var alerts = await ApiHelper.NWSActiveAlerts(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), 5, _emailAddress, _bbsDomainName);
 
             // An empty feature list is handled the same way as a failed fetch: both show the "No
             // Alerts found" screen.
@@ -407,6 +407,8 @@ namespace wxdoor
                 if (menu)
                 {
                     Door.Write($"Error fetching data for: \u001b[37;1m{_city}, {_admin1}, {_country}");
+                    Door.More();
+                    MainMenu();
                 }
                 else
                 {
@@ -560,6 +562,8 @@ namespace wxdoor
                 if (menu)
                 {
                     Door.Write($"Error fetching data for: \u001b[37;1m{_city}, {_admin1}, {_country}");
+                    Door.More();
+                    MainMenu();
                 }
                 else
                 {
@@ -585,7 +589,7 @@ namespace wxdoor
             Door.GotoXY(1, 24);
             Door.Write("\u001b[30;1m" + _bbsName + " " + _bbsNameSuffix);
             // The final argument requests one day of daily data, so index 0 is today.
-            WeatherModel.CurrentCombined? currentc = await ApiHelper.OMCurrentCombined(_client, _latitude.ToString(), _longitude.ToString(), _countryCode, 1);
+            WeatherModel.CurrentCombined? currentc = await ApiHelper.OMCurrentCombined(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode, 1);
 
             // Every nested object read unconditionally below is checked here. The daily arrays are
             // guarded separately by dailyAvaliable.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net.Http.Headers;
 using System.Text.Json;
 using System.Timers;
@@ -17,7 +18,7 @@ namespace wxdoor
             Door.TextColor(BRIGHTWHITE);
             Door.GotoXY(1, 1);
             Door.Write("Fetching 7 day forecast...");
-            OMDailyForecastModel.Master m = await ApiHelper.OMDailyForecast(_client, _latitude.ToString(), _longitude.ToString(), _countryCode, 7);
+            OMDailyForecastModel.Master m = await ApiHelper.OMDailyForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode, 7);
             if (m is not null && m.daily is not null && m.daily.weather_code.Count > 0)
             {
                 if (_isBeta == true)
@@ -139,8 +140,8 @@ namespace wxdoor
             Door.TextColor(BRIGHTWHITE);
             Door.GotoXY(1, 1);
             Door.Write("Fetching extended forecast...");
-            NWS_ForecastModel.Root f = await ApiHelper.NWSPointsForecast(_client, _latitude.ToString(), _longitude.ToString(), _emailAddress, _bbsDomainName);
-            if (f is not null && f.properties is not null && f.properties.periods is not null)
+            NWS_ForecastModel.Root f = await ApiHelper.NWSPointsForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _emailAddress, _bbsDomainName);
+            if (f is not null && f.properties is not null && f.properties.periods is not null && f.properties.periods.Count > 0)
             {
                 if (_isBeta == true)
                 {
@@ -229,6 +230,15 @@ namespace wxdoor
                     Door.Write("\u001b[30;1mAI-WX Weather");
                     Door.ReadKey();
                 }
+            }
+            else
+            {
+                Door.GotoXY(1, 1);
+                Door.ClrEol();
+                Door.GotoXY(1, 1);
+                Door.TextColor(LIGHTGREEN);
+                Door.Write($"Error fetching data for: \u001b[37;1m{_city}, {_admin1}, {_country}");
+                Door.More();
             }
             if (menu == true)
             {
@@ -347,7 +357,7 @@ namespace wxdoor
                 Door.TextColor(BRIGHTWHITE);
                 Door.GotoXY(1, 1);
                 Door.Write("Fetching Hourly Data...");
-                CysaLio.Weather.Models.WeatherModel.OMHourlyForecastModel.Master om = await ApiHelper.OMHourlyForecast(_client, _latitude.ToString(), _longitude.ToString(), _countryCode);
+                CysaLio.Weather.Models.WeatherModel.OMHourlyForecastModel.Master om = await ApiHelper.OMHourlyForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode);
                 if (om is not null && om.hourly is not null && om.hourly.time.Count > 0)
                 {
                     if (_isBeta == true)

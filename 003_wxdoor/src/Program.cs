@@ -299,7 +299,7 @@ internal partial class Program {
         }
       }
       // _countryCode may be null after an IP lookup that returns no country, hence the null check
-      // here. The "A" and "E" branches have no such check.
+      // here. The "A" and "E" branches compare with == for the same reason.
       if (_countryCode != null && _countryCode.Equals("US") && _autoNWSAlerts) {
         await CheckAlerts();
       }
@@ -331,7 +331,7 @@ internal partial class Program {
         if (_latitude != 0) {
           // Only US locations get the alerts product; every other country falls back to the
           // seven-day forecast.
-          if (_countryCode.Equals("US")) {
+          if (_countryCode == "US") {
             await ShowAlerts(false);
           }
           else {
@@ -354,7 +354,7 @@ internal partial class Program {
     else if (option.Equals("E")) {
       if (success) {
         if (_latitude != 0) {
-          if (_countryCode.Equals("US")) {
+          if (_countryCode == "US") {
             await GetExtendedForecast(false);
           }
           else {
@@ -586,7 +586,7 @@ internal partial class Program {
     Door.GotoXY(1, 2);
     // The query is sent on row 2, below the wait message, and reported back through the input
     // stream.
-    Door.Write("\u001b[4c");
+    Door.Write("\u001b[c");
 
     Door.Delay(50);
     // The reply to the attribute query arrives as keystrokes, so it is read through the key

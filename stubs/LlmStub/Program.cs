@@ -4,8 +4,9 @@
 //   OpenAI     POST /v1/chat/completions GET /v1/models
 //   LM Studio  POST /api/v1/chat         GET /api/v1/models   (stateful: previous_response_id)
 // Each answer is made from the request: it restates the last user message, counts its words and
-// says which turn of the conversation it is. Start: LlmStub --port 11434 --models a,b [--key K];
-// with a key, requests without "Authorization: Bearer K" get 401.
+// says which turn of the conversation it is. Start: LlmStub --port 11434 --models a,b [--key K]
+// [--reasoning a]; with a key, requests without "Authorization: Bearer K" get 401. LM Studio answers
+// of the models named by --reasoning start with a reasoning item, as a reasoning model's do.
 using System.Collections.Concurrent;
 using System.Net;
 using System.Text;
@@ -20,6 +21,7 @@ string Option(string name, string fallback)
 int port = int.Parse(Option("--port", "11434"));
 string[] models = Option("--models", "stub-model").Split(',', StringSplitOptions.RemoveEmptyEntries);
 string key = Option("--key", "");
+string[] reasoning = Option("--reasoning", "").Split(',', StringSplitOptions.RemoveEmptyEntries);
 // LM Studio keeps the conversation on its side: each response id maps to the user turns so far.
 var conversations = new ConcurrentDictionary<string, List<string>>();
 int responses = 0;
@@ -148,15 +150,21 @@ JsonArray List(Func<string, JsonObject> item) => new(models.Select(m => (JsonNod
     string id = $"resp_{Interlocked.Increment(ref responses)}";
     conversations[id] = turns;
     string content = Compose(model, turns, TokenLimit(body));
+    string thought = reasoning.Contains(model) ? $"The caller wrote {Words(turns[^1])} words." : "";
+    var output = new JsonArray(new JsonObject { ["type"] = "message", ["content"] = content });
+    if (thought.Length > 0)
+    {
+        output.Insert(0, new JsonObject { ["type"] = "reasoning", ["content"] = thought });
+    }
     return (200, new JsonObject
     {
         ["model_instance_id"] = model,
-        ["output"] = new JsonArray(new JsonObject { ["type"] = "message", ["content"] = content }),
+        ["output"] = output,
         ["stats"] = new JsonObject
         {
             ["input_tokens"] = turns.Sum(Words),
             ["total_output_tokens"] = Words(content),
-            ["reasoning_output_tokens"] = 0,
+            ["reasoning_output_tokens"] = Words(thought),
             ["tokens_per_second"] = 42.5,
             ["time_to_first_token_seconds"] = 0.1,
         },

@@ -45,7 +45,7 @@ public class DoorTests
     [Fact]
     public void RemoteCallerGetsAnsiAndCp437AndKeysAndTextBoxes()
     {
-        byte[] input = Encoding.ASCII.GetBytes("q\u001b[A" + "1x2\r\n" + "\u001b" + "k");
+        byte[] input = Encoding.ASCII.GetBytes("q\u001b[A" + "*.txt\r\n" + "1x2\r\n" + "\u001b" + "k");
         var (exitCode, output) = RunDoor("screen", input, false, "-D" + DropFile(30), "-OF");
         string text = Latin(output);
 
@@ -58,6 +58,7 @@ public class DoorTests
         Assert.Contains("\u00db\u00df option F Caller", text);
         // The up arrow's escape sequence comes back as ↑, CP437 byte 0x18.
         Assert.Contains("key 113 \u0018", text);
+        Assert.Contains("field *.txt\r\n", text);
         Assert.Contains("field 12\r\n", text);
         Assert.Contains("field ESC\r\n", text);
         Assert.Contains("Press Any Key To Continue", text);

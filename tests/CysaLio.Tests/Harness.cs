@@ -24,6 +24,7 @@ public static class Harness
                     Door.TextBackground(1);
                     Door.Write("█▀ option " + option + " " + Door.DropInfo.Alias);
                     Door.WriteLn($"key {(int)Door.ReadKey()!.Value} {Door.ReadKey()}");
+                    Door.WriteLn("field " + Door.TextBox("", CharacterMask.FileNameWithWildcard, '\0', 8, 8, 14));
                     Door.WriteLn("field " + Door.TextBox("", CharacterMask.Numeric, '\0', 5, 5, 14));
                     Door.WriteLn("field " + Door.TextBox("9", CharacterMask.Numeric, '\0', 5, 5, 14, 0));
                     Door.More();
@@ -37,7 +38,15 @@ public static class Harness
                     break;
                 case "send":
                     Door.Startup();
-                    bool sent = LorledorFileTransfer.SendFileWithLrzszBatch(new List<string> { Environment.GetEnvironmentVariable("SEND_FILE")! }).Result;
+                    string file = Environment.GetEnvironmentVariable("SEND_FILE")!;
+                    bool sent = Environment.GetEnvironmentVariable("SEND_METHOD") switch
+                    {
+                        "one" => LorledorFileTransfer.SendFileWithLrzsz(file).Result,
+                        "saved" => LorledorFileTransfer.SendFileWithLrzszBatchSavedAndWorks99Percent(new List<string> { file }).Result,
+                        "timeout" => LorledorFileTransfer.SendFileWithLrzszBatchWithTimeOut(new List<string> { file }).Result,
+                        "stream" => LorledorFileTransfer.SendFileAsync(file, Console.OpenStandardOutput()).ContinueWith(t => t.IsCompletedSuccessfully).Result,
+                        _ => LorledorFileTransfer.SendFileWithLrzszBatch(new List<string> { file }).Result,
+                    };
                     Door.Shutdown(sent ? 1 : 2);
                     break;
                 case "quantasia":

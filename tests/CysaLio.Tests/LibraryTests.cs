@@ -74,6 +74,12 @@ public class LorledorFileTests
         using var archive = ZipFile.OpenRead(zip);
         using var reader = new StreamReader(archive.GetEntry("chat.txt")!.Open());
         Assert.Equal("hello", reader.ReadToEnd());
+        // The list form archives each file's contents under its name.
+        string files = Path.Combine(folder, "files.zip");
+        File.WriteAllText(Path.Combine(folder, "log.txt"), "kept");
+        LorledorFileUtils.CreateZip(files, new List<string> { Path.Combine(folder, "log.txt") });
+        using var listed = ZipFile.OpenRead(files);
+        Assert.Equal("kept", new StreamReader(listed.GetEntry("log.txt")!.Open()).ReadToEnd());
 
         string data = Path.Combine(folder, name);
         LorledorFileUtils.WriteData("line", data, false);
@@ -88,24 +94,27 @@ public class LorledorFileTests
 /// </summary>
 public class FileTransferTests
 {
-    private static DoorProcess Send(string file, string path)
+    private static DoorProcess Send(string file, string path, string method = "batch")
     {
-        var environment = new Dictionary<string, string> { ["DOOR_SCENARIO"] = "send", ["SEND_FILE"] = file, ["PATH"] = path };
+        var environment = new Dictionary<string, string> { ["DOOR_SCENARIO"] = "send", ["SEND_FILE"] = file, ["PATH"] = path, ["SEND_METHOD"] = method };
         return new DoorProcess(AppContext.BaseDirectory, "CysaLio.Tests", true, environment, "-D" + DoorTests.DropFile(30));
     }
 
     [Fact]
     public void SendsAFileToTheCallerWithSz()
     {
-        string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "report.txt");
+        // A name with a space stays one argument; the stream send passes sz's output on as it comes.
+        string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "weather report.txt");
         File.WriteAllText(file, "weather report");
-        string received = Directory.CreateTempSubdirectory().FullName;
+        foreach (string method in new[] { "batch", "one", "stream" })
+        {
+            string received = Directory.CreateTempSubdirectory().FullName;
+            using var door = Send(file, Environment.GetEnvironmentVariable("PATH")!, method);
+            Assert.Equal(0, door.ReceiveWithRz(received));
 
-        using var door = Send(file, Environment.GetEnvironmentVariable("PATH")!);
-        Assert.Equal(0, door.ReceiveWithRz(received));
-
-        Assert.Equal(1, door.WaitForExit());
-        Assert.Equal("weather report", File.ReadAllText(Path.Combine(received, "report.txt")));
+            Assert.Equal(1, door.WaitForExit());
+            Assert.Equal("weather report", File.ReadAllText(Path.Combine(received, "weather report.txt")));
+        }
     }
 
     [Fact]
@@ -115,15 +124,50 @@ public class FileTransferTests
         string noSz = Directory.CreateTempSubdirectory().FullName;
 
         // The key that ends the error message goes in only once the message shows.
-        using var missing = Send(file, noSz);
-        missing.Expect("Program Error");
-        missing.Send("k");
-        Assert.Equal(2, missing.WaitForExit());
+        foreach (var (method, shown) in new[] { ("batch", "Program Error"), ("one", "Program Error"), ("saved", "Program Error"), ("timeout", "Error executing sz") })
+        {
+            using var missing = Send(file, noSz, method);
+            missing.Expect(shown);
+            missing.Send("k");
+            Assert.Equal(2, missing.WaitForExit());
+        }
 
-        using var failed = Send(file, Environment.GetEnvironmentVariable("PATH")!);
-        failed.Expect("Transfer failed");
-        failed.Send("k");
-        Assert.Equal(2, failed.WaitForExit());
+        foreach (var (method, shown) in new[] { ("batch", "Transfer failed"), ("timeout", "sz failed with exit code") })
+        {
+            using var failed = Send(file, Environment.GetEnvironmentVariable("PATH")!, method);
+            failed.Expect(shown);
+            failed.Send("k");
+            Assert.Equal(2, failed.WaitForExit());
+        }
+    }
+}
+
+/// <summary>
+/// The ANSI radar's sums: moving the map's edge places and turning a frame into cells.
+/// </summary>
+public class RadarMathTests
+{
+    [Fact]
+    public void MovesAPlaceEastByItsDistance()
+    {
+        var moved = GeoCalculator.CalculateNewCoordinates(36.15, -95.99, 1, "E", "Tulsa", "", "");
+        double expected = -95.99 + 1 / 6371.0 / Math.Cos(36.15 * Math.PI / 180) * 180 / Math.PI;
+
+        Assert.Equal(36.15, moved.lat, 9);
+        Assert.Equal(expected, moved.lon, 6);
+    }
+
+    [Fact]
+    public void TurnsAFrameWithAnOddHeightIntoCells()
+    {
+        using var frame = new SixLabors.ImageSharp.Image<SixLabors.ImageSharp.PixelFormats.Rgba32>(4, 3, SixLabors.ImageSharp.Color.Red);
+        using var png = new MemoryStream();
+        SixLabors.ImageSharp.ImageExtensions.SaveAsPng(frame, png);
+
+        var cells = ImageProcessing.LoadImage(png.ToArray(), 1f);
+
+        Assert.Equal(8, cells.Length);
+        Assert.All(cells, cell => Assert.NotNull(cell));
     }
 }
 

@@ -117,7 +117,8 @@ public class QuantasiaNixTests
     [Fact]
     public void ChatsWithOpenAiAndLmStudioWithFollowUps()
     {
-        using var stub = new LlmStub("llama3", "");
+        // LM Studio's answers start with a reasoning item; the message after it is shown.
+        using var stub = new LlmStub("llama3", "", "llama3");
         using var door = Start(stub, false);
         door.Send("2\r");
         door.Expect("Chatting with OpenAI assistant");
@@ -156,7 +157,7 @@ public class QuantasiaNixTests
     [Fact]
     public void LinksTwoBotsVerboseAndCondensedAndGoesOn()
     {
-        using var stub = new LlmStub("llama3", "");
+        using var stub = new LlmStub("llama3", "", "llama3");
         string downloads = Directory.CreateTempSubdirectory().FullName;
         using var door = Start(stub, false, environment: new Dictionary<string, string> { ["XDG_DOWNLOAD_DIR"] = downloads });
         door.Send("L\r");
@@ -183,6 +184,8 @@ public class QuantasiaNixTests
         string[] transcript = File.ReadAllLines(Assert.Single(Directory.GetFiles(downloads, "CHAT_*")));
         Assert.Contains("A::Bot 1: Ollama assistant said.", transcript);
         Assert.DoesNotContain(transcript, line => line.Trim() is "green" or "blue" or "magenta" or "red");
+        // LM Studio's reasoning item is not taken for bot 2's answer.
+        Assert.DoesNotContain(transcript, line => line.Contains("The caller wrote"));
         door.Send("x");
         door.Expect("Type your");
         door.Send("/go\r");

@@ -12,14 +12,14 @@ public sealed class LlmStub : IDisposable
 {
     private readonly Process _process;
 
-    public LlmStub(string models, string key)
+    public LlmStub(string models, string key, string reasoning = "")
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         Port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-        foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "LlmStub.dll"), "--port", Port.ToString(), "--models", models, "--key", key })
+        foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "LlmStub.dll"), "--port", Port.ToString(), "--models", models, "--key", key, "--reasoning", reasoning })
         {
             start.ArgumentList.Add(arg);
         }
@@ -39,7 +39,8 @@ public class QuantasiaTests
     [Fact]
     public void ChatsWithOllamaOpenAiAndLmStudioAndShowsARefusedKey()
     {
-        using var stub = new LlmStub("llama3", "secret");
+        // LM Studio's answer starts with a reasoning item; the message after it is shown.
+        using var stub = new LlmStub("llama3", "secret", "llama3");
         var environment = new Dictionary<string, string> { ["DOOR_SCENARIO"] = "quantasia", ["STUB_URL"] = stub.Url, ["STUB_KEY"] = "secret" };
         using var door = new DoorProcess(AppContext.BaseDirectory, "CysaLio.Tests", false, environment);
         // Enter leaves each pager and the error message.

@@ -31,6 +31,8 @@ public class WxDoorTests
     public void StartsWithoutArgumentsAndSearchesForNoneSeveralOrOnePlace()
     {
         using var stub = new WeatherStub();
+        // A host whose decimal separator is a comma still sends the place's coordinates with a point.
+        stub.Environment["LC_ALL"] = "de_DE.UTF-8";
         using var door = Start(stub, false, null);
         door.Expect("AI-WX Weather Door v2.1");
         door.Expect("This door is UNREGISTERED");
@@ -242,5 +244,10 @@ public class WxDoorTests
             door.Expect(shown);
             Assert.Equal(0, door.PressUntilExit());
         }
+
+        // A place with no country gets the 7-day forecast for option A.
+        using var atSea = Start(stub, false, ini => ini.Replace("UseIpInfoAPI=false", "UseIpInfoAPI=true"), "-OA", "-I192.0.2.44");
+        atSea.Expect("DAY  FORECAST");
+        Assert.Equal(0, atSea.PressUntilExit());
     }
 }

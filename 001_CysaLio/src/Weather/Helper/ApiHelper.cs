@@ -21,7 +21,7 @@ public static class ApiHelper
 
         try
         {
-            string geocodeApi = $"https://geocoding-api.open-meteo.com/v1/search?name={name}&count={cnt}&language={language}&format=json";
+            string geocodeApi = $"https://geocoding-api.open-meteo.com/v1/search?name={Uri.EscapeDataString(name)}&count={cnt}&language={language}&format=json";
             var response = await client.GetFromJsonAsync<WeatherModel.OMGeoCodeModel.Master>(geocodeApi);
             if (response != null)
             {
@@ -340,14 +340,6 @@ public static class ApiHelper
                     master.tile.Add(Convert.ToBase64String(stitchedImageBytes));
                     master.time.Add(timeStamp);
                 }
-
-                if (i < 2)
-                {
-                    timeStamp += 1200;
-                }
-                else {
-                    timeStamp += 600;
-                }
             }
             catch (Exception ex)
             {
@@ -356,6 +348,14 @@ public static class ApiHelper
                 Door.TextColor(12);
                 Door.GotoXY(1, 8);
                 Door.Write($"Failed for image: {i}, time: {timeStamp}: {ex.Message}");
+            }
+
+            if (i < 2)
+            {
+                timeStamp += 1200;
+            }
+            else {
+                timeStamp += 600;
             }
         }
 
@@ -370,7 +370,7 @@ public static class ApiHelper
         
         try
         {
-            var api = $"https://nominatim.openstreetmap.org/reverse?format=geojson&email={model.email}&layer=address&zoom=11&lat={model.lat}&lon={model.lon}";
+            var api = string.Create(System.Globalization.CultureInfo.InvariantCulture, $"https://nominatim.openstreetmap.org/reverse?format=geojson&email={model.email}&layer=address&zoom=11&lat={model.lat}&lon={model.lon}");
             var response = await client.GetFromJsonAsync<WeatherModel.ReverseResultGeoJsonModel.Root>(api);
             if (response != null)
 		    {
@@ -413,7 +413,7 @@ public static class ApiHelper
         
         try
         {
-            var api = $"https://api-bdc.net/data/reverse-geocode?latitude={model.lat}&longitude={model.lon}&localityLanguage=en&key={model.apikey}";
+            var api = string.Create(System.Globalization.CultureInfo.InvariantCulture, $"https://api-bdc.net/data/reverse-geocode?latitude={model.lat}&longitude={model.lon}&localityLanguage=en&key={model.apikey}");
             var response = await client.GetFromJsonAsync<WeatherModel.BigDataCloud.Root>(api);
             
             if (response != null)
@@ -523,7 +523,7 @@ public static class ApiHelper
             headerValue = new System.Net.Http.Headers.ProductInfoHeaderValue($"({domainNameHeader}, {email})");
             client.DefaultRequestHeaders.UserAgent.Add(headerValue);
 
-            var alertApi = "https://api.weather.gov/alerts/active?status=actual&point=" + lat + "," + lng;
+            var alertApi = "https://api.weather.gov/alerts/active?status=actual&point=" + lat + "," + lng + "&limit=" + limit;
 		    HttpResponseMessage alertResponse = await client.GetAsync(alertApi);
             alertResponse.EnsureSuccessStatusCode();
 
@@ -532,6 +532,7 @@ public static class ApiHelper
         }
         catch (Exception ex)
         {
+            File.AppendAllText("ex.log", ex.ToString() + Environment.NewLine);
         }
         
 		if (headerValue != null)
@@ -558,7 +559,7 @@ public static class ApiHelper
             headerValue = new System.Net.Http.Headers.ProductInfoHeaderValue($"({domainNameHeader}, {email})");
             client.DefaultRequestHeaders.UserAgent.Add(headerValue);
 
-            var alertApi = "https://api.weather.gov/alerts/active?status=actual&point=" + lat + "," + lng;
+            var alertApi = "https://api.weather.gov/alerts/active?status=actual&point=" + lat + "," + lng + "&limit=" + limit;
 		    HttpResponseMessage alertResponse = await client.GetAsync(alertApi);
             alertResponse.EnsureSuccessStatusCode();
 
@@ -567,6 +568,7 @@ public static class ApiHelper
         }
         catch (Exception ex)
         {
+            File.AppendAllText("ex.log", ex.ToString() + Environment.NewLine);
         }
         
 		if (headerValue != null)

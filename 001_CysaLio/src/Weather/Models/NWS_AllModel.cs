@@ -1128,7 +1128,7 @@ namespace CysaLio.Weather.Models
             /// No attribute is needed here. Newtonsoft matches "CorrelationId" case-insensitively
             /// against the member name.
             /// </summary>
-            public CorrelationId CorrelationId { get; set; }
+            public CorrelationId2 CorrelationId { get; set; }
             public RequestId RequestId { get; set; }
             public ServerId ServerId { get; set; }
         }
@@ -1673,11 +1673,7 @@ namespace CysaLio.Weather.Models
             public Limit Limit { get; set; }
             public NWSCenterWeatherServiceUnitId NWSCenterWeatherServiceUnitId { get; set; }
             public NWSOfficeId NWSOfficeId { get; set; }
-            /// <summary>
-            /// Typed as NWSZoneID, while the component key bound here is "NWSZoneId". Newtonsoft's
-            /// case-insensitive match still binds it.
-            /// </summary>
-            public NWSZoneID NWSZoneId { get; set; }
+            public NWSZoneId2 NWSZoneId { get; set; }
             public ObservationStationId ObservationStationId { get; set; }
             public PaginationCursor PaginationCursor { get; set; }
             public PathPoint PathPoint { get; set; }
@@ -1820,7 +1816,7 @@ namespace CysaLio.Weather.Models
             [Newtonsoft.Json.JsonPropertyAttribute("/products/types/{typeId}/locations/{locationId}")]
             public ProductsTypesTypeIdLocationsLocationId productstypestypeIdlocationslocationId { get; set; }
             [Newtonsoft.Json.JsonPropertyAttribute("/zones")]
-            public Zones zones { get; set; }
+            public Zones2 zones { get; set; }
             [Newtonsoft.Json.JsonPropertyAttribute("/zones/{type}")]
             public ZonesType zonestype { get; set; }
             [Newtonsoft.Json.JsonPropertyAttribute("/zones/{type}/{zoneId}")]
@@ -2028,7 +2024,7 @@ namespace CysaLio.Weather.Models
             public Text text { get; set; }
             public Coordinates coordinates { get; set; }
             public Bbox bbox { get; set; }
-            public Glossary glossary { get; set; }
+            public Glossary2 glossary { get; set; }
             public Geometry geometry { get; set; }
             [Newtonsoft.Json.JsonPropertyAttribute("@id")]
             public Id id { get; set; }
@@ -2086,7 +2082,7 @@ namespace CysaLio.Weather.Models
             public Modifier modifier { get; set; }
             public RawString rawString { get; set; }
             public InVicinity inVicinity { get; set; }
-            public Icons icons { get; set; }
+            public Icons2 icons { get; set; }
             public Station station { get; set; }
             public Timestamp timestamp { get; set; }
             public RawMessage rawMessage { get; set; }
@@ -3112,7 +3108,7 @@ namespace CysaLio.Weather.Models
             public string @ref { get; set; }
         }
         /// <summary>
-        /// This is the type of Properties.zones and of the "/zones" path member. Only type,
+        /// This is the type of Properties.zones. Only type,
         /// description and additionalProperties bind; other keys are ignored.
         /// </summary>
         public class Zones
