@@ -43,7 +43,7 @@ public static class Harness
                     {
                         "one" => LorledorFileTransfer.SendFileWithLrzsz(file).Result,
                         "saved" => LorledorFileTransfer.SendFileWithLrzszBatchSavedAndWorks99Percent(new List<string> { file }).Result,
-                        "timeout" => LorledorFileTransfer.SendFileWithLrzszBatchWithTimeOut(new List<string> { file }).Result,
+                        "sexyz" => LorledorFileTransfer.SendFileWithSexyZLinux(file).Result,
                         "stream" => LorledorFileTransfer.SendFileAsync(file, Console.OpenStandardOutput()).ContinueWith(t => t.IsCompletedSuccessfully).Result,
                         _ => LorledorFileTransfer.SendFileWithLrzszBatch(new List<string> { file }).Result,
                     };

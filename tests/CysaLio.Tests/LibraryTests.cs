@@ -124,7 +124,7 @@ public class FileTransferTests
         string noSz = Directory.CreateTempSubdirectory().FullName;
 
         // The key that ends the error message goes in only once the message shows.
-        foreach (var (method, shown) in new[] { ("batch", "Program Error"), ("one", "Program Error"), ("saved", "Program Error"), ("timeout", "Error executing sz") })
+        foreach (var (method, shown) in new[] { ("batch", "Program Error"), ("one", "Program Error"), ("saved", "Program Error"), ("sexyz", "Program Error") })
         {
             using var missing = Send(file, noSz, method);
             missing.Expect(shown);
@@ -132,13 +132,10 @@ public class FileTransferTests
             Assert.Equal(2, missing.WaitForExit());
         }
 
-        foreach (var (method, shown) in new[] { ("batch", "Transfer failed"), ("timeout", "sz failed with exit code") })
-        {
-            using var failed = Send(file, Environment.GetEnvironmentVariable("PATH")!, method);
-            failed.Expect(shown);
-            failed.Send("k");
-            Assert.Equal(2, failed.WaitForExit());
-        }
+        using var failed = Send(file, Environment.GetEnvironmentVariable("PATH")!);
+        failed.Expect("Transfer failed");
+        failed.Send("k");
+        Assert.Equal(2, failed.WaitForExit());
     }
 }
 
