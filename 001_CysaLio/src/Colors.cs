@@ -33,11 +33,4 @@ namespace CysaLio
         public const int Yellow = 14;
         public const int White = 15;
     }
-
-    /// <summary>
-    /// The weather door names this type in a using alias; no member is called.
-    /// </summary>
-    public static class ColorTranslator
-    {
-    }
 }

@@ -93,38 +93,4 @@ namespace CysaLio.Weather.Models
         public string message { get; set; }
         public bool error { get; set; }
     }
-
-    /// <summary>
-    /// DatastoreModel and OpenMeteoOptionsModel are named by the weather door's using static
-    /// directives; no member is read.
-    /// </summary>
-    public class DatastoreModel
-    {
-    }
-
-    public class OpenMeteoOptionsModel
-    {
-    }
-}
-
-// Namespaces that the weather door imports; nothing in them is called.
-namespace CysaLio.Weather.IPInfo
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace CysaLio.Weather.ReverseGeoCode
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace CysaLio.Weather.Sixel
-{
-    internal static class NamespaceMarker
-    {
-    }
 }

@@ -238,16 +238,5 @@ namespace CysaLio.Weather.Models
                 public string principalSubdivision { get; set; }
             }
         }
-
-        /// <summary>
-        /// Named by the weather door's using static directives; no member is read.
-        /// </summary>
-        public class ForecastDailyModel
-        {
-        }
-
-        public class ForecastHourlyModel
-        {
-        }
     }
 }
