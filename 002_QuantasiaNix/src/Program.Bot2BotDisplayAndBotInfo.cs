@@ -8,7 +8,6 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
-using QuantasiaNix.Frameworks;
 using QuantasiaNix.Models;
 using QuantasiaNix.Utils;
 using static QuantasiaNix.Utils.TomlUtils;

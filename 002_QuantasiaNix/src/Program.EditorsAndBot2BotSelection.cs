@@ -9,11 +9,7 @@ using System.Net.Http.Headers;
 using System.Text.Json;
 using System.Threading;
 using static CysaLio.Door;
-using static QuantasiaNix.Models.Jason;
-using static QuantasiaNix.Utils.Global;
-using static QuantasiaNix.Utils.Register;
 using static QuantasiaNix.Utils.TomlUtils;
-using static QuantasiaNix.Utils.DoorSave;
 
 namespace QuantasiaNix
 {

@@ -9,11 +9,4 @@ namespace QuantasiaNix.Models
         public List<string> Models { get; set; } = new List<string>();
         public ServiceSettings Service { get; set; } = new ServiceSettings();
     }
-
-    /// <summary>
-    /// Named by a using static in Program.9.cs; no member is called.
-    /// </summary>
-    public static class Jason
-    {
-    }
 }
