@@ -2,7 +2,6 @@ using System.Globalization;
 using CysaLio; 
 using CysaLio.Weather.Models;
 using CysaLio.Weather.Helper;
-using ColorTranslator = CysaLio.ColorTranslator;
 
 namespace wxdoor
 {

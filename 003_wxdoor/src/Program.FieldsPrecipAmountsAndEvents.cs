@@ -1,10 +1,7 @@
 using System.Globalization;
 using CysaLio;
 using CysaLio.Weather.Helper;
-using CysaLio.Weather.IPInfo;
 using CysaLio.Weather.Models;
-using CysaLio.Weather.ReverseGeoCode;
-using CysaLio.Weather.Sixel;
 
 
 namespace wxdoor

@@ -6,11 +6,7 @@ namespace wxdoor
     using CysaLio.Weather.Helper;
     using System;
     using System.Threading.Tasks;
-    using static CysaLio.Weather.Models.DatastoreModel;
-    using static CysaLio.Weather.Models.OpenMeteoOptionsModel;
     using static CysaLio.Weather.Models.WeatherModel;
-    using static CysaLio.Weather.Models.WeatherModel.ForecastDailyModel;
-    using static CysaLio.Weather.Models.WeatherModel.ForecastHourlyModel;
 
     internal partial class Program
     {
