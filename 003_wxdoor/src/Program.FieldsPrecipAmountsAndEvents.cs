@@ -20,7 +20,6 @@ namespace wxdoor
     private const int LIGHTRED = 12;
     private const int YELLOW = 14;
     private const int WHITE = 15;
-    private const int BRIGHTWHITE = 15;
 
     private static string _version = "2.1";
     private static bool _isBeta = false;

@@ -15,7 +15,7 @@ namespace wxdoor
         {
             Door.TextBackground(BLACK);
             Door.ClrScr();
-            Door.TextColor(BRIGHTWHITE);
+            Door.TextColor(WHITE);
             Door.GotoXY(1, 1);
             Door.Write("Fetching 7 day forecast...");
             OMDailyForecastModel.Master m = await ApiHelper.OMDailyForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode, 7);
@@ -58,7 +58,7 @@ namespace wxdoor
                     Door.Write("\u001b[37m" + _fullLocationName);
                 }
                 Door.GotoXY(2, 5);
-                Door.TextColor(BRIGHTWHITE);
+                Door.TextColor(WHITE);
                 Door.Write("DAY\x1b[33;1m  FORECAST                LOW TEMP  HIGH TEMP  PRECIP   AMOUNT      WIND");
                 Door.GotoXY(2, 6);
                 Door.TextColor(LIGHTCYAN);
@@ -70,7 +70,7 @@ namespace wxdoor
 
                 for (int i = 0; i < m.daily.weather_code.Count; i++)
                 {
-                    Door.TextColor(BRIGHTWHITE);
+                    Door.TextColor(WHITE);
                     string desc = WeatherHelper.GetWeatherDesc(m.daily.weather_code[i]);
                     string dow = WeatherHelper.GetDayOfWeek(m.daily.time[i]);
                     Door.GotoXY(2, row);
@@ -137,7 +137,7 @@ namespace wxdoor
         {
             Door.TextBackground(BLACK);
             Door.ClrScr();
-            Door.TextColor(BRIGHTWHITE);
+            Door.TextColor(WHITE);
             Door.GotoXY(1, 1);
             Door.Write("Fetching extended forecast...");
             NWS_ForecastModel.Root f = await ApiHelper.NWSPointsForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _emailAddress, _bbsDomainName);
@@ -354,7 +354,7 @@ namespace wxdoor
                 double highestPrecipAmt = -12;
                 Door.TextBackground(BLACK);
                 Door.ClrScr();
-                Door.TextColor(BRIGHTWHITE);
+                Door.TextColor(WHITE);
                 Door.GotoXY(1, 1);
                 Door.Write("Fetching Hourly Data...");
                 CysaLio.Weather.Models.WeatherModel.OMHourlyForecastModel.Master om = await ApiHelper.OMHourlyForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode);
@@ -478,7 +478,7 @@ namespace wxdoor
             }
             Door.GotoXY(1, 1);
             Door.ClrEol();
-            Door.TextColor(BRIGHTWHITE);
+            Door.TextColor(WHITE);
             Door.GotoXY(15, 1);
             Door.Write("Temperature Trends");
             Door.GotoXY(19, 2);
@@ -671,7 +671,7 @@ namespace wxdoor
                     Door.Write(".");
                 }
             }
-            Door.TextColor(BRIGHTWHITE);
+            Door.TextColor(WHITE);
             Door.GotoXY(50, 24);
             Door.Write("Precipitation Probability %");
             Door.TextColor(LIGHTGRAY);

@@ -287,17 +287,17 @@ partial class Program
 	{
 		if (!_skipPromoScreens)
 		{
-			Door.TextBackground(0);
+			Door.TextBackground(BLACK);
 			Door.ClrScr();
 
-			Door.TextColor(Constants.White);
+			Door.TextColor(WHITE);
 			Door.GotoXY(32, 3);
 			Door.Write("AI-WX Weather");
-			Door.TextColor(Constants.Yellow);
+			Door.TextColor(YELLOW);
 			Door.GotoXY(30, 5);
 			Door.Write("Greyfield Games");
 			Door.GotoXY(31, 7);
-			Door.TextColor(Constants.LightGray);
+			Door.TextColor(LIGHTGRAY);
 			Door.Write("bbs-host.example");
 	
 			// The two registration checks are mutually exclusive, so exactly one status line is
@@ -305,7 +305,7 @@ partial class Program
 			if (_isRegistered)
 			{
 				Door.GotoXY(16, 9);
-				Door.TextColor(Constants.LightGray);
+				Door.TextColor(LIGHTGRAY);
 				// The raw escape switches to bright yellow inline, so the BBS name is coloured
 				// differently from the label before it.
 				Door.Write("This door is registered to: \u001B[33;1m" + _bbsName);
@@ -314,19 +314,19 @@ partial class Program
 			if (!_isRegistered)
 			{
 				Door.GotoXY(24, 9);
-				Door.TextColor(Constants.LightGray);
+				Door.TextColor(LIGHTGRAY);
 				Door.Write("This door is \u001B[33;1mUNREGISTERED");
 			}
 	
 			Door.GotoXY(32, 11);
-			Door.TextColor(Constants.DarkGray);
+			Door.TextColor(DARKGRAY);
 			Door.Write("Credits...");
 	
 			Door.GotoXY(5, 12);
-			Door.TextColor(Constants.DarkGray);
+			Door.TextColor(DARKGRAY);
 			Door.Write("open-meteo.com, openstreetmap.com, rainviewer.com, bigdatacloud.com");
 			Door.GotoXY(26, 13);
-			Door.TextColor(Constants.DarkGray);
+			Door.TextColor(DARKGRAY);
 			Door.Write("weather.com, rainbow.ai");
 			// Waits for a key press so the credits stay visible before the door closes.
 			Door.More();
