@@ -13,7 +13,7 @@ namespace CysaLio
     public class Quantasia
     {
         private static bool _sixelSupport = false;
-        private static bool _serviceVerboseResponsee = true;
+        private static bool _serviceVerboseResponse = true;
         private static string _serviceReplaceCr { get; set; } = "^";
         private static string _servicePrependToFollowUp { get; set; } = "#UP#";
         private static List<Dictionary<string, string>> _chatHistory = new List<Dictionary<string, string>>();
@@ -715,7 +715,7 @@ namespace CysaLio
                         Door.ClrScr();
 
                         // Correct index bounds if needed 
-                        index = ScrollToLine(index, lines.Count, pageHeight); // Step 2 – Re-verify display boundaries after user input
+                        index = ScrollToLine(index, lines.Count, pageHeight); // Re-verify display boundaries after user input
 
                         // Update scrolling matrix ///////////////////////////////////////////////////////////
                         int line = 0;
@@ -1199,10 +1199,10 @@ namespace CysaLio
                 _servicePrependToFollowUp = "#UP#";
             }
 
-            // _serviceVerboseResponsee starts as true and is never changed here, so {responsetype}
+            // _serviceVerboseResponse starts as true and is never changed here, so {responsetype}
             // becomes "detailed".
             string responsetype = "condensed";
-            if (_serviceVerboseResponsee == true)
+            if (_serviceVerboseResponse == true)
             {
                 responsetype = "detailed";
             }

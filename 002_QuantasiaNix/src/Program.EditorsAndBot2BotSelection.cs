@@ -621,7 +621,7 @@ namespace QuantasiaNix
             _serviceTokenParameterName = service[modelNumber].TokenParameterName;
             _serviceLLModel = service[modelNumber].LlModel;
             _serviceTitle = service[modelNumber].Title;
-            _serviceVerboseResponsee = service[modelNumber].VerboseResponse;
+            _serviceVerboseResponse = service[modelNumber].VerboseResponse;
             _serviceRequestString = service[modelNumber].RequestString;
             _serviceEnabled = service[modelNumber].Enabled;
             _serviceReplaceCr = service[modelNumber].ReplaceCr;
@@ -649,7 +649,7 @@ namespace QuantasiaNix
             _serviceTokenParameterName2 = service[modelNumber2].TokenParameterName;
             _serviceLLModel2 = service[modelNumber2].LlModel;
             _serviceTitle2 = service[modelNumber2].Title;
-            _serviceVerboseResponsee2 = service[modelNumber2].VerboseResponse;
+            _serviceVerboseResponse2 = service[modelNumber2].VerboseResponse;
             _serviceRequestString2 = service[modelNumber2].RequestString;
             _serviceEnabled2 = service[modelNumber2].Enabled;
             _serviceReplaceCr2 = service[modelNumber2].ReplaceCr;

@@ -50,7 +50,7 @@ namespace QuantasiaNix
         static string _serviceLLModel = string.Empty;
         static string _serviceTokenParameterName = string.Empty;
         static string _serviceTitle = string.Empty;
-        static bool _serviceVerboseResponsee = false;
+        static bool _serviceVerboseResponse = false;
         static string _serviceRequestString = string.Empty;
         static string _serviceReplaceCr { get; set; } = string.Empty;
         static string _servicePrependToFollowUp { get; set; } = string.Empty;
@@ -74,7 +74,7 @@ namespace QuantasiaNix
         static string _serviceLLModel2 = string.Empty;
         static string _serviceTokenParameterName2 = string.Empty;
         static string _serviceTitle2 = string.Empty;
-        static bool _serviceVerboseResponsee2 = false;
+        static bool _serviceVerboseResponse2 = false;
         static string _serviceRequestString2 = string.Empty;
         static string _serviceReplaceCr2 { get; set; } = string.Empty;
         static string _servicePrependToFollowUp2 { get; set; } = string.Empty;

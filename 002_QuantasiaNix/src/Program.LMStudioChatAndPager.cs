@@ -715,7 +715,7 @@ namespace QuantasiaNix
 
             responsetype = "condensed";
 
-            if (_serviceVerboseResponsee)
+            if (_serviceVerboseResponse)
                 responsetype = "detailed";
 
             return promptText.Replace("{responsetype}", responsetype, StringComparison.InvariantCultureIgnoreCase)

@@ -169,7 +169,7 @@ namespace QuantasiaNix
 			_serviceTokenParameterName = _filteredConfig.Services[modelNumber - 1].TokenParameterName;
 			_serviceLLModel = _filteredConfig.Services[modelNumber - 1].LlModel;
 			_serviceTitle = _filteredConfig.Services[modelNumber - 1].Title;
-			_serviceVerboseResponsee = _filteredConfig.Services[modelNumber - 1].VerboseResponse;
+			_serviceVerboseResponse = _filteredConfig.Services[modelNumber - 1].VerboseResponse;
 			_serviceRequestString = _filteredConfig.Services[modelNumber - 1].RequestString;
 			_serviceEnabled = _filteredConfig.Services[modelNumber - 1].Enabled;
 			_serviceReplaceCr = _filteredConfig.Services[modelNumber - 1].ReplaceCr;

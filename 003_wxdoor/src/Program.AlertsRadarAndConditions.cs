@@ -322,7 +322,7 @@ namespace wxdoor
 
             if (rainbowai != null && rainbowai.tile.Count() > 0)
             {
-                var result = await RadarHelper.ConvertRainbowAiSixelRadar(_client, rainbowai, mapZoom, _latitude, _longitude, imageZoom, desc, _useBaseMap, _limitBaseMap, _emailAddress, _isBeta, _expireDate, _geoApifyApiKey, _isRegistered, _slowConnection, _radarPauseTime, _frameSixelRadar, _cRTFrameBackgroundColor, _cRTFrameForegroundColor);
+                var result = await RadarHelper.ConvertRainbowAiSixelRadar(_client, rainbowai, mapZoom, _latitude, _longitude, imageZoom, desc, _useBaseMap, _limitBaseMap, _emailAddress, _isBeta, _expireDate, _geoApifyApiKey, _isRegistered, _slowConnection, _radarPauseTime, _frameSixelRadar, _crtFrameBackgroundColor, _crtFrameForegroundColor);
 
                 if (!result)
                 {
@@ -474,7 +474,7 @@ namespace wxdoor
 
             if (wx != null && wx.radar != null && wx.radar.past.Count() > 0)
             {
-                var result = await RadarHelper.ConvertSixelRadar(_client, wx, mapZoom, _latitude, _longitude, _city, imageZoom, desc, _useBaseMap, _limitBaseMap, _emailAddress, _isBeta, _expireDate, _geoApifyApiKey, _isRegistered, _slowConnection, _radarPauseTime, _frameSixelRadar, _cRTFrameBackgroundColor, _cRTFrameForegroundColor);
+                var result = await RadarHelper.ConvertSixelRadar(_client, wx, mapZoom, _latitude, _longitude, _city, imageZoom, desc, _useBaseMap, _limitBaseMap, _emailAddress, _isBeta, _expireDate, _geoApifyApiKey, _isRegistered, _slowConnection, _radarPauseTime, _frameSixelRadar, _crtFrameBackgroundColor, _crtFrameForegroundColor);
 
                 if (!result)
                 {
@@ -692,7 +692,7 @@ namespace wxdoor
                 // columns 24 to 55 on rows 2 to 12, above the text block that starts on row 13.
                 if (_sixelSupport && _frameSixelRadar)
                 {
-                    Door.DrawBox(24, 2, 55, 12, _cCFrameForegroundColor, 0, DrawStyle.Regular);
+                    Door.DrawBox(24, 2, 55, 12, _ccFrameForegroundColor, 0, DrawStyle.Regular);
                 }
                 // Resets the background after DrawBox so the picture and later text start on
                 // black.

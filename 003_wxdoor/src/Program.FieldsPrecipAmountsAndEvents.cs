@@ -56,7 +56,7 @@ namespace wxdoor
     private static bool _soundAlertBell = false;
     private static bool _soundBell = false;
     private static bool _debugMode = false;
-    private static TTrends[] _Trends = new TTrends[7];
+    private static TTrends[] _trends = new TTrends[7];
     private static WeatherModel.OMHourlyForecastModel.Master? _hourlyData = null;
     private static WeatherModel.OMCurrentWeatherModel.Master? _currentData = null;
     private static WeatherModel.OMDailyForecastModel.Master? _sevenDayData = null;
@@ -73,9 +73,9 @@ namespace wxdoor
     private static string _sixelResponse1 = string.Empty;
     private static string _sixelResponse2 = string.Empty;
     private static bool _frameSixelRadar = true;
-    private static int _cRTFrameBackgroundColor = 7;
-    private static int _cRTFrameForegroundColor = 8;
-    private static int _cCFrameForegroundColor = 8;
+    private static int _crtFrameBackgroundColor = 7;
+    private static int _crtFrameForegroundColor = 8;
+    private static int _ccFrameForegroundColor = 8;
     private static bool pageOne = true;
 
     private static async Task PrecipAmtSevenDay(bool menu)
@@ -372,19 +372,19 @@ namespace wxdoor
       _debugMode = inidata.ReadBoolean("Configuration", "DebugMode", false);
       _frameSixelRadar = inidata.ReadBoolean("Configuration", "FrameSixelRadar", true);
 
-      _cRTFrameBackgroundColor = inidata.ReadInt32("Configuration", "CRTFrameBackgroundColor", LIGHTGRAY);
+      _crtFrameBackgroundColor = inidata.ReadInt32("Configuration", "CRTFrameBackgroundColor", LIGHTGRAY);
       // Background colours are limited to 0–7, while foregrounds below accept 0–15. Out-of-range
       // INI values fall back to the defaults instead of being rejected.
-      if (_cRTFrameBackgroundColor < 0 || _cRTFrameBackgroundColor > 7)
-        _cRTFrameBackgroundColor = LIGHTGRAY;
+      if (_crtFrameBackgroundColor < 0 || _crtFrameBackgroundColor > 7)
+        _crtFrameBackgroundColor = LIGHTGRAY;
 
-      _cRTFrameForegroundColor = inidata.ReadInt32("Configuration", "CRTFrameForegroundColor", DARKGRAY);
-      if (_cRTFrameForegroundColor < 0 || _cRTFrameForegroundColor > 15)
-        _cRTFrameForegroundColor = DARKGRAY;
+      _crtFrameForegroundColor = inidata.ReadInt32("Configuration", "CRTFrameForegroundColor", DARKGRAY);
+      if (_crtFrameForegroundColor < 0 || _crtFrameForegroundColor > 15)
+        _crtFrameForegroundColor = DARKGRAY;
 
-      _cCFrameForegroundColor = inidata.ReadInt32("Configuration", "CCFrameForegroundColor", DARKGRAY);
-      if (_cCFrameForegroundColor < 0 || _cCFrameForegroundColor > 15)
-        _cCFrameForegroundColor = DARKGRAY;
+      _ccFrameForegroundColor = inidata.ReadInt32("Configuration", "CCFrameForegroundColor", DARKGRAY);
+      if (_ccFrameForegroundColor < 0 || _ccFrameForegroundColor > 15)
+        _ccFrameForegroundColor = DARKGRAY;
 
       _soundAlertBell = inidata.ReadBoolean("Configuration", "SoundAlertBell", false);
       // Created after _apiTimeout has been read, so the INI timeout (30 s by default) applies to

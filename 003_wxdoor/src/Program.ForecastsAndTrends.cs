@@ -413,20 +413,20 @@ namespace wxdoor
                     count = 0;
                     for (int i = 0; i < 6; i++)
                     {
-                        // Every day's arrays are replaced on each fetch, so _Trends never mixes
-                        // hours from two calls. _Trends must already hold six entries.
-                        _Trends[i].Times = new string[24];
-                        _Trends[i].Temps = new double[24];
-                        _Trends[i].PrecipAmt = new double[24];
-                        _Trends[i].PrecipProb = new int[24];
-                        _Trends[i].Dow = new string[24];
+                        // Every day's arrays are replaced on each fetch, so _trends never mixes
+                        // hours from two calls. _trends must already hold six entries.
+                        _trends[i].Times = new string[24];
+                        _trends[i].Temps = new double[24];
+                        _trends[i].PrecipAmt = new double[24];
+                        _trends[i].PrecipProb = new int[24];
+                        _trends[i].Dow = new string[24];
                         for (int j = 0; j < 24; j++)
                         {
-                            _Trends[i].Times[j] = om.hourly.time[count].ToString();
-                            _Trends[i].Temps[j] = Double.Round(om.hourly.temperature_2m[count]);
-                            _Trends[i].PrecipAmt[j] = om.hourly.precipitation[count];
-                            _Trends[i].PrecipProb[j] = om.hourly.precipitation_probability[count];
-                            _Trends[i].Dow[j] = WeatherHelper.GetDayOfWeek(om.hourly.time[count].ToString());
+                            _trends[i].Times[j] = om.hourly.time[count].ToString();
+                            _trends[i].Temps[j] = Double.Round(om.hourly.temperature_2m[count]);
+                            _trends[i].PrecipAmt[j] = om.hourly.precipitation[count];
+                            _trends[i].PrecipProb[j] = om.hourly.precipitation_probability[count];
+                            _trends[i].Dow[j] = WeatherHelper.GetDayOfWeek(om.hourly.time[count].ToString());
                             count++;
                         }
                     }
@@ -499,15 +499,15 @@ namespace wxdoor
             string dayOfWeek3;
             if (page == 1)
             {
-                dayOfWeek1 = _Trends[0].Dow[0];
-                dayOfWeek2 = _Trends[1].Dow[0];
-                dayOfWeek3 = _Trends[2].Dow[0];
+                dayOfWeek1 = _trends[0].Dow[0];
+                dayOfWeek2 = _trends[1].Dow[0];
+                dayOfWeek3 = _trends[2].Dow[0];
             }
             else
             {
-                dayOfWeek1 = _Trends[3].Dow[0];
-                dayOfWeek2 = _Trends[4].Dow[0];
-                dayOfWeek3 = _Trends[5].Dow[0];
+                dayOfWeek1 = _trends[3].Dow[0];
+                dayOfWeek2 = _trends[4].Dow[0];
+                dayOfWeek3 = _trends[5].Dow[0];
             }
             Door.TextColor(GREEN);
             Door.GotoXY(20, 3);
@@ -548,7 +548,7 @@ namespace wxdoor
             {
                 for (int j = 0; j < 24; j++)
                 {
-                    PlotTemp(off, j, _Trends[i].Temps[j], lowestTemp, highestTemp);
+                    PlotTemp(off, j, _trends[i].Temps[j], lowestTemp, highestTemp);
                 }
                 off++;
             }
@@ -682,15 +682,15 @@ namespace wxdoor
             string dayOfWeek3;
             if (page == 1)
             {
-                dayOfWeek1 = _Trends[0].Dow[0];
-                dayOfWeek2 = _Trends[1].Dow[0];
-                dayOfWeek3 = _Trends[2].Dow[0];
+                dayOfWeek1 = _trends[0].Dow[0];
+                dayOfWeek2 = _trends[1].Dow[0];
+                dayOfWeek3 = _trends[2].Dow[0];
             }
             else
             {
-                dayOfWeek1 = _Trends[3].Dow[0];
-                dayOfWeek2 = _Trends[4].Dow[0];
-                dayOfWeek3 = _Trends[5].Dow[0];
+                dayOfWeek1 = _trends[3].Dow[0];
+                dayOfWeek2 = _trends[4].Dow[0];
+                dayOfWeek3 = _trends[5].Dow[0];
             }
             Door.TextColor(GREEN);
             Door.GotoXY(22, 24);
@@ -732,7 +732,7 @@ namespace wxdoor
                 {
                     // Probabilities are plotted against a fixed 0 to 100 scale. The precipitation
                     // extremes passed in are carried along but never used for plotting.
-                    PlotPrecipProp(off, j, _Trends[i].PrecipProb[j], 0, 100);
+                    PlotPrecipProb(off, j, _trends[i].PrecipProb[j], 0, 100);
                 }
                 off++;
             }
@@ -755,7 +755,7 @@ namespace wxdoor
             }
         }
 
-        static void PlotPrecipProp(int day, int hour, double pct, double low, double high)
+        static void PlotPrecipProb(int day, int hour, double pct, double low, double high)
         {
             pct = Math.Round(pct / 2, 0, MidpointRounding.AwayFromZero) * 2;
             low = Math.Round(low / 2, 0, MidpointRounding.AwayFromZero) * 2;
