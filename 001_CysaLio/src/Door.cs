@@ -41,10 +41,11 @@ namespace CysaLio
     public static class Door
     {
         public const int Black = 0;
+        public const int Green = 2;
+        public const int LightGray = 7;
         public const int LightGreen = 10;
         public const int LightCyan = 11;
         public const int LightRed = 12;
-        public const int BrightRed = 12;
         public const int LightMagenta = 13;
         public const int Yellow = 14;
         public const int White = 15;

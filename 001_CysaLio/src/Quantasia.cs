@@ -1307,10 +1307,10 @@ namespace CysaLio
                 // Keep doing the thinking animation fone untill the AI responds back with an answer, then _imThinking will be set to false.
                 bool keepGoing = true;
                 Door.TextBackground(0);
-                Door.TextColor(Colors.Yellow);
-                Door.TextBackground(Colors.Black);
-                Door.DrawBox(15, 6, 63, 17, Colors.LightGreen, Colors.Black, CrtPanel.BorderStyle.Single);
-                Door.TextColor(Colors.LightGreen);
+                Door.TextColor(Door.Yellow);
+                Door.TextBackground(Door.Black);
+                Door.DrawBox(15, 6, 63, 17, Door.LightGreen, Door.Black, CrtPanel.BorderStyle.Single);
+                Door.TextColor(Door.LightGreen);
                 Door.GotoXY(25, 13);
                 Door.Write("Quantasia AI is thinking...");
 
@@ -1318,8 +1318,8 @@ namespace CysaLio
                 int _currentCircleFrameStep = 0;
                 while (keepGoing)
                 {
-                    Door.TextColor(Colors.Black);
-                    Door.TextBackground(Colors.Black);
+                    Door.TextColor(Door.Black);
+                    Door.TextBackground(Door.Black);
                     Door.Write("\u001b[0m\u001b[30m"); // Set black background
 
 
@@ -1380,10 +1380,10 @@ namespace CysaLio
             {
                 // Keep doing the thinking animation fone untill the AI responds back with an answer, then _imThinking will be set to false.
                 bool keepGoing = true;
-                Door.TextColor(Colors.Yellow);
-                Door.TextBackground(Colors.Black);
-                Door.DrawBox(15, 8, 56, 13, Colors.LightGreen, Colors.Black, CrtPanel.BorderStyle.Single);
-                Door.TextColor(Colors.LightGreen);
+                Door.TextColor(Door.Yellow);
+                Door.TextBackground(Door.Black);
+                Door.DrawBox(15, 8, 56, 13, Door.LightGreen, Door.Black, CrtPanel.BorderStyle.Single);
+                Door.TextColor(Door.LightGreen);
                 Door.GotoXY(22, 10);
                 Door.Write("Quantasia AI is thinking...");
 
@@ -1407,11 +1407,11 @@ namespace CysaLio
                     Door.GotoXY(34, 12);
                     if (Door.IsEven(i))
                     {
-                        Door.TextColor(Colors.Green);
+                        Door.TextColor(Door.Green);
                     }
                     else
                     {
-                        Door.TextColor(Colors.LightGreen);
+                        Door.TextColor(Door.LightGreen);
                     }
 
                     if (_currentAngle == 0)
@@ -1469,21 +1469,21 @@ namespace CysaLio
 
             if (_sixelSupport)
              {
-                Door.TextColor(Colors.Yellow);
-                Door.TextBackground(Colors.Black);
-                Door.DrawBox(15, 6, 63, 17, Colors.LightRed, Colors.Black, CrtPanel.BorderStyle.Single);
-                Door.TextColor(Colors.LightRed);
+                Door.TextColor(Door.Yellow);
+                Door.TextBackground(Door.Black);
+                Door.DrawBox(15, 6, 63, 17, Door.LightRed, Door.Black, CrtPanel.BorderStyle.Single);
+                Door.TextColor(Door.LightRed);
                 Door.GotoXY(26, 13);
                 Door.Write("I encountered an error.");
                 Door.GotoXY(26, 15);
                 Door.Write("ENTER to continue below.");
             
              }else{
-                Door.TextColor(Colors.Yellow);
-                Door.TextBackground(Colors.Black);
-                Door.DrawBox(15, 8, 55, 13, Colors.LightRed, Colors.Black, CrtPanel.BorderStyle.Single);
+                Door.TextColor(Door.Yellow);
+                Door.TextBackground(Door.Black);
+                Door.DrawBox(15, 8, 55, 13, Door.LightRed, Door.Black, CrtPanel.BorderStyle.Single);
                 Door.GotoXY(22, 10);
-                Door.TextColor(Colors.LightRed);
+                Door.TextColor(Door.LightRed);
                 Door.Write("I encountered an error.");
                 Door.GotoXY(22, 11);
                 Door.Write("ENTER to continue below.");
@@ -1496,8 +1496,8 @@ namespace CysaLio
         private static void DoorDiagnostics()
         {
             Door.ClrScr();
-            Door.TextBackground(Colors.Black);
-            Door.TextColor(Colors.White);
+            Door.TextBackground(Door.Black);
+            Door.TextColor(Door.White);
 
             Door.GotoXY(1, 1);
             Door.Write("Drop file access level: " + Door.DropInfo.Access);

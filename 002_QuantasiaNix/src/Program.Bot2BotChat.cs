@@ -212,7 +212,7 @@ namespace QuantasiaNix
                     Door.GotoXY(1, 22); Door.Write(new string(' ', 80));
                     Door.GotoXY(1, 23); Door.Write(new string(' ', 80));
                     Door.GotoXY(1, 24); Door.Write(new string(' ', 79));
-                    Door.GotoXY(1, 20); Door.TextColor(Colors.LightGreen);
+                    Door.GotoXY(1, 20); Door.TextColor(Door.LightGreen);
 
                     if (userInput.StartsWith("/d", StringComparison.OrdinalIgnoreCase) && !_lowLineCount)
                     {
@@ -246,7 +246,7 @@ namespace QuantasiaNix
                             Door.GotoXY(1, 22); Door.Write(new string(' ', 80));
                             Door.GotoXY(1, 23); Door.Write(new string(' ', 80));
                             Door.GotoXY(1, 24); Door.Write(new string(' ', 79));
-                            Door.GotoXY(1, 19); Door.TextColor(Colors.LightRed); Door.Write("\u001B[31;1mUnregistered version limited to 3 chat loops. Please register to unlock");
+                            Door.GotoXY(1, 19); Door.TextColor(Door.LightRed); Door.Write("\u001B[31;1mUnregistered version limited to 3 chat loops. Please register to unlock");
                             Door.GotoXY(1, 20); Door.Write($"unlimited loops and more features. Any key to continue.");
                             Door.ReadKey();
                         }

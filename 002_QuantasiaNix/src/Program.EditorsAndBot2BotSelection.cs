@@ -31,10 +31,10 @@ namespace QuantasiaNix
             // supported. Both layouts show the same two lines.
             if (_sixelSupport)
             {
-                TextColor((int)Yellow);
-                TextBackground((int)Black);
+                TextColor(Yellow);
+                TextBackground(Black);
                 DrawBox(15, 6, 63, 17, 12, 0, CrtPanel.BorderStyle.Single);
-                TextColor((int)BrightRed);
+                TextColor(LightRed);
                 GotoXY(26, 13);
                 Write("I encountered an error.");
                 GotoXY(26, 15);
@@ -42,11 +42,11 @@ namespace QuantasiaNix
             }
             else
             {
-                TextColor((int)Yellow);
-                TextBackground((int)Black);
+                TextColor(Yellow);
+                TextBackground(Black);
                 DrawBox(15, 8, 55, 13, 12, 0, CrtPanel.BorderStyle.Single);
                 GotoXY(22, 10);
-                TextColor((int)BrightRed);
+                TextColor(LightRed);
                 Write("I encountered an error.");
                 GotoXY(22, 11);
                 Write("ENTER to continue below.");
@@ -69,8 +69,8 @@ namespace QuantasiaNix
         private static void DoorDiagnostics()
         {
             ClrScr();
-            TextBackground((int)Black);
-            TextColor((int)White);
+            TextBackground(Black);
+            TextColor(White);
 
             GotoXY(1, 1);
             Write($"Drop file access level: {DropInfo.Access}");
@@ -108,8 +108,8 @@ namespace QuantasiaNix
      bool clear)
         {
             // Configure colors
-            TextBackground((int)back);
-            TextColor((int)color);
+            TextBackground(back);
+            TextColor(color);
 
             // Clean screen for editor
             if (clear)
@@ -167,8 +167,8 @@ namespace QuantasiaNix
             string returner = string.Empty;
 
             // Configure colors
-            TextBackground((int)back);
-            TextColor((int)color);
+            TextBackground(back);
+            TextColor(color);
 
             // Clean screen for editor
             if (clear)
@@ -238,8 +238,8 @@ namespace QuantasiaNix
             string returner = string.Empty;
 
             // Configure colors
-            TextBackground((int)back);
-            TextColor((int)color);
+            TextBackground(back);
+            TextColor(color);
 
             // Clean screen for editor
             if (clear)
@@ -312,8 +312,8 @@ namespace QuantasiaNix
                 .Where(s => s.Enabled && s.IncludeInBot2bot)
                 .ToList();
 
-            TextColor((int)LightCyan);
-            TextBackground((int)Black);
+            TextColor(LightCyan);
+            TextBackground(Black);
 
             ClrScr();
             GotoXY(1, 1);
@@ -375,12 +375,12 @@ namespace QuantasiaNix
             }
 
             GotoXY(1, 21);
-            TextColor((int)LightCyan);
+            TextColor(LightCyan);
             Write("\u001b[36;1mEnter two bot numbers that you would like to see chat with each other.");
             GotoXY(1, 22);
             Write("\u001b[32;1mSeparate each by a comma ',' or (\u001b[33;1mC\u001b[32;1m)ancel: ");
             GotoXY(43, 22);
-            TextColor((int)Yellow);
+            TextColor(Yellow);
 
             // Only digits, comma, C and space are accepted, up to 5 characters, which is enough
             // for "12,34".
@@ -403,7 +403,7 @@ namespace QuantasiaNix
             ClrEol();
 
             GotoXY(1, 22);
-            TextColor((int)White);
+            TextColor(White);
             // Echoes the cleaned selection on row 22 so the caller confirms exactly what will be
             // parsed.
             Write(userSelections ?? "");
@@ -411,9 +411,9 @@ namespace QuantasiaNix
             ClrEol();
 
             GotoXY(1, 23);
-            TextColor((int)Yellow);
+            TextColor(Yellow);
             Write("\u001b[36;1mYou selected the above Bots, is this correct? (\u001b[33;1mY\u001b[36;1m)es or (\u001b[33;1mN\u001b[36;1m)o: ");
-            TextColor((int)Yellow);
+            TextColor(Yellow);
 
             // Any answer other than Y skips the chat and falls through to the main menu below.
             string test = TextBox("", "YyNn", '\0', 1, 1, 14);
@@ -526,7 +526,7 @@ namespace QuantasiaNix
                         GotoXY(1, 23);
                         ClrEol();
                         GotoXY(1, 23);
-                        TextColor((int)BrightRed);
+                        TextColor(LightRed);
                         Write($"Invalid selection: {selectedNumber}. Skipping.                   ");
                         // The half-second pause keeps the error visible before the next message
                         // overwrites row 24.
@@ -547,7 +547,7 @@ namespace QuantasiaNix
                         GotoXY(1, 23);
                         ClrEol();
                         GotoXY(1, 23);
-                        TextColor((int)BrightRed);
+                        TextColor(LightRed);
                         Write($"Service {llmString} was not found, skipping.");
                         Thread.Sleep(500);
                         proceed = false;
@@ -564,7 +564,7 @@ namespace QuantasiaNix
                     GotoXY(1, 23);
                     ClrEol();
                     GotoXY(1, 23);
-                    TextColor((int)BrightRed);
+                    TextColor(LightRed);
                     Write($"Invalid selection: {selectedNumber}. Skipping.                   ");
                     Thread.Sleep(500);
                     proceed = false;
@@ -578,7 +578,7 @@ namespace QuantasiaNix
                 GotoXY(1, 24);
                 ClrEolOn24();
                 GotoXY(1, 24);
-                TextColor((int)LightCyan);
+                TextColor(LightCyan);
                 Write("Invalid selection, any key to return to Main Menu.");
                 ReadKey();
             }

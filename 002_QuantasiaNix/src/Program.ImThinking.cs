@@ -59,8 +59,8 @@ partial class Program
                 // Black is set through the library and then by a raw SGR sequence written last:
                 // ESC[0m resets all attributes and ESC[30m sets a black foreground. These are the
                 // attributes in effect when the image starts.
-                TextColor(Colors.Black);
-                TextBackground(Colors.Black);
+                TextColor(Black);
+                TextBackground(Black);
                 Write("\u001b[0m\u001b[30m");
                 // Every frame must start at the same cell so it lands exactly on the last one. The
                 // cursor is moved back here on each pass because the quote write moves it.
@@ -662,7 +662,7 @@ partial class Program
                     if (e == 3)
                     {
                         GotoXY(22, 15);
-                        TextColor(Colors.LightGray);
+                        TextColor(LightGray);
                         // The quote is written in light grey. The next pass sets black again
                         // before drawing, so this colour does not reach the image.
                         Write(await GetRandomQuote(_config.EnableHumor));
@@ -709,7 +709,7 @@ partial class Program
                     if (e == 3)
                     {
                         GotoXY(17, 11);
-                        TextColor(Colors.LightGray);
+                        TextColor(LightGray);
                         Write(await GetRandomQuote(_config.EnableHumor));
                         e = 0;
                     }

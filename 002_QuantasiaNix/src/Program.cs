@@ -228,7 +228,7 @@ internal partial class Program
 
         // The text colour is set to black so any echoed probe reply stays invisible on the black
         // background.
-        Door.TextColor(Colors.Black);
+        Door.TextColor(Door.Black);
         Door.GotoXY(1, 2);
 
         // This sends a device-attributes query. The terminal's reply arrives as key input, so it
