@@ -624,9 +624,6 @@ namespace CysaLio
         public static void DrawBox(int left, int top, int right, int bottom, int foreground, int background, CrtPanel.BorderStyle style)
             => DrawBox(left, top, right, bottom, foreground, background, (int)style);
 
-        public static void DrawBox(int left, int top, int right, int bottom, int foreground, int background, DrawStyle style)
-            => DrawBox(left, top, right, bottom, foreground, background, (int)style);
-
         /// <summary>
         /// Draws a frame from (left, top) to (right, bottom) in the given colours and clears its
         /// inside; style 1 draws double lines, any other value single lines.

@@ -65,14 +65,6 @@ namespace CysaLio
         }
     }
 
-    /// <summary>
-    /// Box styles for Door.DrawBox: Regular is the single-line frame.
-    /// </summary>
-    public enum DrawStyle
-    {
-        Regular = 0
-    }
-
     public static class ProcessUtils
     {
         /// <summary>

@@ -692,7 +692,7 @@ namespace wxdoor
                 // columns 24 to 55 on rows 2 to 12, above the text block that starts on row 13.
                 if (_sixelSupport && _frameSixelRadar)
                 {
-                    Door.DrawBox(24, 2, 55, 12, _ccFrameForegroundColor, 0, DrawStyle.Regular);
+                    Door.DrawBox(24, 2, 55, 12, _ccFrameForegroundColor, 0, CrtPanel.BorderStyle.Single);
                 }
                 // Resets the background after DrawBox so the picture and later text start on
                 // black.

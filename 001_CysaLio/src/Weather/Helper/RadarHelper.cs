@@ -316,7 +316,7 @@ public static class RadarHelper
         Door.ClrScr();
         if (frameSixelRadar)
         {
-            Door.DrawBox(1, 2, 60, 21, frameForeground, frameBackground, DrawStyle.Regular);
+            Door.DrawBox(1, 2, 60, 21, frameForeground, frameBackground, CrtPanel.BorderStyle.Single);
             Door.TextBackground(0);
         }
         for (int i = 0; i < sixels.Count; i++)
