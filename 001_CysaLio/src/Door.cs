@@ -83,7 +83,6 @@ namespace CysaLio
         public static DoorDropInfo DropInfo { get; private set; } = new();
         public static DoorMorePrompt MOREPrompt { get; } = new();
         public static bool LocalLogin { get; private set; } = true;
-        public static bool Local => LocalLogin;
         public static int SecondsLeft => Math.Max(0, (int)(_endTime - DateTime.Now).TotalSeconds);
         public static string StartupPath => ProcessUtils.StartupPath;
 
@@ -456,8 +455,6 @@ namespace CysaLio
                 while (_input.Count > 0);
             }
         }
-
-        public static void ClearKeyBuf() => ClearBuffers();
 
         public static string TextBox(string initial, string allowedChars, char mask, int width, int maxLength, int foreground)
             => TextBox(initial, allowedChars, mask, width, maxLength, foreground, Black);

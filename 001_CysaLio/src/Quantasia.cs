@@ -1506,7 +1506,7 @@ namespace CysaLio
             Door.Write("Door.LocalLogin: " + Door.LocalLogin);
 
             Door.GotoXY(1, 4);
-            Door.Write("Door.Local: " + Door.Local);
+            Door.Write("Door.Local: " + Door.LocalLogin);
             
             Door.GotoXY(1, 5);
             Door.Write("Door.DropInfo.ComType: " + Door.DropInfo.ComType);

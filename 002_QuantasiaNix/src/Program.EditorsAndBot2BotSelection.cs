@@ -81,7 +81,7 @@ namespace QuantasiaNix
             GotoXY(1, 3);
             Write($"Door.LocalLogin: {LocalLogin}");
             GotoXY(1, 4);
-            Write($"Door.Local: {Local}");
+            Write($"Door.Local: {LocalLogin}");
             GotoXY(1, 5);
             Write($"Door.DropInfo.ComType: {DropInfo.ComType}");
             GotoXY(1, 6);

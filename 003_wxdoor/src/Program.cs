@@ -117,7 +117,7 @@ internal partial class Program {
                 Door.Msg(1, 12, $"Invalid ip address of: {Door.IpAddress}.", 14, 0);
                 Door.Msg(1, 13, $"API message: {ipInfoModel.message}.", 7, 0);
                 Door.Msg(1, 14, $"API status: {ipInfoModel.status}.", 12, 0);
-                Door.ClearKeyBuf();
+                Door.ClearBuffers();
                 Door.More();
                 Door.TextBackground(BLACK);
                 Door.ClrScr();
@@ -169,7 +169,7 @@ internal partial class Program {
             Door.TextBackground(BLACK);
             Door.ClrScr();
             Door.Msg(1, 12, $"Failed to geo-code ip address: {Door.IpAddress}.", 14, 0);
-            Door.ClearKeyBuf();
+            Door.ClearBuffers();
             Door.More();
             Door.TextBackground(BLACK);
             Door.ClrScr();
@@ -186,7 +186,7 @@ internal partial class Program {
                 Door.Msg(1, 12, $"Invalid ip address of: {Door.IpAddress}.", 14, 0);
                 Door.Msg(1, 13, $"API message: {ipModel.message}.", 7, 0);
                 Door.Msg(1, 14, $"API status: {ipModel.status}.", 12, 0);
-                Door.ClearKeyBuf();
+                Door.ClearBuffers();
                 Door.More();
                 Door.TextBackground(BLACK);
                 Door.ClrScr();
@@ -218,7 +218,7 @@ internal partial class Program {
             Door.TextBackground(BLACK);
             Door.ClrScr();
             Door.Msg(1, 12, $"Failed to geo-code ip address: {Door.IpAddress}.", 14, 0);
-            Door.ClearKeyBuf();
+            Door.ClearBuffers();
             Door.More();
             Door.TextBackground(BLACK);
             Door.ClrScr();
@@ -231,7 +231,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, $"ip address is not defined on command line.", 14, 0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -271,7 +271,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14,0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -319,7 +319,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -344,7 +344,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -367,7 +367,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -386,7 +386,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -404,7 +404,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -422,7 +422,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -519,7 +519,7 @@ internal partial class Program {
         Door.TextBackground(BLACK);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line location data entered, please try again.", 14, 0);
-        Door.ClearKeyBuf();
+        Door.ClearBuffers();
         Door.More();
         Door.TextBackground(BLACK);
         Door.ClrScr();
@@ -607,7 +607,7 @@ internal partial class Program {
     if (_sixelResponse1.EndsWith("c") && _sixelResponse1.Contains("4")) {
       // Leftover reply bytes are flushed so they are not taken as the caller's first menu
       // keypress.
-      Door.ClearKeyBuf();
+      Door.ClearBuffers();
       return true;
     }
 
@@ -627,11 +627,11 @@ internal partial class Program {
 
     _sixelResponse2 = string.Join("", response1);
     if (_sixelResponse2.EndsWith("c") && _sixelResponse2.Contains("4")) {
-      Door.ClearKeyBuf();
+      Door.ClearBuffers();
       return true;
     }
 
-    Door.ClearKeyBuf();
+    Door.ClearBuffers();
     return false;
   }
     
