@@ -1,4 +1,4 @@
-// Stand-in for the LLM services that 002_QuantasiaNix talks to (none can be reached or run here).
+// Stand-in for the LLM services that QuantasiaNix talks to (none can be reached or run here).
 // It listens on loopback and answers in the shapes the door reads:
 //   Ollama     POST /api/chat            GET /api/tags
 //   OpenAI     POST /v1/chat/completions GET /v1/models

@@ -27,9 +27,9 @@ public class QuantasiaNixTests
     /// </summary>
     internal static DoorProcess Start(LlmStub stub, bool remote, Func<string, string>? edit = null, IDictionary<string, string>? environment = null)
     {
-        string folder = DoorProcess.CopyOf("002_QuantasiaNix", "QuantasiaNix");
+        string folder = DoorProcess.CopyOf("QuantasiaNix", "QuantasiaNix");
         string configPath = Path.Combine(folder, "config.toml");
-        string config = File.ReadAllText(Path.Combine(DoorProcess.RepositoryRoot, "002_QuantasiaNix", "config.toml")).Replace("127.0.0.1:11434", $"127.0.0.1:{stub.Port}").Replace("enable_sixel = true", "enable_sixel = false");
+        string config = File.ReadAllText(Path.Combine(DoorProcess.RepositoryRoot, "QuantasiaNix", "config.toml")).Replace("127.0.0.1:11434", $"127.0.0.1:{stub.Port}").Replace("enable_sixel = true", "enable_sixel = false");
         File.WriteAllText(configPath, edit?.Invoke(config) ?? config);
         var door = new DoorProcess(folder, "QuantasiaNix", remote, environment, remote ? "-D" + DoorTests.DropFile(30) : "-L");
         door.Expect("Any key to continue");
@@ -373,7 +373,7 @@ public class QuantasiaNixTests
             Assert.Equal(0, door.WaitForExit());
         }
 
-        string folder = DoorProcess.CopyOf("002_QuantasiaNix", "QuantasiaNix");
+        string folder = DoorProcess.CopyOf("QuantasiaNix", "QuantasiaNix");
         File.WriteAllText(Path.Combine(folder, "config.toml"), "api_timeout = [unclosed");
         using var broken = new DoorProcess(folder, "QuantasiaNix", false, null, "-L");
         broken.Expect("There is a problem in your config.toml file");
@@ -386,7 +386,7 @@ public class QuantasiaNixTests
     public void SendsTheSixelLogoAndThinkingFramesToATerminalThatAnswersTheProbe()
     {
         using var stub = new LlmStub("llama3", "");
-        string folder = DoorProcess.CopyOf("002_QuantasiaNix", "QuantasiaNix");
+        string folder = DoorProcess.CopyOf("QuantasiaNix", "QuantasiaNix");
         File.WriteAllText(Path.Combine(folder, "config.toml"), File.ReadAllText(Path.Combine(folder, "config.toml")).Replace("127.0.0.1:11434", $"127.0.0.1:{stub.Port}"));
         using var door = new DoorProcess(folder, "QuantasiaNix", true, null, "-D" + DoorTests.DropFile(30));
         door.Expect("checking your terminal software for Sixel support");

@@ -23,7 +23,7 @@ public sealed class WeatherStub : IDisposable
         string ca = Path.Combine(Directory.CreateTempSubdirectory().FullName, "ca.pem");
         string stub = Path.Combine(DoorProcess.RepositoryRoot, "stubs", "WeatherStub", "bin", Path.GetFileName(Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'))!), "net10.0", "WeatherStub.dll");
         var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-        foreach (string arg in new[] { stub, "--port", port.ToString(), "--ca", ca, "--maps", Path.Combine(DoorProcess.RepositoryRoot, "003_wxdoor", "sixelmaps.txt") })
+        foreach (string arg in new[] { stub, "--port", port.ToString(), "--ca", ca, "--maps", Path.Combine(DoorProcess.RepositoryRoot, "wxdoor", "sixelmaps.txt") })
         {
             start.ArgumentList.Add(arg);
         }

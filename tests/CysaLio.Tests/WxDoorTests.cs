@@ -12,8 +12,8 @@ public class WxDoorTests
 
     internal static DoorProcess Start(WeatherStub stub, bool remote, Func<string, string>? editIni, params string[] args)
     {
-        string folder = DoorProcess.CopyOf("003_wxdoor", "wxdoor");
-        string ini = File.ReadAllText(Path.Combine(DoorProcess.RepositoryRoot, "003_wxdoor", "lwsdoor.ini"));
+        string folder = DoorProcess.CopyOf("wxdoor", "wxdoor");
+        string ini = File.ReadAllText(Path.Combine(DoorProcess.RepositoryRoot, "wxdoor", "lwsdoor.ini"));
         File.WriteAllText(Path.Combine(folder, "lwsdoor.ini"), editIni?.Invoke(ini) ?? ini);
         return new DoorProcess(folder, "wxdoor", remote, stub.Environment, remote ? args.Append("-D" + DoorTests.DropFile(30)).ToArray() : args);
     }
