@@ -631,7 +631,7 @@ namespace CysaLio
 
             // Cross platform arrow symbols for onscreen display, up and down and filled box
             bool showScreen = true;
-            string downIndicator, upIndicator, filledBlock;
+            string downSymbol, upSymbol, filledBlock;
             // Windows remote callers get the Unicode arrows. Local logins get plain ASCII "v" and
             // "^" instead.
             if (_isWindows)
@@ -640,19 +640,19 @@ namespace CysaLio
                 filledBlock = $"{'■'}";
                 if (Door.LocalLogin)
                 {
-                    downIndicator = "v";
+                    downSymbol = "v";
                 }
                 else
                 {
-                    downIndicator = $"{'↓'}";
+                    downSymbol = $"{'↓'}";
                 }
                 if (Door.LocalLogin)
                 {
-                    upIndicator = "^";
+                    upSymbol = "^";
                 }
                 else
                 {
-                    upIndicator = $"{'↑'}";
+                    upSymbol = $"{'↑'}";
                 }
                 ;
             }
@@ -670,26 +670,26 @@ namespace CysaLio
 
                 if (Door.LocalLogin)
                 {
-                    downIndicator = "v";
+                    downSymbol = "v";
                 }
                 else
                 {
-                    downIndicator = "↓";
+                    downSymbol = "↓";
                 }
                 if (Door.LocalLogin)
                 {
-                    upIndicator = "^";
+                    upSymbol = "^";
                 }
                 else
                 {
-                    upIndicator = "↑";
+                    upSymbol = "↑";
                 }
                 ;
             }
 
 
-            string zUpIndicator = "\u001b[1;31m" + filledBlock;
-            string zDownIndicator = "\u001b[1;31m" + filledBlock;
+            string upIndicator = "\u001b[1;31m" + filledBlock;
+            string downIndicator = "\u001b[1;31m" + filledBlock;
             bool scrollDownAllowed = true;
             bool scrollUpAllowed = true;
 
@@ -729,12 +729,12 @@ namespace CysaLio
                         // page. When it is not allowed, the indicator becomes the red block.
                         if ((index + line) < lines.Count)
                         {
-                            zDownIndicator = "\u001b[1;32m" + downIndicator;
+                            downIndicator = "\u001b[1;32m" + downSymbol;
                             scrollDownAllowed = true;
                         }
                         else
                         {
-                            zDownIndicator = "\u001b[1;31m" + filledBlock;
+                            downIndicator = "\u001b[1;31m" + filledBlock;
                             scrollDownAllowed = false;
                         }
 
@@ -742,12 +742,12 @@ namespace CysaLio
                         // up keys move the view.
                         if (index == 0)
                         {
-                            zUpIndicator = "\u001b[1;31m" + filledBlock;
+                            upIndicator = "\u001b[1;31m" + filledBlock;
                             scrollUpAllowed = false;
                         }
                         else
                         {
-                            zUpIndicator = "\u001b[1;32m" + upIndicator;
+                            upIndicator = "\u001b[1;32m" + upSymbol;
                             scrollUpAllowed = true;
                         }
 
@@ -778,7 +778,7 @@ namespace CysaLio
                     Door.GotoXY(1, 23);
                     Door.ClrEol();
                     Door.GotoXY(1, 23);
-                    Door.Write($"\u001b[30;1mKeys {zDownIndicator}\u001b[30;1m [\u001b[33;1m2\u001b[0m\u001b[37m-Dn/\u001b[33;1m3\u001b[0m\u001b[37m-PgDn\u001b[30;1m] [\u001b[33;1m8\u001b[0m\u001b[37m-Up/\u001b[33;1m9\u001b[0m\u001b[37m-PgUp\u001b[30;1m] {zUpIndicator} \u001b[30;1mwill scroll screen, hit \u001b[33;1mENTER\u001b[30;1m to \u001b[37;1mexit\u001b[30;1m.\u001b[0m");
+                    Door.Write($"\u001b[30;1mKeys {downIndicator}\u001b[30;1m [\u001b[33;1m2\u001b[0m\u001b[37m-Dn/\u001b[33;1m3\u001b[0m\u001b[37m-PgDn\u001b[30;1m] [\u001b[33;1m8\u001b[0m\u001b[37m-Up/\u001b[33;1m9\u001b[0m\u001b[37m-PgUp\u001b[30;1m] {upIndicator} \u001b[30;1mwill scroll screen, hit \u001b[33;1mENTER\u001b[30;1m to \u001b[37;1mexit\u001b[30;1m.\u001b[0m");
 
                 }
 

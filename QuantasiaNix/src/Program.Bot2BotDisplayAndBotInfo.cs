@@ -257,7 +257,7 @@ namespace QuantasiaNix
 		private static void ShowPagedBot2Bot(List<string> lines, int pageHeight, int index, bool refresh = true)
 		{
 			bool refreshScreen = true;
-			string driver, slider, colorDarkShipDriver;
+			string downSymbol, upSymbol, filledBlock;
 			bool canGoDown = true;
 			bool canGoUp = true;
 			
@@ -266,61 +266,61 @@ namespace QuantasiaNix
 			{
 				if (Door.LocalLogin)
 				{
-					colorDarkShipDriver = "x";
+					filledBlock = "x";
 				}
 				else
 				{
-					colorDarkShipDriver = $"{'■'}";
+					filledBlock = $"{'■'}";
 				}
 
 				if (Door.LocalLogin)
 				{
-					driver = "v";
+					downSymbol = "v";
 				}
 				else
 				{
-					driver = $"{'↓'}";
+					downSymbol = $"{'↓'}";
 				}
 				if (Door.LocalLogin)
 				{
-					slider = "^";
+					upSymbol = "^";
 				}
 				else
 				{
-					slider = $"{'↑'}";
+					upSymbol = $"{'↑'}";
 				}
 			}
 			else
 			{
 				if (Door.LocalLogin)
 				{
-					colorDarkShipDriver = "x";
+					filledBlock = "x";
 				}
 				else
 				{
-					colorDarkShipDriver = $"■";
+					filledBlock = $"■";
 				}
 				
 				if (Door.LocalLogin)
 				{
-					driver = "v";
+					downSymbol = "v";
 				}
 				else
 				{
-					driver = $"↓";
+					downSymbol = $"↓";
 				}
 				if (Door.LocalLogin)
 				{
-					slider = "^";
+					upSymbol = "^";
 				}
 				else
 				{
-					slider = $"↑";
+					upSymbol = $"↑";
 				}
 			}
 			// Until the first full redraw, both indicators show the red "cannot scroll" mark.
-			string _DARROW = "\x1b[1;31m" + colorDarkShipDriver;
-			string _UARROW = "\x1b[1;31m" + colorDarkShipDriver;
+			string downIndicator = "\x1b[1;31m" + filledBlock;
+			string upIndicator = "\x1b[1;31m" + filledBlock;
 
 			if(string.IsNullOrWhiteSpace(_servicePrependToFollowUp))
 			{
@@ -345,22 +345,22 @@ namespace QuantasiaNix
 						for (i = 0; i < pageHeight && index + i < lines.Count; i++) { ; }
 						if (index + i < lines.Count)
 						{
-							_DARROW = "\x1b[1;32m" + driver;
+							downIndicator = "\x1b[1;32m" + downSymbol;
 							canGoDown = true;
 						}
 						else
 						{
-							_DARROW = "\x1b[1;31m" + colorDarkShipDriver;
+							downIndicator = "\x1b[1;31m" + filledBlock;
 							canGoDown = false;
 						}
 						if (index == 0)
 						{
-							_UARROW = "\x1b[1;31m" + colorDarkShipDriver;
+							upIndicator = "\x1b[1;31m" + filledBlock;
 							canGoUp = false;
 						}
 						else
 						{
-							_UARROW = "\x1b[1;32m" + slider;
+							upIndicator = "\x1b[1;32m" + upSymbol;
 							canGoUp = true;
 						}
 						for (int printPos = 0; printPos < pageHeight && index + printPos < lines.Count; printPos++)
@@ -396,7 +396,7 @@ namespace QuantasiaNix
 					Door.GotoXY(1, 19);
 					Door.ClrEol();
 					Door.GotoXY(1, 19);
-					Door.Write($"\x1b[0m\x1b[37mKeys {_DARROW}\x1b[0m\x1b[37m [\x1b[33;1m2\x1b[0m\x1b[37m-Dn/\x1b[33;1m3\x1b[0m\x1b[37m-PgDn\x1b[0m\x1b[37m] [\x1b[33;1m8\x1b[0m\x1b[37m-Up/\x1b[33;1m9\x1b[0m\x1b[37m-PgUp\x1b[0m\x1b[37m] {_UARROW} \x1b[0m\x1b[37mwill scroll screen, hit \x1b[33;1mENTER\x1b[0m\x1b[37m to \x1b[37;1mchat\x1b[0m\x1b[37m.\x1b[0m");
+					Door.Write($"\x1b[0m\x1b[37mKeys {downIndicator}\x1b[0m\x1b[37m [\x1b[33;1m2\x1b[0m\x1b[37m-Dn/\x1b[33;1m3\x1b[0m\x1b[37m-PgDn\x1b[0m\x1b[37m] [\x1b[33;1m8\x1b[0m\x1b[37m-Up/\x1b[33;1m9\x1b[0m\x1b[37m-PgUp\x1b[0m\x1b[37m] {upIndicator} \x1b[0m\x1b[37mwill scroll screen, hit \x1b[33;1mENTER\x1b[0m\x1b[37m to \x1b[37;1mchat\x1b[0m\x1b[37m.\x1b[0m");
 				}
 
 				refreshScreen = false;

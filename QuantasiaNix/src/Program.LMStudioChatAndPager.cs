@@ -190,11 +190,11 @@ namespace QuantasiaNix
         static void ShowPaged(List<string> lines, int pageHeight, int index, bool refresh = true)
         {
             int i = 0;
-            string upDownArrow;
-            string pageingTokens;
-            string downArrowVocab;
-            string upArrowVocab;
-            string downArrow;
+            string downIndicator;
+            string filledBlock;
+            string downSymbol;
+            string upSymbol;
+            string upIndicator;
             bool forwardable = true;
             bool backwardable = true;
             string? aline;
@@ -204,45 +204,45 @@ namespace QuantasiaNix
             if (_isWindows)
             {
                 if (Door.LocalLogin)
-                    pageingTokens = "x";
+                    filledBlock = "x";
                 else
-                    pageingTokens = "■";
+                    filledBlock = "■";
 
-                pageingTokens = "■";
-
-                if (Door.LocalLogin)
-                    downArrowVocab = "v";
-                else
-                    downArrowVocab = "↓";
+                filledBlock = "■";
 
                 if (Door.LocalLogin)
-                    upArrowVocab = "^";
+                    downSymbol = "v";
                 else
-                    upArrowVocab = "↑";
+                    downSymbol = "↓";
+
+                if (Door.LocalLogin)
+                    upSymbol = "^";
+                else
+                    upSymbol = "↑";
             }
             else
             {
                 if (Door.LocalLogin)
-                    pageingTokens = "x";
+                    filledBlock = "x";
                 else
-                    pageingTokens = "■";
+                    filledBlock = "■";
 
                 if (Door.LocalLogin)
-                    downArrowVocab = "v";
+                    downSymbol = "v";
                 else
-                    downArrowVocab = "↓";
+                    downSymbol = "↓";
 
                 if (Door.LocalLogin)
-                    upArrowVocab = "^";
+                    upSymbol = "^";
                 else
-                    upArrowVocab = "↑";
+                    upSymbol = "↑";
             }
             #endregion
 
             // Both markers start red, meaning no movement is possible, and each redraw turns them
             // green where a move is allowed.
-            upDownArrow = $"\x1B[1;31m{pageingTokens}";
-            downArrow = $"\x1B[1;31m{pageingTokens}";
+            downIndicator = $"\x1B[1;31m{filledBlock}";
+            upIndicator = $"\x1B[1;31m{filledBlock}";
 
             if (string.IsNullOrWhiteSpace(_servicePrependToFollowUp))
                 _servicePrependToFollowUp = "#UP#";
@@ -271,24 +271,24 @@ namespace QuantasiaNix
                             j++;
                         if ((index + j) < lines.Count)
                         {
-                            upDownArrow = $"\x1B[1;32m{downArrowVocab}";
+                            downIndicator = $"\x1B[1;32m{downSymbol}";
                             forwardable = true;
                         }
                         else
                         {
-                            upDownArrow = $"\x1B[1;31m{pageingTokens}";
+                            downIndicator = $"\x1B[1;31m{filledBlock}";
                             forwardable = false;
                         }
 
                         // Paging linear backward
                         if (index == 0)
                         {
-                            downArrow = $"\x1B[1;31m{pageingTokens}";
+                            upIndicator = $"\x1B[1;31m{filledBlock}";
                             backwardable = false;
                         }
                         else
                         {
-                            downArrow = $"\x1B[1;32m{upArrowVocab}";
+                            upIndicator = $"\x1B[1;32m{upSymbol}";
                             backwardable = true;
                         }
 
@@ -319,7 +319,7 @@ namespace QuantasiaNix
                     Door.GotoXY(1, 19);
                     Door.ClrEol();
                     Door.GotoXY(1, 19);
-                    Door.Write($"\x1B[0m\x1B[37mKeys {upDownArrow}\x1B[0m\x1B[37m [\x1B[33;1m2\x1B[0m\x1B[37m-Dn/\x1B[33;1m3\x1B[0m\x1B[37m-PgDn\x1B[0m\x1B[37m] [\x1B[33;1m8\x1B[0m\x1B[37m-Up/\x1B[33;1m9\x1B[0m\x1B[37m-PgUp\x1B[0m\x1B[37m] {downArrow} \x1B[0m\x1B[37mwill scroll screen, hit \x1B[33;1mENTER\x1B[0m\x1B[37m to \x1B[37;1mchat\x1B[0m\x1B[37m.\x1B[0m");
+                    Door.Write($"\x1B[0m\x1B[37mKeys {downIndicator}\x1B[0m\x1B[37m [\x1B[33;1m2\x1B[0m\x1B[37m-Dn/\x1B[33;1m3\x1B[0m\x1B[37m-PgDn\x1B[0m\x1B[37m] [\x1B[33;1m8\x1B[0m\x1B[37m-Up/\x1B[33;1m9\x1B[0m\x1B[37m-PgUp\x1B[0m\x1B[37m] {upIndicator} \x1B[0m\x1B[37mwill scroll screen, hit \x1B[33;1mENTER\x1B[0m\x1B[37m to \x1B[37;1mchat\x1B[0m\x1B[37m.\x1B[0m");
                 }
 
                 i = 1;
