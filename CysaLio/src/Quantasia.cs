@@ -509,13 +509,13 @@ namespace CysaLio
                 }
                 else
                 {
-                    var payloadRepsponseId = new
+                    var payloadResponseId = new
                     {
                         model = aiLLMName,
                         input = promptText,
                         previous_response_id = _responseIdLmStudio
                     };
-                    jsonBody = JsonSerializer.Serialize(payloadRepsponseId);
+                    jsonBody = JsonSerializer.Serialize(payloadResponseId);
                 }
 
                 var content = new StringContent(jsonBody, Encoding.UTF8, "application/json");

@@ -442,7 +442,7 @@ namespace QuantasiaNix
 					}
 				}
 
-				if ((int?)key == ESC || (int?)key == 10 || (int?)key == SPACE)
+				if (key == ESC || key == 10 || key == SPACE)
 					break;
 
 			}
@@ -722,7 +722,7 @@ namespace QuantasiaNix
 
 				var installOrNot = Door.ReadKey();
 				// 89 and 121 are 'Y' and 'y'.
-				if ((int?)installOrNot == 89 || (int?)installOrNot == 121)
+				if (installOrNot == 89 || installOrNot == 121)
 				{
 					Door.GotoXY(1, 23);
 					Door.ClrEol();

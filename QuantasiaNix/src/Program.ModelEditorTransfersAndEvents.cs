@@ -150,8 +150,7 @@ internal partial class Program
 		Door.TextColor(14);
 		Door.GotoXY(51,22);
 		var save = Door.TextBox("", "YyNn", '\0', 2, 2, 14);
-		var save2=string.Equals(save, "Y", StringComparison.InvariantCultureIgnoreCase);
-		if (save2)
+		if (string.Equals(save, "Y", StringComparison.InvariantCultureIgnoreCase))
 		{
 			if (field.Equals("3") || field.Equals("6") || field.Equals("9") || field.Equals("11") ||field.Equals("12"))
 			{

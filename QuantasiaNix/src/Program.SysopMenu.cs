@@ -500,8 +500,8 @@ namespace QuantasiaNix
 			Door.GotoXY(1, 13);
 			Door.Write("\u001b[37m>\u001b[33;1m");
 			Door.GotoXY(2, 13);
-			string oldModelname = Door.TextBox("", "`1234567890-=\\qwertyuiop[]asdfghjkl;'zxcvbnm,./~!@#$%^&*()_+|QWERTYUIOP{}ASDFGHJKL:\"ZXCVBNM<>? ", '\0', 78, 78, 14);
-			if (!oldModelname.Equals("A", StringComparison.InvariantCultureIgnoreCase) && !oldModelname.Contains("ESC", StringComparison.InvariantCultureIgnoreCase) && !string.IsNullOrWhiteSpace(oldModelname))
+			string oldModelName = Door.TextBox("", "`1234567890-=\\qwertyuiop[]asdfghjkl;'zxcvbnm,./~!@#$%^&*()_+|QWERTYUIOP{}ASDFGHJKL:\"ZXCVBNM<>? ", '\0', 78, 78, 14);
+			if (!oldModelName.Equals("A", StringComparison.InvariantCultureIgnoreCase) && !oldModelName.Contains("ESC", StringComparison.InvariantCultureIgnoreCase) && !string.IsNullOrWhiteSpace(oldModelName))
 			{
 				Door.GotoXY(1, 14);
 				Door.Write("\u001b[36mEnter NEW Model Name below:\u001b[0m");
@@ -517,7 +517,7 @@ namespace QuantasiaNix
 					Door.GotoXY(1, 17);
 					Door.Write("\u001b[37;1mYou entered:");
 					Door.GotoXY(1, 18);
-					Door.Write($"\u001b[36;1mOld Model Name: \u001b[33;1m{oldModelname}");
+					Door.Write($"\u001b[36;1mOld Model Name: \u001b[33;1m{oldModelName}");
 					Door.GotoXY(1, 19);
 					Door.Write($"\u001b[36;1mNew Model Name: \u001b[33;1m{newModelName}");
 
@@ -532,7 +532,7 @@ namespace QuantasiaNix
 						Door.GotoXY(1, 21);
 						Door.ClrEol();
 
-						FindAndReplaceModelNameInServices(provider, oldModelname, newModelName);
+						FindAndReplaceModelNameInServices(provider, oldModelName, newModelName);
 
 					}
 					else

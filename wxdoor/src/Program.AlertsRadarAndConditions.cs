@@ -579,7 +579,7 @@ namespace wxdoor
         {
             // Set only when the daily arrays have entries, because every daily value below reads
             // index 0.
-            bool dailyAvaliable = false;
+            bool dailyAvailable = false;
             Door.TextBackground(BLACK);
             Door.ClrScr();
             Door.TextColor(WHITE);
@@ -591,7 +591,7 @@ namespace wxdoor
             WeatherModel.CurrentCombined? currentc = await ApiHelper.OMCurrentCombined(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode, 1);
 
             // Every nested object read unconditionally below is checked here. The daily arrays are
-            // guarded separately by dailyAvaliable.
+            // guarded separately by dailyAvailable.
             if (currentc != null && currentc.current != null && currentc.current.current != null && currentc.today != null && currentc.today.daily != null)
             {
                 if (_isBeta)
@@ -618,7 +618,7 @@ namespace wxdoor
                 // probability, sunrise/sunset and UV lines are left out.
                 if (currentc != null && currentc.today != null && currentc.today.daily != null && currentc.today.daily.weather_code.Count > 0)
                 {
-                    dailyAvaliable = true;
+                    dailyAvailable = true;
                 }
 
                 string desc = WeatherHelper.GetWeatherDesc(currentc.current.current.weather_code);
@@ -667,7 +667,7 @@ namespace wxdoor
                 // Rounds up to the next half unit. For example, 1.2 becomes Ceiling(2.4) / 2 = 3 /
                 // 2 = 1.5, and 0 stays 0, so any trace of precipitation shows as at least 0.5.
                 Door.Write($"\u001b[36;1mPrecipitation Today: \u001b[37;1m{Math.Ceiling(currentc.current.current.precipitation * 2.0) / 2.0} {currentc.current.current_units.precipitation}");
-                if (dailyAvaliable)
+                if (dailyAvailable)
                 {
                     Door.GotoXY(40, 15);
                     Door.Write($"\u001b[33;1mExpected High Temperature: \u001b[37;1m{Math.Round(currentc.today.daily.temperature_2m_max[0])}{currentc.today.daily_units.temperature_2m_max}");

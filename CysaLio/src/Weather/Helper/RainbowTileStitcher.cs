@@ -124,25 +124,18 @@ public static class RainbowTileStitcher
 
             if (!ansi)
             {
-                // Copies captured by the label lambda; the values match the originals since
-                // nothing changes them after the loop.
-                var tileXMin1 = tileXMin;
-                var tileXMax1 = tileXMax;
-                var tileYMin1 = tileYMin;
-                var tileYMax1 = tileYMax;
-                var zoom1 = zoom;
                 canvas.Mutate(ctx =>
                 {
-                    for (int tileX = tileXMin1; tileX <= tileXMax1; tileX++)
+                    for (int tileX = tileXMin; tileX <= tileXMax; tileX++)
                     {
-                        for (int tileY = tileYMin1; tileY <= tileYMax1; tileY++)
+                        for (int tileY = tileYMin; tileY <= tileYMax; tileY++)
                         {
                             int baseDrawX = tileX * TileSize;
                             int baseDrawY = tileY * TileSize;
                             int drawX = baseDrawX - (int)Math.Floor(cropLeft);
                             int drawY = baseDrawY - (int)Math.Floor(cropTop);
 
-                            string label = $"Z{zoom1} X{tileX} Y{tileY}";
+                            string label = $"Z{zoom} X{tileX} Y{tileY}";
                             ctx.DrawText(label, font, Color.DarkCyan, new PointF(drawX + 4, drawY + 4));
                         }
                     }
