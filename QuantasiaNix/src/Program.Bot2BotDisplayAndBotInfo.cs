@@ -333,7 +333,7 @@ namespace QuantasiaNix
 				{
 
 					Door.TextBackground(0);
-					Door.TextColor(LGRAY);
+					Door.TextColor(Door.LightGray);
 
 					if (refresh)
 					{
@@ -459,8 +459,8 @@ namespace QuantasiaNix
 		private static async Task ListServicesForBotInfo()
 		{
 			var services = _filteredConfig.Services.Where(s => s.Enabled == true).ToList();
-			Door.TextColor(LCYAN);
-			Door.TextBackground(BLACK);
+			Door.TextColor(Door.LightCyan);
+			Door.TextBackground(Door.Black);
 			Door.ClrScr();
 			Door.GotoXY(1, 1);
 			Door.Write($"\x1b[37;1mSelect Bot Number To Get More Info On It:");
@@ -511,12 +511,12 @@ namespace QuantasiaNix
 			{
 				await ListServicesForBotInfo();
 				Door.GotoXY(1, 21);
-				Door.TextColor(LCYAN);
+				Door.TextColor(Door.LightCyan);
 				Door.Write("\x1b[36;1mEnter bot number to get more info on it, or (\x1b[33;1mC\x1b[36;1m)ancel: ");
 				Door.TextColor(14);
 				Door.GotoXY(55, 21);
 				// Input accepts at most 2 characters. Any C ends the loop.
-				string llm = Door.TextBox("", "1234567890,cC ", '\0', 2, 2, YELLOW);
+				string llm = Door.TextBox("", "1234567890,cC ", '\0', 2, 2, Door.Yellow);
 				llm = llm.ToUpper().Replace(" ", "");
 				if (llm.Contains("C", StringComparison.InvariantCultureIgnoreCase) || llm.Contains("ESC", StringComparison.InvariantCultureIgnoreCase))
 				{
@@ -552,7 +552,7 @@ namespace QuantasiaNix
 					Door.GotoXY(1, 23);
 					Door.ClrEol();
 					Door.GotoXY(1, 23);
-					Door.TextColor(LRED);
+					Door.TextColor(Door.LightRed);
 					Door.Write($"Invalid selection: {value}. Any key to continue.");
 
 					Door.ReadKey();
@@ -564,7 +564,7 @@ namespace QuantasiaNix
 				Door.GotoXY(1, 23);
 				Door.ClrEol();
 				Door.GotoXY(1, 23);
-				Door.TextColor(LRED);
+				Door.TextColor(Door.LightRed);
 				// When parsing fails, TryParse sets value to 0, so the message shows 0.
 				Door.Write($"Invalid selection: {value}. Any key to continue.");
 
@@ -576,10 +576,10 @@ namespace QuantasiaNix
 			{
 				service = services![value - 1];
 
-				Door.TextBackground(BLACK);
+				Door.TextBackground(Door.Black);
 				Door.ClrScr();
 				Door.GotoXY(1, 1);
-				Door.TextColor(LMAGENTA);
+				Door.TextColor(Door.LightMagenta);
 				Door.Write($"Information screen for selected Bot \x1b[37;1m{value}:");
 				Door.GotoXY(1, 2);
 				Door.WriteMax($"\x1b[33;1mProvider: \x1b[37m" + service.Provider, 101);
@@ -594,7 +594,7 @@ namespace QuantasiaNix
 				Door.GotoXY(1, 7);
 				Door.Write($"\x1b[32;1mBot's Instruction Set:");
 				Door.GotoXY(1, 8);
-				Door.TextColor(WHITE);
+				Door.TextColor(Door.White);
 
 				// The instruction set starts on row 8 and overwrites the heading that was
 				// positioned there.
@@ -607,7 +607,7 @@ namespace QuantasiaNix
 					line++;
 				}
 				Door.GotoXY(1, 23);
-				Door.TextColor(WHITE);
+				Door.TextColor(Door.White);
 				Door.Write("\x1b[36;1mAny key to continue.");
 
 				Door.ReadKey();
@@ -624,8 +624,8 @@ namespace QuantasiaNix
 
 			var dirInfo = new DirectoryInfo(StringUtils.PathCombine(ProcessUtils.StartupPath, "import"));
 
-			Door.TextColor(LCYAN);
-			Door.TextBackground(BLACK);
+			Door.TextColor(Door.LightCyan);
+			Door.TextBackground(Door.Black);
 
 			Door.ClrScr();
 
@@ -658,9 +658,9 @@ namespace QuantasiaNix
 					if (colPosX == 2)
 					{
 						Door.GotoXY(1, 23);
-						Door.TextColor(LMAGENTA);
+						Door.TextColor(Door.LightMagenta);
 						Door.Write("Hit any key to see more...");
-						Door.TextColor(LCYAN);
+						Door.TextColor(Door.LightCyan);
 						Door.ReadKey();
 						Door.ClrScr();
 						Door.GotoXY(1, 1);
@@ -680,9 +680,9 @@ namespace QuantasiaNix
 				if ((posX >= 20) && (colPosX == 2))
 				{
 					Door.GotoXY(1, 23);
-					Door.TextColor(LMAGENTA);
+					Door.TextColor(Door.LightMagenta);
 					Door.Write("Hit any key to see more...");
-					Door.TextColor(LCYAN);
+					Door.TextColor(Door.LightCyan);
 					Door.ReadKey();
 					Door.ClrScr();
 					Door.GotoXY(1, 1);
@@ -695,12 +695,12 @@ namespace QuantasiaNix
 			}
 
 			Door.GotoXY(1, 21);
-			Door.TextColor(LCYAN);
+			Door.TextColor(Door.LightCyan);
 			Door.Write("\x1b[36;1mEnter numbers to import, separate each selection by a comma or (\x1b[33;1mA\x1b[36;1m)bort process.");
 			Door.TextColor(14);
 			Door.GotoXY(1, 22);
 			// Up to 79 characters of digits, commas, spaces or A. Any A cancels.
-			string choice = Door.TextBox("", "1234567890,aA ", '\0', 79, 79, YELLOW);
+			string choice = Door.TextBox("", "1234567890,aA ", '\0', 79, 79, Door.Yellow);
 			choice = choice.ToUpper().Replace(" ", "");
 			if (choice.Contains("A", StringComparison.InvariantCultureIgnoreCase) || choice.Contains("ESC", StringComparison.InvariantCultureIgnoreCase))
 			{
@@ -713,7 +713,7 @@ namespace QuantasiaNix
 				Door.GotoXY(1, 22);
 				Door.ClrEol();
 				Door.GotoXY(1, 22);
-				Door.TextColor(WHITE);
+				Door.TextColor(Door.White);
 				Door.Write(choice);
 				Door.GotoXY(1, 23);
 				Door.TextColor(14);

@@ -381,14 +381,7 @@ namespace QuantasiaNix
             return returnResult;
         }
 
-        // Colour numbers and key codes used by the bot info and pager screens.
-        const int BLACK = 0;
-        const int LGRAY = 7;
-        const int LCYAN = 11;
-        const int LRED = 12;
-        const int LMAGENTA = 13;
-        const int YELLOW = 14;
-        const int WHITE = 15;
+        // Key codes used by the bot info and pager screens.
         const int ESC = 27;
         const int SPACE = 32;
 
