@@ -206,7 +206,7 @@ namespace CysaLio
             if (shadow)
             {
                 Door.TextColor(8);
-                Door.TextBackground(0);
+                Door.TextBackground(Door.Black);
 
                 c = row;
                 Door.GotoXY(column + 7, c);
@@ -223,8 +223,8 @@ namespace CysaLio
                 // Without a shadow, the same cells are painted with colour 0 on background 0. This
                 // clears any shadow left from an earlier draw at the same spot, which matters
                 // because these dice are redrawn in place during animation.
-                Door.TextColor(0);
-                Door.TextBackground(0);
+                Door.TextColor(Door.Black);
+                Door.TextBackground(Door.Black);
 
                 c = row;
                 Door.GotoXY(column + 7, c);
@@ -304,7 +304,7 @@ namespace CysaLio
             if (shadow)
             {
                 Door.TextColor(8); 
-                Door.TextBackground(0);
+                Door.TextBackground(Door.Black);
 
                 c = row;
                 Door.GotoXY(column + 7, c);
@@ -318,8 +318,8 @@ namespace CysaLio
             }
             else
             {
-                Door.TextColor(0);
-                Door.TextBackground(0);
+                Door.TextColor(Door.Black);
+                Door.TextBackground(Door.Black);
 
                 c = row;
                 Door.GotoXY(column + 7, c);
@@ -498,7 +498,7 @@ namespace CysaLio
             if (shadow)
             {
                 Door.TextColor(8);
-                Door.TextBackground(0);
+                Door.TextBackground(Door.Black);
 
                 c = row;
                 Door.GotoXY(column + 7, c);
@@ -664,7 +664,7 @@ namespace CysaLio
             if (shadow)
             {
                 Door.TextColor(8);
-                Door.TextBackground(0);
+                Door.TextBackground(Door.Black);
 
                 c = row;
                 Door.GotoXY(column + 7, c);

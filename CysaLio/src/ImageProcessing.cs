@@ -61,7 +61,7 @@ public static class ImageProcessing
         catch (Exception ex)
         {
             Door.GotoXY(1, 3);
-            Door.TextColor(12);
+            Door.TextColor(Door.LightRed);
             Door.Write("ConvertImage() error: " + ex.Message);
         }
         return sixelText;

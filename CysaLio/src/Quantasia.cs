@@ -105,7 +105,7 @@ namespace CysaLio
                     _imThinking = false;
                     _keepRunning = false; // Tell the background thread to stop
                     await backgroundTask;  // Wait for it to clean up
-                    Door.TextColor(12);
+                    Door.TextColor(Door.LightRed);
                     Door.WriteLn("*_API_KEY environment variable not set.");
                     return;
                 }
@@ -226,7 +226,7 @@ namespace CysaLio
                 Door.GotoXY(1, 24);
                 Door.ClrEolOn24();
                 Door.GotoXY(1, 24);
-                Door.TextColor(11);
+                Door.TextColor(Door.LightCyan);
                 Door.Write("Any key to continue" ?? "");
                 Door.ReadKey();
             }
@@ -294,7 +294,7 @@ namespace CysaLio
                     _imThinking = false;
                     _keepRunning = false; // Tell the background thread to stop
                     await backgroundTask;  // Wait for it to clean up
-                    Door.TextColor(12);
+                    Door.TextColor(Door.LightRed);
                     Door.WriteLn("*_API_KEY environment variable not set.");
                     return;
                 }
@@ -407,7 +407,7 @@ namespace CysaLio
                 Door.GotoXY(1, 24);
                 Door.ClrEolOn24();
                 Door.GotoXY(1, 24);
-                Door.TextColor(11);
+                Door.TextColor(Door.LightCyan);
                 Door.Write("Any key to continue" ?? "");
                 Door.ReadKey();
             }
@@ -475,7 +475,7 @@ namespace CysaLio
                     _imThinking = false;
                     _keepRunning = false; // Tell the background thread to stop
                     await backgroundTask;  // Wait for it to clean up
-                    Door.TextColor(12);
+                    Door.TextColor(Door.LightRed);
                     Door.WriteLn("*_API_KEY environment variable not set.");
                     return;
                 }
@@ -615,7 +615,7 @@ namespace CysaLio
                 Door.GotoXY(1, 24);
                 Door.ClrEolOn24();
                 Door.GotoXY(1, 24);
-                Door.TextColor(11);
+                Door.TextColor(Door.LightCyan);
                 Door.Write("Any key to continue" ?? "");
                 Door.ReadKey();
             }
@@ -708,8 +708,8 @@ namespace CysaLio
                 if (showScreen)
                 {
                     // Set screen to black out everything, clear the screen, build and display the first screen of text based on the index position and variables begining displayed PageSize
-                    Door.TextBackground(0);
-                    Door.TextColor(7);
+                    Door.TextBackground(Door.Black);
+                    Door.TextColor(Door.LightGray);
                     if (refresh)
                     {
                         Door.ClrScr();
@@ -774,7 +774,7 @@ namespace CysaLio
                     // sets showScreen redraws the whole screen.
                     refresh = true;
 
-                    Door.TextBackground(0);
+                    Door.TextBackground(Door.Black);
                     Door.GotoXY(1, 23);
                     Door.ClrEol();
                     Door.GotoXY(1, 23);
@@ -1136,15 +1136,15 @@ namespace CysaLio
                         if (y >= 23)
                         {
                             Door.GotoXY(1, 24);
-                            Door.TextColor(13);
+                            Door.TextColor(Door.LightMagenta);
                             Door.Write(new string(' ', 79));
                             Door.GotoXY(1, 24);
                             Door.Write("\u001b[45m\u001b[33;1m Hit any key for more, or (\u001b[37;1mQ\u001b[33;1m)uit... ");
-                            Door.TextBackground(0);
-                            Door.TextColor(7);
+                            Door.TextBackground(Door.Black);
+                            Door.TextColor(Door.LightGray);
                             char? key = Door.ReadKey();
                             Door.GotoXY(1, 24);
-                            Door.TextColor(13);
+                            Door.TextColor(Door.LightMagenta);
                             Door.Write(new string(' ', 79));
 
                             if (key == 'Q' || key == 'q')
@@ -1279,7 +1279,7 @@ namespace CysaLio
                 // A failure while trimming is shown full-screen and the chat continues with the
                 // history untrimmed.
                 Door.ClrScr();
-                Door.TextColor(12);
+                Door.TextColor(Door.LightRed);
                 Door.GotoXY(1, 1);
                 Door.Write("Error in TrimHistory() method.");
                 Door.GotoXY(1, 2);
@@ -1306,7 +1306,7 @@ namespace CysaLio
             {
                 // Keep doing the thinking animation fone untill the AI responds back with an answer, then _imThinking will be set to false.
                 bool keepGoing = true;
-                Door.TextBackground(0);
+                Door.TextBackground(Door.Black);
                 Door.TextColor(Door.Yellow);
                 Door.TextBackground(Door.Black);
                 Door.DrawBox(15, 6, 63, 17, Door.LightGreen, Door.Black, CrtPanel.BorderStyle.Single);
@@ -1358,7 +1358,7 @@ namespace CysaLio
                     {
                         // display a new quote
                         Door.GotoXY(21, 15);
-                        Door.TextColor(7);
+                        Door.TextColor(Door.LightGray);
                         Door.Write(await GetRandomQuote(false));
                         changeQuote = 0;
                     }
@@ -1398,7 +1398,7 @@ namespace CysaLio
                     if (changeQuote == 5)
                     {
                         Door.GotoXY(17, 11);
-                        Door.TextColor(7);
+                        Door.TextColor(Door.LightGray);
                         Door.Write(await GetRandomQuote(false));
                         changeQuote = 0;
                     }
@@ -1456,7 +1456,7 @@ namespace CysaLio
                 }
                 // Restores a black background so text written after the animation does not keep
                 // its colors.
-                Door.TextBackground(0);
+                Door.TextBackground(Door.Black);
             }
         }
 

@@ -41,7 +41,7 @@ namespace QuantasiaNix
 
             Door.ClrScr();
             Door.GotoXY(1, 1); Door.ClrEol();
-            Door.GotoXY(1, 1); Door.TextColor(11); Door.Write($"\u001B[35;1mChatting with \u001B[33;1m{_serviceTitle}");
+            Door.GotoXY(1, 1); Door.TextColor(Door.LightCyan); Door.Write($"\u001B[35;1mChatting with \u001B[33;1m{_serviceTitle}");
             Door.GotoXY(1, 2); Door.ClrEol();
             Door.GotoXY(1, 2); Door.Write($"\u001B[35;1mand \u001B[33;1m{_serviceTitle2}\u001B[35;1m.");
             Door.GotoXY(1, 3); Door.ClrEol();
@@ -72,7 +72,7 @@ namespace QuantasiaNix
                 Door.GotoXY(1, 19); Door.Write(new string(' ', 80));
                 Door.GotoXY(1, 24); Door.Write(new string(' ', 79));
                 Door.GotoXY(1, 24); Door.Write($"\u001B[35;1mChatting with \u001B[37;1m{_serviceTitle}\u001B[35;1m");
-                Door.GotoXY(1, 19); Door.TextColor(11); Door.Write("\u001B[33;1mType your prompt below... \u001B[0m\u001B[37m(or type \u001B[36m/quit\u001B[37m, \u001B[36m/new\u001B[37m, \u001B[36m/download\u001B[37m, \u001B[36mESC\u001B[37m key scrolls)");
+                Door.GotoXY(1, 19); Door.TextColor(Door.LightCyan); Door.Write("\u001B[33;1mType your prompt below... \u001B[0m\u001B[37m(or type \u001B[36m/quit\u001B[37m, \u001B[36m/new\u001B[37m, \u001B[36m/download\u001B[37m, \u001B[36mESC\u001B[37m key scrolls)");
                 // Any text cached from a scroll is handed back to the editor, so the caller's
                 // partial input survives paging through the conversation.
                 userInput = await ChatEditor(_cachedInput, 1, 20, 79, 4, 315, 0, 15, false);

@@ -332,7 +332,7 @@ namespace QuantasiaNix
 				if (refreshScreen)
 				{
 
-					Door.TextBackground(0);
+					Door.TextBackground(Door.Black);
 					Door.TextColor(Door.LightGray);
 
 					if (refresh)
@@ -388,7 +388,7 @@ namespace QuantasiaNix
 					}
 					refresh = true;
 
-					Door.TextBackground(0);
+					Door.TextBackground(Door.Black);
 					Door.GotoXY(1, 24);
 					Door.Write(new String(' ', 79));
 					Door.GotoXY(1, 24);
@@ -513,7 +513,7 @@ namespace QuantasiaNix
 				Door.GotoXY(1, 21);
 				Door.TextColor(Door.LightCyan);
 				Door.Write("\x1b[36;1mEnter bot number to get more info on it, or (\x1b[33;1mC\x1b[36;1m)ancel: ");
-				Door.TextColor(14);
+				Door.TextColor(Door.Yellow);
 				Door.GotoXY(55, 21);
 				// Input accepts at most 2 characters. Any C ends the loop.
 				string llm = Door.TextBox("", "1234567890,cC ", '\0', 2, 2, Door.Yellow);
@@ -697,7 +697,7 @@ namespace QuantasiaNix
 			Door.GotoXY(1, 21);
 			Door.TextColor(Door.LightCyan);
 			Door.Write("\x1b[36;1mEnter numbers to import, separate each selection by a comma or (\x1b[33;1mA\x1b[36;1m)bort process.");
-			Door.TextColor(14);
+			Door.TextColor(Door.Yellow);
 			Door.GotoXY(1, 22);
 			// Up to 79 characters of digits, commas, spaces or A. Any A cancels.
 			string choice = Door.TextBox("", "1234567890,aA ", '\0', 79, 79, Door.Yellow);
@@ -716,9 +716,9 @@ namespace QuantasiaNix
 				Door.TextColor(Door.White);
 				Door.Write(choice);
 				Door.GotoXY(1, 23);
-				Door.TextColor(14);
+				Door.TextColor(Door.Yellow);
 				Door.Write("\x1b[36;1mYou are importing the above Service Packs, is this correct? (\x1b[33;1mY\x1b[36;1m)es or (\x1b[33;1mN\x1b[36;1m)o: ");
-				Door.TextColor(14);
+				Door.TextColor(Door.Yellow);
 
 				var installOrNot = Door.ReadKey();
 				// 89 and 121 are 'Y' and 'y'.

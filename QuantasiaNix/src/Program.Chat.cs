@@ -27,9 +27,9 @@ namespace QuantasiaNix
     // thread pool, NOT your UI thread.
     private static async Task<string> FullScreenEditor()
     {
-      Door.TextBackground(0);
+      Door.TextBackground(Door.Black);
       Door.ClrScr();
-      Door.TextColor(15);
+      Door.TextColor(Door.White);
       Door.GotoXY(1, 1);
       Door.Write("\x1b[37;1mFull Screen Editor - Press \x1b[33;1mESC \x1b[37;1mto exit.");
       return await FullScreenEditor(string.Empty, 1, 2, 79, 22, 1840, 0, 7, false);
@@ -59,12 +59,12 @@ namespace QuantasiaNix
       Door.GotoXY(1, 1);
       Door.ClrEol();
       Door.GotoXY(1, 1); // Move the cursor
-      Door.TextColor(11);
+      Door.TextColor(Door.LightCyan);
       Door.Write("\x1b[35;1mChatting with " + _serviceTitle);
       Door.GotoXY(1, 2);
       Door.ClrEol();
       Door.GotoXY(1, 2);
-      Door.TextColor(10);
+      Door.TextColor(Door.LightGreen);
       Door.Write("Initializing Assistant...");
 
       if (_serviceProvider.StartsWith("Ollama", StringComparison.InvariantCultureIgnoreCase))
@@ -110,7 +110,7 @@ namespace QuantasiaNix
         Door.GotoXY(1, 24);
         Door.Write("\x1b[35;1mChatting with \x1b[37;1m" + _serviceTitle + "\x1b[35;1m");
         Door.GotoXY(1, 19);
-        Door.TextColor(11);
+        Door.TextColor(Door.LightCyan);
         Door.Write("\x1b[33;1mType your response below... \x1b[0m\x1b[37m(or type \x1b[36m/quit\x1b[37m, \x1b[36m/new\x1b[37m, \x1b[36m/download\x1b[37m, \x1b[36mESC\x1b[37m key scrolls)");
         // The chat editor fills rows 20 to 23, 79 columns wide, and caps input at 315 characters.
         // Any cached text, such as a pending scroll marker or search text, is passed back in as
@@ -251,7 +251,7 @@ namespace QuantasiaNix
           Door.GotoXY(1, 24);
           Door.Write(new string(' ', 79));
           Door.GotoXY(1, 20);
-          Door.TextColor(10);
+          Door.TextColor(Door.LightGreen);
 
           if (userInput.StartsWith("/d", StringComparison.OrdinalIgnoreCase) && !_lowLineCount)
           {
@@ -297,7 +297,7 @@ namespace QuantasiaNix
             Door.GotoXY(1, 24);
             Door.Write(new string(' ', 79));
             Door.GotoXY(1, 19);
-            Door.TextColor(12);
+            Door.TextColor(Door.LightRed);
             Door.Write("\x1b[31;1mUnregistered version limited to 3 chat loops. Please register to unlock");
             Door.GotoXY(1, 20);
             Door.Write("unlimited loops and more features. Any key to continue.");
@@ -394,7 +394,7 @@ namespace QuantasiaNix
           _imThinking = false;
           _keepRunning = false;
           await backgroundTask; // Wait for it to exit cleanly
-          Door.TextColor(12);
+          Door.TextColor(Door.LightRed);
           Door.WriteLn("*_API_KEY environment variable not set.");
           return;
         }
@@ -514,7 +514,7 @@ namespace QuantasiaNix
         Door.GotoXY(1, 24);
         Door.ClrEolOn24();
         Door.GotoXY(1, 24);
-        Door.TextColor(11);
+        Door.TextColor(Door.LightCyan);
         Door.Write("Any key to continue");
         Door.ReadKey();
       }
@@ -563,7 +563,7 @@ namespace QuantasiaNix
           _imThinking = false;
           _keepRunning = false;
           await backgroundTask; // Wait for it to exit cleanly
-          Door.TextColor(12);
+          Door.TextColor(Door.LightRed);
           Door.WriteLn("*_API_KEY environment variable not set.");
           return;
         }
@@ -670,7 +670,7 @@ namespace QuantasiaNix
         Door.GotoXY(1, 24);
         Door.ClrEolOn24();
         Door.GotoXY(1, 24);
-        Door.TextColor(11);
+        Door.TextColor(Door.LightCyan);
         Door.Write("Any key to continue");
         Door.ReadKey();
       }

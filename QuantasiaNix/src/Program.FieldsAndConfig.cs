@@ -136,7 +136,7 @@ namespace QuantasiaNix
             // time.
             _importConfig = new ImportConfiguration();
 
-            Door.TextColor(14);
+            Door.TextColor(Door.Yellow);
             Door.GotoXY(1, 22);
             Door.ClrEol();
             Door.GotoXY(1, 22);
@@ -175,8 +175,8 @@ namespace QuantasiaNix
                     string responseBody = await response.Content.ReadAsStringAsync();
                     using JsonDocument doc = JsonDocument.Parse(responseBody);
 
-                    Door.TextColor(11);
-                    Door.TextBackground(0);
+                    Door.TextColor(Door.LightCyan);
+                    Door.TextBackground(Door.Black);
                     Door.ClrScr();
                     Door.GotoXY(1, 1);
                     Door.Write($"\u001b[37;1m{_providerName} \u001b[36;1mModels:");
@@ -244,7 +244,7 @@ namespace QuantasiaNix
                             {
                                 Door.GotoXY(1, 23);
                                 Door.Write("\u001b[33;1mHit any key to see more...");
-                                Door.TextColor(11);
+                                Door.TextColor(Door.LightCyan);
                                 Door.ReadKey();
                                 Door.ClrScr();
                                 Door.GotoXY(1, 1);
@@ -280,7 +280,7 @@ namespace QuantasiaNix
 
                     Door.GotoXY(1, 21);
                     Door.Write("\u001b[36;1mEnter numbers to import, separate each selection by a comma or (\u001b[33;1mA\u001b[36;1m)bort process.");
-                    Door.TextColor(14);
+                    Door.TextColor(Door.Yellow);
                     Door.GotoXY(1, 22);
                     // Only digits, commas, spaces and the letter a are accepted. That is why "ESC"
                     // can never appear in msg, and why any "A" means abort.
@@ -306,7 +306,7 @@ namespace QuantasiaNix
                         Door.Write($"\u001b[33;1m{msg}");
                         Door.GotoXY(1, 23);
                         Door.Write("\u001b[32;1mIs this correct? (\u001b[33;1mY\u001b[32;1m)es or (\u001b[33;1mN\u001b[32;1m)o: ");
-                        Door.TextColor(14);
+                        Door.TextColor(Door.Yellow);
 
                         if (Door.ReadKey() is 'Y' or 'y')
                         {
@@ -331,7 +331,7 @@ namespace QuantasiaNix
             }
             catch (Exception ex)
             {
-                Door.TextColor(12);
+                Door.TextColor(Door.LightRed);
                 Door.GotoXY(1, 22);
                 Door.ClrEol();
                 Door.GotoXY(1, 23);
@@ -341,7 +341,7 @@ namespace QuantasiaNix
                 Door.GotoXY(1, 24);
                 Door.ClrEolOn24();
                 Door.GotoXY(1, 24);
-                Door.TextColor(11);
+                Door.TextColor(Door.LightCyan);
                 Door.Write("Any key to continue");
                 Door.ReadKey();
             }
@@ -396,7 +396,7 @@ namespace QuantasiaNix
             {
                 return;
             }
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
             Door.GotoXY(1, 2);
             Door.Write("\u001B[33;1m" + _productName + " \u001B[37;1mv" + PROG_VER);
@@ -413,7 +413,7 @@ namespace QuantasiaNix
                 Door.WriteMax(line.TrimEnd('\r'), 79);
             }
             Door.GotoXY(1, 24);
-            Door.TextColor(11);
+            Door.TextColor(Door.LightCyan);
             Door.Write("Any key to continue");
             Door.ReadKey();
         }
@@ -426,7 +426,7 @@ namespace QuantasiaNix
         {
             if (!_skipPromoScreens)
             {
-                Door.TextBackground(0);
+                Door.TextBackground(Door.Black);
                 Door.ClrScr();
                 Door.GotoXY(1, 3);
                 Door.Write("\u001B[37;1m" + _productName + " v" + PROG_VER);
@@ -437,7 +437,7 @@ namespace QuantasiaNix
                 Door.GotoXY(1, 7);
                 Door.Write("\u001B[0m\u001B[37mThanks for chatting, " + Door.DropInfo.Alias + ".");
                 Door.GotoXY(1, 24);
-                Door.TextColor(11);
+                Door.TextColor(Door.LightCyan);
                 Door.Write("Any key to continue");
                 Door.ReadKey();
             }

@@ -37,14 +37,14 @@ partial class Program
 
             keepGoing = true;
 
-            TextBackground(0);
-            TextColor(14);
-            TextBackground(0);
+            TextBackground(Black);
+            TextColor(Yellow);
+            TextBackground(Black);
             // The positions used below for the text (32,13), the image (36,9) and the quote
             // (22,15) are fixed numbers, not derived from this box. Moving or resizing the box
             // means moving them by hand.
             DrawBox(15, 6, 63, 17, 10, 0);
-            TextColor(10);
+            TextColor(LightGreen);
 
             GotoXY(32, 13);
             Write("I'm thinking...");
@@ -684,14 +684,14 @@ partial class Program
         else
         {
             keepGoing = true;
-            TextColor(14);
-            TextBackground(0);
+            TextColor(Yellow);
+            TextBackground(Black);
             // As with the image box, the text (28,10), the quote (17,11) and the glyph (34,12) are
             // fixed positions that must move with this box.
             DrawBox(15, 8, 55, 13, 10, 0);
 
             GotoXY(28, 10);
-            TextColor(10);
+            TextColor(LightGreen);
             Write("I'm thinking...");
 
             ii = 0;
@@ -724,9 +724,9 @@ partial class Program
                 // 60 s, and 40 to 59 run from 60 s to 90 s. The colour is set after the quote
                 // write, so the quote's light grey does not carry over to the glyph in these
                 // bands.
-                if (ii < 20) { TextColor(10); }
-                else if (ii >= 20 && ii < 40		) { TextColor(14); }
-                else if(ii >= 40 && ii < 60) { TextColor(12); }
+                if (ii < 20) { TextColor(LightGreen); }
+                else if (ii >= 20 && ii < 40		) { TextColor(Yellow); }
+                else if(ii >= 40 && ii < 60) { TextColor(LightRed); }
                     
                 // Both paths write the same four glyphs; only the Windows path passes them through
                 // Cp437Converter.ConvertToCP437 first.
@@ -761,7 +761,7 @@ partial class Program
             }
             // Only this branch resets the background after the loop; the image branch leaves
             // whatever colours were set last.
-            TextBackground(0);
+            TextBackground(Black);
         }
     }
 }

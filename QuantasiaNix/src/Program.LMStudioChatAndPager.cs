@@ -73,7 +73,7 @@ namespace QuantasiaNix
                     _imThinking = false;
                     _keepRunning = false;
                     await backgroundTask;
-                    Door.TextColor(12);
+                    Door.TextColor(Door.LightRed);
                     Door.WriteLn("*_API_KEY environment variable not set.");
                     return;
                 }
@@ -176,7 +176,7 @@ namespace QuantasiaNix
                 Door.GotoXY(1, 24);
                 Door.ClrEolOn24();
                 Door.GotoXY(1, 24);
-                Door.TextColor(11);
+                Door.TextColor(Door.LightCyan);
                 Door.Write("Any key to continue");
                 Door.ReadKey();
             }
@@ -256,8 +256,8 @@ namespace QuantasiaNix
                 // stays 1 and the screen is left alone.
                 if (i==0)
                 {
-                    Door.TextBackground(0);
-                    Door.TextColor(7); // Ensure text starts with white text on black background
+                    Door.TextBackground(Door.Black);
+                    Door.TextColor(Door.LightGray); // Ensure text starts with white text on black background
                     // Clear screen when page changes
                     if (refresh)
                     {
@@ -311,7 +311,7 @@ namespace QuantasiaNix
                     // draws the legend. Every later pass always redraws.
                     refresh = true;
 
-                    Door.TextBackground(0);
+                    Door.TextBackground(Door.Black);
                     Door.GotoXY(1, 24);
                     Door.Write(new string(' ', 79));
                     Door.GotoXY(1, 24);
@@ -644,16 +644,16 @@ namespace QuantasiaNix
                         if (newY >= 23)
                         {
                             Door.GotoXY(1, 24);
-                            Door.TextColor(13);
+                            Door.TextColor(Door.LightMagenta);
                             Door.Write(new string(' ', 79));
                             Door.GotoXY(1, 24);
                             Door.Write("\x1B[45m" + '\u001B'.ToString() + "[33;1m Hit any key for more, or (\x1B[37;1mQ\x1B[33;1m)uit... ");
-                            Door.TextBackground(0);
-                            Door.TextColor(7); // Force white text color after showing prompt
+                            Door.TextBackground(Door.Black);
+                            Door.TextColor(Door.LightGray); // Force white text color after showing prompt
                             char? c = Door.ReadKey();
 
                             Door.GotoXY(1, 24);
-                            Door.TextColor(13);
+                            Door.TextColor(Door.LightMagenta);
                             Door.Write(new string(' ', 79));
                             // 81 and 113 are 'Q' and 'q'. Any other key clears the box and starts
                             // again at the top of the box.

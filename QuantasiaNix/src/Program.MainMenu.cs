@@ -18,7 +18,7 @@ namespace QuantasiaNix
 
             // The background is set before clearing so the cleared screen takes that background
             // color.
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
 
             // The cursor is placed explicitly at the top left so the header never depends on where
@@ -545,7 +545,7 @@ namespace QuantasiaNix
             else
             {
                 // The text art fallback is drawn in color 2, set once for all six lines.
-                Door.TextColor(2);
+                Door.TextColor(Door.Green);
 
                 // The text art fills rows 19 to 24 starting at column 65, so it takes the same
                 // corner as the sixel image. The leading spaces on each line are part of the

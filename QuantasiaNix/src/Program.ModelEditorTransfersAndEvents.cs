@@ -115,12 +115,12 @@ internal partial class Program
 		}
 		
 		
-		Door.TextBackground(0);
+		Door.TextBackground(Door.Black);
 		Door.ClrScr();
-		Door.TextColor(15);
+		Door.TextColor(Door.White);
 		Door.GotoXY(1, 1);
 		Door.Write("Model Field Editor");
-		Door.TextColor(7);
+		Door.TextColor(Door.LightGray);
 		Door.GotoXY(1, 3);
 		Door.Write("\u001B[33;1m" + headerText);
 		Door.GotoXY(1, 5);
@@ -143,11 +143,11 @@ internal partial class Program
 			result = Door.TextBoxAllowEmpty(currentValue, valid, '\0', xWidth, xWidth, 15);
 		}
 		
-		Door.TextBackground(0);
+		Door.TextBackground(Door.Black);
 		Door.GotoXY(1, 22);
-		Door.TextColor(14);
+		Door.TextColor(Door.Yellow);
 		Door.Write("\u001B[36;1mIs this correct? (\u001B[33;1mY\u001B[36;1m)es to save or (\u001B[33;1mN\u001B[36;1m)o to cancel: ");
-		Door.TextColor(14);
+		Door.TextColor(Door.Yellow);
 		Door.GotoXY(51,22);
 		var save = Door.TextBox("", "YyNn", '\0', 2, 2, 14);
 		if (string.Equals(save, "Y", StringComparison.InvariantCultureIgnoreCase))
@@ -185,7 +185,7 @@ internal partial class Program
 			Door.GotoXY(1, 22);
 			Door.ClrEol();
 			Door.GotoXY(1, 22);
-			Door.TextColor(7);
+			Door.TextColor(Door.LightGray);
 			Door.Write("Saving edit...");
 			// The settings object is updated before the file is written, so the in-memory copy
 			// holds the new value even if the write to config.toml fails.
@@ -202,16 +202,16 @@ internal partial class Program
 				Door.GotoXY(1, 22);
 				Door.ClrEol();
 				Door.GotoXY(1, 22);
-				Door.TextColor(10);
+				Door.TextColor(Door.LightGreen);
 				Door.Write("Edit saved, any key to continue.");
 				_filteredConfig = TomlUtils.GetFilteredConfig();
 			}
 			else
 			{
-				Door.TextColor(15);
+				Door.TextColor(Door.White);
 				Door.Write("There was an error saving to config.toml, any key to continue.");
 				Door.GotoXY(1, 23);
-				Door.TextColor(12);
+				Door.TextColor(Door.LightRed);
 				Door.WriteMax(failstate.message ?? "", 79);
 			}
 			Door.ReadKey();
@@ -518,7 +518,7 @@ internal partial class Program
 					Door.GotoXY(1,22);
 					Door.ClrEol();
 					Door.GotoXY(1,22);
-					Door.TextColor(12);
+					Door.TextColor(Door.LightRed);
 					Door.Write("Error sending Chat file!");
 					Door.ReadKey();
 					foreach (var file in files)
@@ -612,7 +612,7 @@ internal partial class Program
 				Door.GotoXY(1,22);
 				Door.ClrEol();
 				Door.GotoXY(1,22);
-				Door.TextColor(12);
+				Door.TextColor(Door.LightRed);
 				Door.Write("Error sending Chat file!");
 				Door.ReadKey();
 				foreach (var file in files)

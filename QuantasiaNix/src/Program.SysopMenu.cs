@@ -66,7 +66,7 @@ namespace QuantasiaNix
 			catch(Exception ex)
 			{
 				Door.ClrScr();
-				Door.TextColor(12);
+				Door.TextColor(Door.LightRed);
 				Door.GotoXY(1, 1);
 				Door.Write($"Error in TrimHistory() method.");
 				Door.GotoXY(1, 2);
@@ -109,7 +109,7 @@ namespace QuantasiaNix
 			catch(Exception ex)
 			{
 				Door.ClrScr();
-				Door.TextColor(12);
+				Door.TextColor(Door.LightRed);
 				Door.GotoXY(1, 1);
 				Door.Write($"Error in TrimHistory2() method.");
 				Door.GotoXY(1, 2);
@@ -318,9 +318,9 @@ namespace QuantasiaNix
 
 		private static void SysopMenu()
 		{
-			Door.TextBackground(0);
+			Door.TextBackground(Door.Black);
 			Door.ClrScr();
-			Door.TextColor(14);
+			Door.TextColor(Door.Yellow);
 			Door.GotoXY(1, 1);
 			Door.Write("Quantasia Sysop Menu");
 			Door.GotoXY(1, 3);
@@ -353,8 +353,8 @@ namespace QuantasiaNix
 			List<string> providerNames = [];
 			List<Providers> availableProviders = [.. _config.Providers];
 
-			Door.TextColor(11);
-			Door.TextBackground(0);
+			Door.TextColor(Door.LightCyan);
+			Door.TextBackground(Door.Black);
 			Door.ClrScr();
 
 			Door.GotoXY(1, 1);
@@ -378,9 +378,9 @@ namespace QuantasiaNix
 					if (column == 2)
 					{
 						Door.GotoXY(1, 23);
-						Door.TextColor(13);
+						Door.TextColor(Door.LightMagenta);
 						Door.Write("Hit any key to see more...");
-						Door.TextColor(11);
+						Door.TextColor(Door.LightCyan);
 						Door.ReadKey();
 						Door.ClrScr();
 						Door.GotoXY(1, 1);
@@ -402,9 +402,9 @@ namespace QuantasiaNix
 				if (row >= 20 && column == 2)
 				{
 					Door.GotoXY(1, 23);
-					Door.TextColor(13);
+					Door.TextColor(Door.LightMagenta);
 					Door.Write("Hit any key to see more...");
-					Door.TextColor(11);
+					Door.TextColor(Door.LightCyan);
 					Door.ReadKey();
 					Door.ClrScr();
 					Door.GotoXY(1, 1);
@@ -417,9 +417,9 @@ namespace QuantasiaNix
 			}
 
 			Door.GotoXY(1, 21);
-			Door.TextColor(11);
+			Door.TextColor(Door.LightCyan);
 			Door.Write("\u001b[36;1mEnter provider number to work with or (\u001b[33;1mA\u001b[36;1m)bort process:");
-			Door.TextColor(14);
+			Door.TextColor(Door.Yellow);
 			Door.GotoXY(56, 21);
 			string input = Door.TextBox("", "1234567890,aA ", '\0', 2, 2, 14);
 			// Input is at most two characters from digits, comma, A and space. Spaces are stripped
@@ -439,7 +439,7 @@ namespace QuantasiaNix
 						Door.GotoXY(1, 23);
 						Door.ClrEol();
 						Door.GotoXY(1, 23);
-						Door.TextColor(12);
+						Door.TextColor(Door.LightRed);
 						Door.Write($"Invalid selection: {selectedIndex}. Skipping.                   ");
 						Door.ReadKey();
 						goodOption = false;
@@ -450,7 +450,7 @@ namespace QuantasiaNix
 					Door.GotoXY(1, 24);
 					Door.ClrEol();
 					Door.GotoXY(1, 24);
-					Door.TextColor(12);
+					Door.TextColor(Door.LightRed);
 					Door.Write($"Invalid selection: {selectedIndex}. Skipping.                   ");
 					Door.ReadKey();
 					goodOption = false;
@@ -478,7 +478,7 @@ namespace QuantasiaNix
 		/// </summary>
 		private static void FindAndReplaceMenu(string provider)
 		{
-			Door.TextBackground(0);
+			Door.TextBackground(Door.Black);
 			Door.ClrScr();
 
 			Door.GotoXY(1, 1);
@@ -524,7 +524,7 @@ namespace QuantasiaNix
 					Door.GotoXY(1, 21);
 
 					Door.Write("\u001b[32;1mIs this correct? (\u001b[33;1mY\u001b[32;1m)es or (\u001b[33;1mN\u001b[32;1m)o: ");
-					Door.TextColor(14);
+					Door.TextColor(Door.Yellow);
 
 					char? c = Door.ReadKey();
 					if (c == 'Y' || c == 'y')
@@ -626,8 +626,8 @@ namespace QuantasiaNix
 			List<string> providerNames = [];
 			List<Providers> availableProviders = [.. _config.Providers];
 
-			Door.TextColor(11);
-			Door.TextBackground(0);
+			Door.TextColor(Door.LightCyan);
+			Door.TextBackground(Door.Black);
 			Door.ClrScr();
 
 			Door.GotoXY(1, 1);
@@ -648,9 +648,9 @@ namespace QuantasiaNix
 					if (column == 2)
 					{
 						Door.GotoXY(1, 23);
-						Door.TextColor(13);
+						Door.TextColor(Door.LightMagenta);
 						Door.Write("Hit any key to see more...");
-						Door.TextColor(11);
+						Door.TextColor(Door.LightCyan);
 						Door.ReadKey();
 						Door.ClrScr();
 						Door.GotoXY(1, 1);
@@ -670,9 +670,9 @@ namespace QuantasiaNix
 				if (row >= 20 && column == 2)
 				{
 					Door.GotoXY(1, 23);
-					Door.TextColor(13);
+					Door.TextColor(Door.LightMagenta);
 					Door.Write("Hit any key to see more...");
-					Door.TextColor(11);
+					Door.TextColor(Door.LightCyan);
 					Door.ReadKey();
 					Door.ClrScr();
 					Door.GotoXY(1, 1);
@@ -685,9 +685,9 @@ namespace QuantasiaNix
 			}
 
 			Door.GotoXY(1, 21);
-			Door.TextColor(11);
+			Door.TextColor(Door.LightCyan);
 			Door.Write("\u001b[36;1mEnter provider number to work with or (\u001b[33;1mA\u001b[36;1m)bort process:");
-			Door.TextColor(14);
+			Door.TextColor(Door.Yellow);
 			Door.GotoXY(56, 21);
 			string input = Door.TextBox("", "1234567890,aA ", '\0', 2, 2, 14);
 			input = input.ToUpper().Replace(" ", "");
@@ -705,7 +705,7 @@ namespace QuantasiaNix
 						Door.GotoXY(1, 23);
 						Door.ClrEol();
 						Door.GotoXY(1, 23);
-						Door.TextColor(12);
+						Door.TextColor(Door.LightRed);
 						Door.Write($"Invalid selection: {selectedIndex}. Skipping.                   ");
 						Door.ReadKey();
 						goodOption = false;
@@ -716,7 +716,7 @@ namespace QuantasiaNix
 					Door.GotoXY(1, 24);
 					Door.ClrEol();
 					Door.GotoXY(1, 24);
-					Door.TextColor(12);
+					Door.TextColor(Door.LightRed);
 					Door.Write($"Invalid selection: {selectedIndex}. Skipping.                   ");
 					Door.ReadKey();
 					goodOption = false;
@@ -778,8 +778,8 @@ namespace QuantasiaNix
 				totalPulls++;
 			}
 
-			Door.TextColor(11);
-			Door.TextBackground(0);
+			Door.TextColor(Door.LightCyan);
+			Door.TextBackground(Door.Black);
 			Door.ClrScr();
 
 			Door.GotoXY(1, 1);
@@ -799,9 +799,9 @@ namespace QuantasiaNix
 					if (column == 2)
 					{
 						Door.GotoXY(1, 23);
-						Door.TextColor(13);
+						Door.TextColor(Door.LightMagenta);
 						Door.Write("Hit any key to see more...");
-						Door.TextColor(11);
+						Door.TextColor(Door.LightCyan);
 						Door.ReadKey();
 						Door.ClrScr();
 						Door.GotoXY(1, 1);
@@ -821,9 +821,9 @@ namespace QuantasiaNix
 				if (row >= 20 && column == 2)
 				{
 					Door.GotoXY(1, 23);
-					Door.TextColor(13);
+					Door.TextColor(Door.LightMagenta);
 					Door.Write("Hit any key to see more...");
-					Door.TextColor(11);
+					Door.TextColor(Door.LightCyan);
 					Door.ReadKey();
 					Door.ClrScr();
 					Door.GotoXY(1, 1);

@@ -47,8 +47,8 @@ internal partial class Program
             Door.MOREPrompt.ANSILength = 79;
             Door.MOREPrompt.ASCII = "                           Press Any Key To Continue                           ";
 
-            Door.TextBackground(0);
-            Door.TextColor(7);
+            Door.TextBackground(Door.Black);
+            Door.TextColor(Door.LightGray);
             Door.OnCLP += new EventHandler<CommandLineParameterEventArgs>(_OnCLP);
             Door.OnHangUp += new EventHandler(Door_OnHangUp);
             Door.OnTimeOut += new EventHandler(Door_OnTimeOut);
@@ -219,10 +219,10 @@ internal partial class Program
 
     private static bool SixelSupport()
     {
-        Door.TextBackground(0);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.GotoXY(1, 1);
-        Door.TextColor(14);
+        Door.TextColor(Door.Yellow);
         Door.Write("Quantasia is checking your terminal software for Sixel support...");
         Thread.Sleep(1);
 

@@ -10,14 +10,14 @@ namespace QuantasiaNix.Utils
         public static void DoorMsg(string msg)
         {
             Door.GotoXY(4, 23);
-            Door.TextBackground(0);
-            Door.TextColor(0);
+            Door.TextBackground(Door.Black);
+            Door.TextColor(Door.Black);
             // Blanks 70 columns of row 23 first, so a shorter message does not leave characters
             // from an earlier one.
             GameUtility.WriteMulti(" ", 70);
             Door.GotoXY(4, 23);
-            Door.TextBackground(0);
-            Door.TextColor(14);
+            Door.TextBackground(Door.Black);
+            Door.TextColor(Door.Yellow);
             Door.Write(msg);
         }
 
@@ -26,8 +26,8 @@ namespace QuantasiaNix.Utils
 
             Msg = " " + Msg;
             Door.GotoXY(1, 24);
-            Door.TextColor(12);
-            Door.TextBackground(0);
+            Door.TextColor(Door.LightRed);
+            Door.TextBackground(Door.Black);
             Door.Write(Msg);
         }
     }
@@ -51,7 +51,7 @@ namespace QuantasiaNix.Utils
             {
                 Door.ClrScr();
                 Door.GotoXY(1, 1);
-                Door.TextColor(12);
+                Door.TextColor(Door.LightRed);
                 DoorExtras.DoorMsg($"There is a problem in your config.toml file: {ex.Message}");
                 File.AppendAllText("ex.log", ex.ToString() + Environment.NewLine);
                 Door.ReadKey();
@@ -83,7 +83,7 @@ namespace QuantasiaNix.Utils
             {
                 Door.ClrScr();
                 Door.GotoXY(1, 1);
-                Door.TextColor(12);
+                Door.TextColor(Door.LightRed);
                 DoorExtras.DoorMsg($"There is a problem in your config.toml file: {ex.Message}");
                 File.AppendAllText("ex.log", ex.ToString() + Environment.NewLine);
                 Door.ReadKey();

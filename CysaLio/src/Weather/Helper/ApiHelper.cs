@@ -316,10 +316,10 @@ public static class ApiHelper
             // This path reports on the door screen at fixed rows instead of ex.log, because the
             // caller is a door session.
             Door.GotoXY(1, 2);
-            Door.TextColor(12);
+            Door.TextColor(Door.LightRed);
             Door.WriteLn("Failed to calculate tile X/Y.");
             Door.WriteLn($"{ex.Message}");
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
             Door.WriteLn("Check to make sure your rainbow.ai API Key is correct in lwsdoor.ini.");
             return master;
         }
@@ -345,7 +345,7 @@ public static class ApiHelper
             {
                 // A failed frame is reported on row 8 and the loop goes on to the next frame, so
                 // one bad tile does not stop the rest.
-                Door.TextColor(12);
+                Door.TextColor(Door.LightRed);
                 Door.GotoXY(1, 8);
                 Door.Write($"Failed for image: {i}, time: {timeStamp}: {ex.Message}");
             }

@@ -199,7 +199,7 @@ public static class RadarHelper
         Door.GotoXY(1, 1);
         Door.ClrEol();
         Door.GotoXY(1, 1);
-        Door.TextColor(10);
+        Door.TextColor(Door.LightGreen);
         Door.Write("This beta copy has expired.");
         Door.ReadKey();
         Door.Shutdown(0);
@@ -280,7 +280,7 @@ public static class RadarHelper
 
         for (int i = 0; i < screens.Count; i++)
         {
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
             Door.Write(screens[i]);
             Door.GotoXY(1, 1);
@@ -312,12 +312,12 @@ public static class RadarHelper
         {
             return false;
         }
-        Door.TextBackground(0);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         if (frameSixelRadar)
         {
             Door.DrawBox(1, 2, 60, 21, frameForeground, frameBackground, CrtPanel.BorderStyle.Single);
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
         }
         for (int i = 0; i < sixels.Count; i++)
         {

@@ -67,7 +67,7 @@ public static class RainbowTileStitcher
                 {
                     // Counts requested tiles, including failed ones, for the debug summary.
                     tiles++;
-                    Door.TextColor(14); // yellow
+                    Door.TextColor(Door.Yellow); // yellow
                     Door.GotoXY(1, 2);
                     Door.Write($"Fetching tiles for layer = \u001b[37;1m{layer}");
                     // Any fetch or decode failure lands in the catch below; the tile is skipped
@@ -97,7 +97,7 @@ public static class RainbowTileStitcher
 
         if (debugMode)
         {
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 6);
             Door.Write($"Requested {tiles} tiles to create layer {layer}.");
                                         
@@ -149,7 +149,7 @@ public static class RainbowTileStitcher
         int zoomFactor = (int)Math.Pow(2, simulatedZoomLevel - zoom);
         if (debugMode)
         {
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 7);
             Door.Write($"Processing image with zoom factor {zoomFactor} on layer {layer}.");
         }
@@ -175,7 +175,7 @@ public static class RainbowTileStitcher
 
         if (debugMode)
         {
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 8);
             Door.Write($"Saving layer {layer}.");
         }

@@ -15,7 +15,7 @@ namespace CysaLio.Weather.Helper
         {
             // Every row string carries its own colour escapes, so this starting colour is replaced
             // as soon as the first row is written.
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 2);
             // Each row is positioned with GotoXY rather than a newline, so the scene never scrolls
             // and can be redrawn in place.
@@ -45,7 +45,7 @@ namespace CysaLio.Weather.Helper
             // is active afterwards, apart from the background reset below.
             Door.Write("\u001b[33;40m▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀");
             // Resets only the background; the foreground set by the last escape stays in effect.
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace CysaLio.Weather.Helper
         /// </summary>
         public static void DrawPartlyCloudy()
         {
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 2);
             Door.Write("\u001b[37;44m                                    ▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓                         ");
             Door.GotoXY(1, 3);
@@ -77,7 +77,7 @@ namespace CysaLio.Weather.Helper
             Door.Write("\u001b[32;1;40m░░▒▒▒▒▒▒▒▒▒▒▒▒░░░░░░░░▒▒▒▒▒▒▒▒▒░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░▒▒▒▒▒▒▒▒▒▒░░░░");
             Door.GotoXY(1, 12);
             Door.Write("\u001b[33;40m▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀");
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace CysaLio.Weather.Helper
         /// </summary>
         public static void DrawCloudy()
         {
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
 
             Door.GotoXY(1, 2);
             Door.Write("\u001b[47;1m                                    ▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓                         ");
@@ -110,7 +110,7 @@ namespace CysaLio.Weather.Helper
             Door.Write("\u001b[32;1;40m░░▒▒▒▒▒▒▒▒▒▒▒▒░░░░░░░░▒▒▒▒▒▒▒▒▒░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░▒▒▒▒▒▒▒▒▒▒░░░░");
             Door.GotoXY(1, 12);
             Door.Write("\u001b[33;40m▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀");
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace CysaLio.Weather.Helper
         /// </summary>
         public static void DrawCloudyRain()
         {
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
 
             Door.GotoXY(1, 2);
             Door.Write("\u001b[47;1m                                    ▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓                         ");
@@ -146,7 +146,7 @@ namespace CysaLio.Weather.Helper
             Door.Write("\u001b[32;1;40m░░▒▒▒▒▒▒▒▒▒▒▒▒░░░░░░░░▒▒▒▒▒▒▒▒▒░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░▒▒▒▒▒▒▒▒▒▒░░░░");
             Door.GotoXY(1, 12);
             Door.Write("\u001b[33;40m▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀");
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace CysaLio.Weather.Helper
         {
             // Sets the background through the Door call before any row; the first row carries only
             // a foreground escape, so it relies on this background.
-            Door.TextBackground(7);
+            Door.TextBackground(Door.LightGray);
 
             Door.GotoXY(1, 2);
             Door.Write("\u001b[30;1m                                    ▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓                         ");
@@ -182,7 +182,7 @@ namespace CysaLio.Weather.Helper
             Door.Write("\u001b[32;1;40m░░▒▒▒▒▒▒▒▒▒▒▒▒░░░░░░░░▒▒▒▒▒▒▒▒▒░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░▒▒▒▒▒▒▒▒▒▒░░░░");
             Door.GotoXY(1, 12);
             Door.Write("\u001b[33;40m▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀");
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace CysaLio.Weather.Helper
         /// </summary>
         public static void DrawCloudySnow()
         {
-            Door.TextColor(15);
+            Door.TextColor(Door.White);
 
             Door.GotoXY(1, 2);
             Door.Write("\u001b[47;1m                                    ▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓▓                         ");
@@ -217,7 +217,7 @@ namespace CysaLio.Weather.Helper
             Door.Write("\u001b[30;47m░░▒▒▒▒▒▒▒▒▒▒▒▒░░░░░░░░▒▒▒▒▒▒▒▒▒░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░░▒▒▒▒▒▒▒▒▒▒░░░░");
             Door.GotoXY(1, 12);
             Door.Write("\u001b[33;40m▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀▀");
-            Door.TextBackground(0);
+            Door.TextBackground(Door.Black);
         }
 
         // The sixel pictures of the current-conditions screen have no art yet: each is a blank
