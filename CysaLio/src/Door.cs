@@ -41,8 +41,11 @@ namespace CysaLio
     public static class Door
     {
         public const int Black = 0;
+        public const int Blue = 1;
         public const int Green = 2;
+        public const int Red = 4;
         public const int LightGray = 7;
+        public const int DarkGray = 8;
         public const int LightGreen = 10;
         public const int LightCyan = 11;
         public const int LightRed = 12;

@@ -205,7 +205,7 @@ namespace CysaLio
             // used as the shadow colour with 0 as the background.
             if (shadow)
             {
-                Door.TextColor(8);
+                Door.TextColor(Door.DarkGray);
                 Door.TextBackground(Door.Black);
 
                 c = row;
@@ -303,7 +303,7 @@ namespace CysaLio
 
             if (shadow)
             {
-                Door.TextColor(8); 
+                Door.TextColor(Door.DarkGray); 
                 Door.TextBackground(Door.Black);
 
                 c = row;
@@ -497,7 +497,7 @@ namespace CysaLio
             // shadow is off, so an old shadow stays on screen.
             if (shadow)
             {
-                Door.TextColor(8);
+                Door.TextColor(Door.DarkGray);
                 Door.TextBackground(Door.Black);
 
                 c = row;
@@ -663,7 +663,7 @@ namespace CysaLio
 
             if (shadow)
             {
-                Door.TextColor(8);
+                Door.TextColor(Door.DarkGray);
                 Door.TextBackground(Door.Black);
 
                 c = row;
@@ -795,19 +795,19 @@ namespace CysaLio
             Door.Write($"{BOXSINGLEVERTICAL}");
             // Each shaded row switches to colour 8 for the fill and then back to foreground, so
             // the right border and whatever is drawn next use the caller's colour again.
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
             Door.GotoXY(c, r++);
             Door.Write($"{BOXSINGLEVERTICAL}");
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
             Door.GotoXY(c, r++);
             Door.Write($"{BOXSINGLEVERTICAL}");
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
@@ -819,7 +819,7 @@ namespace CysaLio
             // at row + 9, just below the tile's last row.
             if (shadow)
             {
-                Door.TextColor(8);
+                Door.TextColor(Door.DarkGray);
                 Door.TextBackground(background);
 
                 r = row;
@@ -928,19 +928,19 @@ namespace CysaLio
             Door.Write($"{BOXSINGLEVERTICAL}{LOWERHALFBLOCK}{LOWERHALFBLOCK}{LOWERHALFBLOCK}{LOWERHALFBLOCK}{LOWERHALFBLOCK}{BOXSINGLEVERTICAL}");
             Door.GotoXY(c, r++);
             Door.Write($"{BOXSINGLEVERTICAL}");
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
             Door.GotoXY(c, r++);
             Door.Write($"{BOXSINGLEVERTICAL}");
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
             Door.GotoXY(c, r++);
             Door.Write($"{BOXSINGLEVERTICAL}");
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
@@ -949,7 +949,7 @@ namespace CysaLio
 
             if (shadow)
             {
-                Door.TextColor(8);
+                Door.TextColor(Door.DarkGray);
                 Door.TextBackground(background);
 
                 r = row;
@@ -1058,19 +1058,19 @@ namespace CysaLio
             Door.Write($"{BOXSINGLEVERTICAL}{LOWERHALFBLOCK}{LOWERHALFBLOCK}{LOWERHALFBLOCK}{LOWERHALFBLOCK}{LOWERHALFBLOCK}{BOXSINGLEVERTICAL}");
             Door.GotoXY(c, r++);
             Door.Write($"{BOXSINGLEVERTICAL}");
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
             Door.GotoXY(c, r++);
             Door.Write($"{BOXSINGLEVERTICAL}");
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
             Door.GotoXY(c, r++);
             Door.Write($"{BOXSINGLEVERTICAL}");
-            Door.TextColor(8);
+            Door.TextColor(Door.DarkGray);
             Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
             Door.TextColor(foreground);
             Door.Write($"{BOXSINGLEVERTICAL}");
@@ -1079,7 +1079,7 @@ namespace CysaLio
 
             if (shadow)
             {
-                Door.TextColor(8);
+                Door.TextColor(Door.DarkGray);
                 Door.TextBackground(background);
 
                 r = row;
@@ -1116,7 +1116,7 @@ namespace CysaLio
             {
                 Door.GotoXY(c, r++);
                 Door.Write($"{BOXSINGLEVERTICAL}");
-                Door.TextColor(8);
+                Door.TextColor(Door.DarkGray);
                 Door.Write($"{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}{DARKSHADEDBLOCK}");
                 Door.TextColor(foreground);
                 Door.Write($"{BOXSINGLEVERTICAL}");
@@ -1127,7 +1127,7 @@ namespace CysaLio
             
             if (shadow)
             {
-                Door.TextColor(8);
+                Door.TextColor(Door.DarkGray);
                 Door.TextBackground(background);
 
                 r = row;

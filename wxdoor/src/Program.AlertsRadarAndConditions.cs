@@ -13,9 +13,9 @@ namespace wxdoor
         /// </summary>
         async static Task ShowAlerts(bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching weather alerts...");
             // Coordinates are sent with the invariant culture's decimal point.
@@ -39,7 +39,7 @@ namespace wxdoor
                         Door.GotoXY(1, 1);
                         Door.ClrEol();
                         Door.GotoXY(1, 1);
-                        Door.TextColor(LIGHTGREEN);
+                        Door.TextColor(Door.LightGreen);
                         Door.Write("This beta copy has expired.");
                         Door.ReadKey();
                         Door.Shutdown(0);
@@ -51,10 +51,10 @@ namespace wxdoor
 
                 for (int i = 0; i < alerts.features.Count; i++)
                 {
-                    Door.TextBackground(BLACK);
+                    Door.TextBackground(Door.Black);
                     Door.ClrScr();
                     Door.GotoXY(1, 1);
-                    Door.TextColor(LIGHTGREEN);
+                    Door.TextColor(Door.LightGreen);
 
                     // Menu callers get the split city/region/country fields. Direct callers get
                     // the single full location string instead.
@@ -67,7 +67,7 @@ namespace wxdoor
                         Door.Write("\u001b[37;1m" + _fullLocationName);
                     }
 
-                    Door.TextColor(YELLOW);
+                    Door.TextColor(Door.Yellow);
                     // The headline is wrapped to 79 columns, leaving the last column of an
                     // 80-column screen unused so the cursor does not wrap.
                     string[] lines = WordWrap(alerts.features[i].properties.headline, 79);
@@ -90,7 +90,7 @@ namespace wxdoor
                     // becomes one space, not two.
                     foreach (var line in NWS_DescWordWrap(alerts.features[i].properties.description.Replace("\n\n", " ").Replace("\n", " "), 79))
                     {
-                        Door.TextColor(WHITE);
+                        Door.TextColor(Door.White);
                         Door.GotoXY(1, y);
                         Door.Write(line ?? "");
                         y++;
@@ -101,10 +101,10 @@ namespace wxdoor
                         if (y == 23)
                         {
                             Door.GotoXY(1, 24);
-                            Door.TextBackground(BLACK);
+                            Door.TextBackground(Door.Black);
                             Door.ClrEol();
                             Door.GotoXY(1, 24);
-                            Door.TextColor(LIGHTCYAN);
+                            Door.TextColor(Door.LightCyan);
                             // The escape codes switch the numbers to bright yellow and the rest of
                             // the text back to bright cyan within one Write. For example: "Alert 2
                             // of 5".
@@ -115,10 +115,10 @@ namespace wxdoor
                             // Bright black (dark grey) keeps the label visually in the background.
                             Door.Write("\u001b[30;1mAI-WX Weather");
                             Door.ReadKey();
-                            Door.TextBackground(BLACK);
+                            Door.TextBackground(Door.Black);
                             Door.ClrScr();
                             Door.GotoXY(1, 1);
-                            Door.TextColor(LIGHTGREEN);
+                            Door.TextColor(Door.LightGreen);
 
                             if (menu)
                             {
@@ -140,10 +140,10 @@ namespace wxdoor
                     if (y != 3)
                     {
                         Door.GotoXY(1, 24);
-                        Door.TextBackground(BLACK);
+                        Door.TextBackground(Door.Black);
                         Door.ClrEol();
                         Door.GotoXY(1, 24);
-                        Door.TextColor(LIGHTCYAN);
+                        Door.TextColor(Door.LightCyan);
                         Door.Write($"Alert \u001b[33;1m{i + 1}\u001b[36;1m of \u001b[33;1m{alerts.features.Count}\u001b[36;1m. Any key to continue");
                         Door.GotoXY(66, 24);
                         Door.Write("\u001b[30;1mAI-WX Weather");
@@ -155,10 +155,10 @@ namespace wxdoor
             {
                 //Return no alerts found
                 Door.GotoXY(1, 1);
-                Door.TextBackground(BLACK);
+                Door.TextBackground(Door.Black);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(YELLOW);
+                Door.TextColor(Door.Yellow);
 
                 if (menu)
                 {
@@ -170,7 +170,7 @@ namespace wxdoor
                     Door.Write("No Alerts found for \u001b[37;1m" + _fullLocationName);
                 }
                 Door.GotoXY(1, 3);
-                Door.TextColor(LIGHTCYAN);
+                Door.TextColor(Door.LightCyan);
                 Door.Write("Any key to continue");
                 Door.ReadKey();
             }
@@ -189,9 +189,9 @@ namespace wxdoor
         /// </summary>
         async static Task GetRadar(int mapZoom, int imageZoom, string desc, bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching radar data...");
             Door.GotoXY(1, 24);
@@ -226,7 +226,7 @@ namespace wxdoor
                 Door.GotoXY(1, 1);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
 
                 if (menu)
                 {
@@ -249,9 +249,9 @@ namespace wxdoor
         /// </summary>
         async static Task GetRainbowAiRadar(int mapZoom, int imageZoom, string desc, bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching radar data...");
             Door.GotoXY(1, 24);
@@ -288,7 +288,7 @@ namespace wxdoor
                     Door.GotoXY(1, 1);
                     Door.ClrEol();
                     Door.GotoXY(1, 1);
-                    Door.TextColor(LIGHTGREEN);
+                    Door.TextColor(Door.LightGreen);
                     Door.Write($"Error fetching data for: \u001b[37;1m{_city}, {_admin1}, {_country}");
                     Door.More();
                     MainMenu();
@@ -298,7 +298,7 @@ namespace wxdoor
                     Door.GotoXY(1, 1);
                     Door.ClrEol();
                     Door.GotoXY(1, 1);
-                    Door.TextColor(LIGHTGREEN);
+                    Door.TextColor(Door.LightGreen);
                     Door.Write("\u001b[37;1m" + _fullLocationName);
                 }
             }
@@ -310,9 +310,9 @@ namespace wxdoor
         /// </summary>
         async static Task GetRainbowAiSixelRadar(int mapZoom, int imageZoom, string desc, bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching Sixel radar data...");
             Door.GotoXY(1, 24);
@@ -346,7 +346,7 @@ namespace wxdoor
                     Door.GotoXY(1, 1);
                     Door.ClrEol();
                     Door.GotoXY(1, 1);
-                    Door.TextColor(LIGHTGREEN);
+                    Door.TextColor(Door.LightGreen);
                     Door.Write($"Error fetching data for: \u001b[37;1m{_city}, {_admin1}, {_country}");
                     Door.More();
                     MainMenu();
@@ -356,7 +356,7 @@ namespace wxdoor
                     Door.GotoXY(1, 1);
                     Door.ClrEol();
                     Door.GotoXY(1, 1);
-                    Door.TextColor(LIGHTGREEN);
+                    Door.TextColor(Door.LightGreen);
                     Door.Write("\u001b[37;1m" + _fullLocationName);
                 }
             }
@@ -368,9 +368,9 @@ namespace wxdoor
         /// </summary>
         async static Task GetInfrared(int mapZoom, int imageZoom, string desc, bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching infrared data...");
             Door.GotoXY(1, 24);
@@ -401,7 +401,7 @@ namespace wxdoor
                 Door.GotoXY(1, 1);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
 
                 if (menu)
                 {
@@ -423,9 +423,9 @@ namespace wxdoor
         /// </summary>
         async static Task GetSixelMap(string map, bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching Sixel map...");
             Door.GotoXY(1, 24);
@@ -442,12 +442,12 @@ namespace wxdoor
             }
             else
             {
-                Door.TextColor(LIGHTCYAN);
+                Door.TextColor(Door.LightCyan);
                 // The prompt overwrites the board-name line on row 24.
                 Door.GotoXY(1, 24);
                 Door.ClrEol();
                 Door.GotoXY(1, 24);
-                Door.TextColor(YELLOW);
+                Door.TextColor(Door.Yellow);
                 Door.Write("\u001b[36;1mAny key to continue");
                 Door.ReadKey();
                 if (menu)
@@ -463,9 +463,9 @@ namespace wxdoor
         /// </summary>
         async static Task GetSixelRadar(int mapZoom, int imageZoom, string desc, bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching Sixel radar data...");
             Door.GotoXY(1, 24);
@@ -483,7 +483,7 @@ namespace wxdoor
                         Door.GotoXY(1, 1);
                         Door.ClrEol();
                         Door.GotoXY(1, 1);
-                        Door.TextColor(LIGHTGREEN);
+                        Door.TextColor(Door.LightGreen);
                         Door.Write($"Error fetching data for: \u001b[37;1m{_city}, {_admin1}, {_country}");
                         Door.More();
                         MainMenu();
@@ -502,7 +502,7 @@ namespace wxdoor
                 Door.GotoXY(1, 1);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
 
                 if (menu)
                 {
@@ -523,9 +523,9 @@ namespace wxdoor
         /// </summary>
         async static Task GetSixelInfrared(int mapZoom, int imageZoom, string desc, bool menu, bool frameRadar, int frameBack, int frameFore)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching Sixel infrared data...");
             Door.GotoXY(1, 24);
@@ -556,7 +556,7 @@ namespace wxdoor
                 Door.GotoXY(1, 1);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
 
                 if (menu)
                 {
@@ -580,9 +580,9 @@ namespace wxdoor
             // Set only when the daily arrays have entries, because every daily value below reads
             // index 0.
             bool dailyAvailable = false;
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching current conditions...");
             Door.GotoXY(1, 24);
@@ -606,7 +606,7 @@ namespace wxdoor
                         Door.GotoXY(1, 1);
                         Door.ClrEol();
                         Door.GotoXY(1, 1);
-                        Door.TextColor(LIGHTGREEN);
+                        Door.TextColor(Door.LightGreen);
                         Door.Write("This beta copy has expired.");
                         Door.ReadKey();
                         Door.Shutdown(0);
@@ -630,7 +630,7 @@ namespace wxdoor
                 Door.GotoXY(1, 24);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
 
                 if (menu)
                 {
@@ -696,7 +696,7 @@ namespace wxdoor
                 }
                 // Resets the background after DrawBox so the picture and later text start on
                 // black.
-                Door.TextBackground(BLACK);
+                Door.TextBackground(Door.Black);
 
                 string imgType = WeatherHelper.getImage(currentc.current.current.weather_code);
 
@@ -776,7 +776,7 @@ namespace wxdoor
                 Door.GotoXY(1, 1);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
                 if (menu)
                 {
                     Door.Write($"Error fetching data for: \u001b[37;1m{_city}, {_admin1}, {_country}");
@@ -788,7 +788,7 @@ namespace wxdoor
             }
             // This prompt is shown after both success and error, so the caller always pauses
             // before returning or going back to the menu.
-            Door.TextColor(LIGHTCYAN);
+            Door.TextColor(Door.LightCyan);
             Door.GotoXY(1, 24);
             Door.Write("Any key to continue");
             Door.GotoXY(66, 24);

@@ -8,19 +8,6 @@ namespace wxdoor
 {
   partial class Program
   {
-    // CRT colour numbers: 0-7 dark (backgrounds too), 8-15 bright.
-    private const int BLACK = 0;
-    private const int BLUE = 1;
-    private const int GREEN = 2;
-    private const int RED = 4;
-    private const int LIGHTGRAY = 7;
-    private const int DARKGRAY = 8;
-    private const int LIGHTGREEN = 10;
-    private const int LIGHTCYAN = 11;
-    private const int LIGHTRED = 12;
-    private const int YELLOW = 14;
-    private const int WHITE = 15;
-
     private static string _version = "2.1";
     private static bool _isBeta = false;
     private static string _expireDate = "2026-02-01 00:01";
@@ -92,9 +79,9 @@ namespace wxdoor
       }
       else
       {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
-        Door.TextColor(WHITE);
+        Door.TextColor(Door.White);
         Door.GotoXY(1, 1);
         Door.Write("Fetching precipitation amounts...");
 
@@ -117,7 +104,7 @@ namespace wxdoor
               Door.GotoXY(1, 1);
               Door.ClrEol();
               Door.GotoXY(1, 1);
-              Door.TextColor(LIGHTGREEN);
+              Door.TextColor(Door.LightGreen);
               Door.Write("This beta copy has expired.");
               Door.ReadKey();
               // Shuts the door down before the process exits so the session is handed back
@@ -127,7 +114,7 @@ namespace wxdoor
             }
           }
 
-          Door.TextBackground(BLACK);
+          Door.TextBackground(Door.Black);
           Door.ClrScr();
 
           Door.DrawBox(1, 3, 80, 23, 14, 0, 1);
@@ -136,7 +123,7 @@ namespace wxdoor
 
           string? dow;
 
-          Door.TextColor(DARKGRAY);
+          Door.TextColor(Door.DarkGray);
           int xPos = 8;
           // A dotted background covers columns 8 to 79 and rows 4 to 21 inside the box. The bars
           // are drawn over it afterwards.
@@ -151,11 +138,11 @@ namespace wxdoor
 
           Door.GotoXY(1, 1);
           Door.ClrEol();
-          Door.TextColor(YELLOW);
+          Door.TextColor(Door.Yellow);
           Door.GotoXY(15, 1);
           Door.Write("Precipitation Amount Forecast");
           Door.GotoXY(19, 2);
-          Door.TextColor(LIGHTGREEN);
+          Door.TextColor(Door.LightGreen);
           // From the menu, the location is built from its separate parts. Otherwise the
           // precomposed full name is shown.
           if (menu)
@@ -169,7 +156,7 @@ namespace wxdoor
 
 
 
-          Door.TextColor(LIGHTGRAY);
+          Door.TextColor(Door.LightGray);
 
           Door.GotoXY(2, 4);
           Door.Write("Amt");
@@ -185,7 +172,7 @@ namespace wxdoor
             x3 = x * 10;
             string? weatherDescription = WeatherHelper.GetWeatherDesc(sevenDayData.daily.weather_code[x]);
             dow = WeatherHelper.GetDayOfWeek(sevenDayData.daily.time[x]);
-            Door.TextColor(LIGHTGRAY);
+            Door.TextColor(Door.LightGray);
             Door.GotoXY(x2 + x3, 22);
             Door.Write((dow == null ? "" : dow));
 
@@ -208,13 +195,13 @@ namespace wxdoor
           Door.GotoXY(1, 1);
           Door.ClrEol();
           Door.GotoXY(1, 1);
-          Door.TextColor(LIGHTGREEN);
+          Door.TextColor(Door.LightGreen);
           Door.Write($"Error fetching data for location: \u001B[37m{_city}, {_admin1}, {_country}");
         }
 
 
 
-        Door.TextColor(LIGHTCYAN);
+        Door.TextColor(Door.LightCyan);
         Door.GotoXY(1, 24);
         Door.Write("Any key to continue");
         Door.GotoXY(66, 24);
@@ -240,7 +227,7 @@ namespace wxdoor
       // amounts draw no bar.
       barHeightCount = (int)amt;
 
-      Door.TextColor(BLUE);
+      Door.TextColor(Door.Blue);
       // Bars grow upward from row 21, one row per step. Each day's bar is five columns wide,
       // starting at column 10 + day * 10.
       for (int i = 0; i < barHeightCount; i++)
@@ -262,7 +249,7 @@ namespace wxdoor
       // seven times.
       if (day == 0 && day == 0)
       {
-        Door.TextColor(LIGHTGRAY);
+        Door.TextColor(Door.LightGray);
         double j = minValue;
         // Labels go from row 21 up to row 5 (17 rows) in 0.5 steps, reading 0 at the bottom and 8
         // at the top.
@@ -274,7 +261,7 @@ namespace wxdoor
         }
       }
 
-      Door.TextColor(LIGHTGRAY);
+      Door.TextColor(Door.LightGray);
       Door.GotoXY(2, 22);
       Door.Write("In");
     }
@@ -295,7 +282,7 @@ namespace wxdoor
 
       barHeightCount = (int)amt;
 
-      Door.TextColor(BLUE);
+      Door.TextColor(Door.Blue);
       for (int i = 0; i < barHeightCount; i++)
       {
         Door.GotoXY(barX + x3, maxHeight);
@@ -313,7 +300,7 @@ namespace wxdoor
 
       if (day == 0 && day == 0)
       {
-        Door.TextColor(LIGHTGRAY);
+        Door.TextColor(Door.LightGray);
         double j = minValue;
         // This scale counts up by 0.5 per row, as each row stands for 5 mm, from 0 at row 21 to 8
         // at row 5.
@@ -325,7 +312,7 @@ namespace wxdoor
         }
       }
 
-      Door.TextColor(LIGHTGRAY);
+      Door.TextColor(Door.LightGray);
       Door.GotoXY(2, 22);
       Door.Write("Cm");
     }
@@ -372,19 +359,19 @@ namespace wxdoor
       _debugMode = inidata.ReadBoolean("Configuration", "DebugMode", false);
       _frameSixelRadar = inidata.ReadBoolean("Configuration", "FrameSixelRadar", true);
 
-      _crtFrameBackgroundColor = inidata.ReadInt32("Configuration", "CRTFrameBackgroundColor", LIGHTGRAY);
+      _crtFrameBackgroundColor = inidata.ReadInt32("Configuration", "CRTFrameBackgroundColor", Door.LightGray);
       // Background colours are limited to 0–7, while foregrounds below accept 0–15. Out-of-range
       // INI values fall back to the defaults instead of being rejected.
       if (_crtFrameBackgroundColor < 0 || _crtFrameBackgroundColor > 7)
-        _crtFrameBackgroundColor = LIGHTGRAY;
+        _crtFrameBackgroundColor = Door.LightGray;
 
-      _crtFrameForegroundColor = inidata.ReadInt32("Configuration", "CRTFrameForegroundColor", DARKGRAY);
+      _crtFrameForegroundColor = inidata.ReadInt32("Configuration", "CRTFrameForegroundColor", Door.DarkGray);
       if (_crtFrameForegroundColor < 0 || _crtFrameForegroundColor > 15)
-        _crtFrameForegroundColor = DARKGRAY;
+        _crtFrameForegroundColor = Door.DarkGray;
 
-      _ccFrameForegroundColor = inidata.ReadInt32("Configuration", "CCFrameForegroundColor", DARKGRAY);
+      _ccFrameForegroundColor = inidata.ReadInt32("Configuration", "CCFrameForegroundColor", Door.DarkGray);
       if (_ccFrameForegroundColor < 0 || _ccFrameForegroundColor > 15)
-        _ccFrameForegroundColor = DARKGRAY;
+        _ccFrameForegroundColor = Door.DarkGray;
 
       _soundAlertBell = inidata.ReadBoolean("Configuration", "SoundAlertBell", false);
       // Created after _apiTimeout has been read, so the INI timeout (30 s by default) applies to
@@ -402,14 +389,14 @@ namespace wxdoor
       // The leading space keeps the text off column 1 of the status row.
       Msg = " " + Msg;
       Door.GotoXY(1, 24);
-      Door.TextColor(LIGHTRED);
-      Door.TextBackground(BLACK);
+      Door.TextColor(Door.LightRed);
+      Door.TextBackground(Door.Black);
       Door.Write(Msg);
     }
 
     private static void ImportantMsg(string msg)
     {
-      Door.TextBackground(BLACK);
+      Door.TextBackground(Door.Black);
       int mLength = msg.Length;
       int x = 1;
       if (mLength > 0)
@@ -422,7 +409,7 @@ namespace wxdoor
           x = x / 2;
 
         Door.GotoXY(x, 20);
-        Door.TextColor(LIGHTCYAN);
+        Door.TextColor(Door.LightCyan);
         // The pad width is x + length, so the written text ends at roughly the right margin and
         // overwrites leftovers from a longer earlier message.
         Door.Write(StringUtils.PadRight(msg, ' ', x + mLength));

@@ -13,9 +13,9 @@ namespace wxdoor
     {
         static async Task GetSevenDayForecast(bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching 7 day forecast...");
             OMDailyForecastModel.Master m = await ApiHelper.OMDailyForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode, 7);
@@ -33,7 +33,7 @@ namespace wxdoor
                         Door.GotoXY(1, 1);
                         Door.ClrEol();
                         Door.GotoXY(1, 1);
-                        Door.TextColor(LIGHTGREEN);
+                        Door.TextColor(Door.LightGreen);
                         Door.Write("This beta copy has expired.");
                         Door.ReadKey();
                         // The door is shut down before the process exits, so the host gets its
@@ -44,11 +44,11 @@ namespace wxdoor
                 }
                 Door.GotoXY(1, 1);
                 Door.ClrEol();
-                Door.DrawBox(1, 1, 80, 7, LIGHTCYAN, BLACK, 1);
+                Door.DrawBox(1, 1, 80, 7, Door.LightCyan, Door.Black, 1);
                 Door.GotoXY(2, 2);
                 Door.Write("\u001b[33;1m" + _bbsName + " " + _bbsNameSuffix);
                 Door.GotoXY(2, 3);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
                 if (menu == true)
                 {
                     Door.Write($"Location: \x1b[37m{_city}, {_admin1}, {_country}");
@@ -58,10 +58,10 @@ namespace wxdoor
                     Door.Write("\u001b[37m" + _fullLocationName);
                 }
                 Door.GotoXY(2, 5);
-                Door.TextColor(WHITE);
+                Door.TextColor(Door.White);
                 Door.Write("DAY\x1b[33;1m  FORECAST                LOW TEMP  HIGH TEMP  PRECIP   AMOUNT      WIND");
                 Door.GotoXY(2, 6);
-                Door.TextColor(LIGHTCYAN);
+                Door.TextColor(Door.LightCyan);
                 Door.Write(" └──┤DIR  SUNRISE  SUNSET  MAX UV INDEX  ");
 
                 // Each day takes two rows starting at row 8, so seven days end at row 21, clear of
@@ -70,7 +70,7 @@ namespace wxdoor
 
                 for (int i = 0; i < m.daily.weather_code.Count; i++)
                 {
-                    Door.TextColor(WHITE);
+                    Door.TextColor(Door.White);
                     string desc = WeatherHelper.GetWeatherDesc(m.daily.weather_code[i]);
                     string dow = WeatherHelper.GetDayOfWeek(m.daily.time[i]);
                     Door.GotoXY(2, row);
@@ -92,7 +92,7 @@ namespace wxdoor
                     Door.GotoXY(73, row);
                     Door.Write($"{Double.Round(m.daily.wind_gusts_10m_max[i])} {m.daily_units.wind_gusts_10m_max}");
                     row += 1;
-                    Door.TextColor(LIGHTCYAN);
+                    Door.TextColor(Door.LightCyan);
                     Door.GotoXY(3, row);
                     Door.Write("└──┤" + WeatherHelper.WindDirection(m.daily.wind_direction_10m_dominant[i]));
                     Door.GotoXY(12, row);
@@ -109,7 +109,7 @@ namespace wxdoor
                 Door.GotoXY(1, 1);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
                 if (menu == true)
                 {
                     Door.Write($"Error fetching data for: \x1b[37;1m{_city}, {_admin1}, {_country}");
@@ -119,7 +119,7 @@ namespace wxdoor
                     Door.Write("\u001b[37;1m" + _fullLocationName);
                 }
             }
-            Door.TextColor(LIGHTCYAN);
+            Door.TextColor(Door.LightCyan);
             Door.GotoXY(1, 24);
             Door.Write("Any key to continue");
             Door.GotoXY(66, 24);
@@ -135,9 +135,9 @@ namespace wxdoor
 
         static async Task GetExtendedForecast(bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 1);
             Door.Write("Fetching extended forecast...");
             NWS_ForecastModel.Root f = await ApiHelper.NWSPointsForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _emailAddress, _bbsDomainName);
@@ -155,7 +155,7 @@ namespace wxdoor
                         Door.GotoXY(1, 1);
                         Door.ClrEol();
                         Door.GotoXY(1, 1);
-                        Door.TextColor(LIGHTGREEN);
+                        Door.TextColor(Door.LightGreen);
                         Door.Write("This beta copy has expired.");
                         Door.ReadKey();
                         Door.Shutdown(0);
@@ -167,7 +167,7 @@ namespace wxdoor
                 Door.GotoXY(1, 1);
                 Door.Write("\u001b[33;1m" + _bbsName + " " + _bbsNameSuffix);
                 Door.GotoXY(1, 2);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
                 if (menu == true)
                 {
                     Door.Write($"Location: \x1b[37m{_city}, {_admin1}, {_country}");
@@ -198,7 +198,7 @@ namespace wxdoor
                     if (row > 19)
                     {
                         Door.GotoXY(1, 24);
-                        Door.TextColor(LIGHTCYAN);
+                        Door.TextColor(Door.LightCyan);
                         Door.Write("Any key to continue");
                         Door.GotoXY(66, 24);
                         Door.Write("\u001b[30;1mAI-WX Weather");
@@ -207,7 +207,7 @@ namespace wxdoor
                         Door.GotoXY(1, 1);
                         Door.Write("\u001b[33;1m" + _bbsName + " " + _bbsNameSuffix);
                         Door.GotoXY(1, 2);
-                        Door.TextColor(LIGHTGREEN);
+                        Door.TextColor(Door.LightGreen);
                         if (menu == true)
                         {
                             Door.Write($"Location: \x1b[37m{_city}, {_admin1}, {_country}");
@@ -236,7 +236,7 @@ namespace wxdoor
                 Door.GotoXY(1, 1);
                 Door.ClrEol();
                 Door.GotoXY(1, 1);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
                 Door.Write($"Error fetching data for: \u001b[37;1m{_city}, {_admin1}, {_country}");
                 Door.More();
             }
@@ -352,9 +352,9 @@ namespace wxdoor
                 double highestTemp = -150;
                 double lowestPrecipAmt = 12;
                 double highestPrecipAmt = -12;
-                Door.TextBackground(BLACK);
+                Door.TextBackground(Door.Black);
                 Door.ClrScr();
-                Door.TextColor(WHITE);
+                Door.TextColor(Door.White);
                 Door.GotoXY(1, 1);
                 Door.Write("Fetching Hourly Data...");
                 CysaLio.Weather.Models.WeatherModel.OMHourlyForecastModel.Master om = await ApiHelper.OMHourlyForecast(_client, _latitude.ToString(CultureInfo.InvariantCulture), _longitude.ToString(CultureInfo.InvariantCulture), _countryCode);
@@ -372,7 +372,7 @@ namespace wxdoor
                             Door.GotoXY(1, 1);
                             Door.ClrEol();
                             Door.GotoXY(1, 1);
-                            Door.TextColor(LIGHTGREEN);
+                            Door.TextColor(Door.LightGreen);
                             Door.Write("This beta copy has expired.");
                             Door.ReadKey();
                             Door.Shutdown(0);
@@ -446,9 +446,9 @@ namespace wxdoor
                     Door.GotoXY(1, 1);
                     Door.ClrEol();
                     Door.GotoXY(1, 1);
-                    Door.TextColor(LIGHTGREEN);
+                    Door.TextColor(Door.LightGreen);
                     Door.Write($"Error fetching data for location: \x1b[37m{_city}, {_admin1}, {_country}");
-                    Door.TextColor(LIGHTCYAN);
+                    Door.TextColor(Door.LightCyan);
                     Door.GotoXY(1, 24);
                     Door.Write("Any key to continue");
                     Door.GotoXY(66, 24);
@@ -463,10 +463,10 @@ namespace wxdoor
         }
         static async Task TempTrends(double lowestTemp, double highestTemp, int page, bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.DrawBox(1, 3, 80, 23, YELLOW, BLACK, 1);
-            Door.TextColor(DARKGRAY);
+            Door.DrawBox(1, 3, 80, 23, Door.Yellow, Door.Black, 1);
+            Door.TextColor(Door.DarkGray);
             int graphStart = 8;
             for (int row = 4; row < 22; row++)
             {
@@ -478,11 +478,11 @@ namespace wxdoor
             }
             Door.GotoXY(1, 1);
             Door.ClrEol();
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(15, 1);
             Door.Write("Temperature Trends");
             Door.GotoXY(19, 2);
-            Door.TextColor(LIGHTGREEN);
+            Door.TextColor(Door.LightGreen);
             if (menu == true)
             {
                 Door.Write($"Location: \x1b[37m{_city}, {_admin1}, {_country}");
@@ -491,7 +491,7 @@ namespace wxdoor
             {
                 Door.Write("\u001b[37m" + _fullLocationName);
             }
-            Door.TextColor(LIGHTGRAY);
+            Door.TextColor(Door.LightGray);
             Door.GotoXY(2, 4);
             Door.Write("Temp");
             string dayOfWeek1;
@@ -509,16 +509,16 @@ namespace wxdoor
                 dayOfWeek2 = _trends[4].Dow[0];
                 dayOfWeek3 = _trends[5].Dow[0];
             }
-            Door.TextColor(GREEN);
+            Door.TextColor(Door.Green);
             Door.GotoXY(20, 3);
             Door.Write(" ■-" + dayOfWeek1 + " ");
             Door.TextColor(6);
             Door.GotoXY(30, 3);
             Door.Write(" ■-" + dayOfWeek2 + " ");
-            Door.TextColor(RED);
+            Door.TextColor(Door.Red);
             Door.GotoXY(40, 3);
             Door.Write(" ■-" + dayOfWeek3 + " ");
-            Door.TextColor(LIGHTGRAY);
+            Door.TextColor(Door.LightGray);
             Door.GotoXY(3, 22);
             Door.Write("Time");
             Door.GotoXY(7, 22);
@@ -552,7 +552,7 @@ namespace wxdoor
                 }
                 off++;
             }
-            Door.TextColor(LIGHTCYAN);
+            Door.TextColor(Door.LightCyan);
             Door.GotoXY(1, 24);
             if (page == 1)
             {
@@ -591,7 +591,7 @@ namespace wxdoor
             int heightOfGraph = 0;
             if (day == 0)
             {
-                Door.TextColor(GREEN);
+                Door.TextColor(Door.Green);
             }
             if (day == 1)
             {
@@ -599,7 +599,7 @@ namespace wxdoor
             }
             if (day == 2)
             {
-                Door.TextColor(RED);
+                Door.TextColor(Door.Red);
             }
             // Bar height counts 5-degree steps above the chart's low, rounded to an even number:
             // low 40, temp 62 gives 22/5/2 = 2.2, which rounds to 2, times 2 gives 4. Only
@@ -620,7 +620,7 @@ namespace wxdoor
             }
             if (hour == 0 && day == 0)
             {
-                Door.TextColor(LIGHTGRAY);
+                Door.TextColor(Door.LightGray);
                 // The axis labels start 5 below the low, rounded to the nearest 5. They are drawn
                 // only once, on the first day's first hour, so later calls do not rewrite them.
                 double lineTemp = Math.Round(baseTemp / 5) * 5;
@@ -658,10 +658,10 @@ namespace wxdoor
 
         static async Task PrecipProbTrends(double lowest, double highest, int page, bool menu)
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.DrawBox(1, 1, 80, 23, YELLOW, BLACK, 1);
-            Door.TextColor(DARKGRAY);
+            Door.DrawBox(1, 1, 80, 23, Door.Yellow, Door.Black, 1);
+            Door.TextColor(Door.DarkGray);
             int graphStart = 8;
             for (int row = 2; row < 22; row++)
             {
@@ -671,10 +671,10 @@ namespace wxdoor
                     Door.Write(".");
                 }
             }
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(50, 24);
             Door.Write("Precipitation Probability %");
-            Door.TextColor(LIGHTGRAY);
+            Door.TextColor(Door.LightGray);
             Door.GotoXY(3, 1);
             Door.Write("%");
             string dayOfWeek1;
@@ -692,16 +692,16 @@ namespace wxdoor
                 dayOfWeek2 = _trends[4].Dow[0];
                 dayOfWeek3 = _trends[5].Dow[0];
             }
-            Door.TextColor(GREEN);
+            Door.TextColor(Door.Green);
             Door.GotoXY(22, 24);
             Door.Write("■-" + dayOfWeek1);
             Door.TextColor(6);
             Door.GotoXY(32, 24);
             Door.Write("■-" + dayOfWeek2);
-            Door.TextColor(RED);
+            Door.TextColor(Door.Red);
             Door.GotoXY(42, 24);
             Door.Write("■-" + dayOfWeek3);
-            Door.TextColor(LIGHTGRAY);
+            Door.TextColor(Door.LightGray);
             Door.GotoXY(3, 22);
             Door.Write("Time");
             Door.GotoXY(7, 22);
@@ -736,7 +736,7 @@ namespace wxdoor
                 }
                 off++;
             }
-            Door.TextColor(LIGHTCYAN);
+            Door.TextColor(Door.LightCyan);
             Door.GotoXY(1, 24);
             if (page == 1)
             {
@@ -767,7 +767,7 @@ namespace wxdoor
             int heightOfGraph = 0;
             if (day == 0)
             {
-                Door.TextColor(GREEN);
+                Door.TextColor(Door.Green);
             }
             if (day == 1)
             {
@@ -775,7 +775,7 @@ namespace wxdoor
             }
             if (day == 2)
             {
-                Door.TextColor(RED);
+                Door.TextColor(Door.Red);
             }
             // The scale is the same as the temperature bars with the low fixed at 0. A probability
             // of 100 gives a 20-step bar plus the stub, 21 cells, which fills rows 21 up to 1.
@@ -790,7 +790,7 @@ namespace wxdoor
             }
             if (hour == 0 && day == 0)
             {
-                Door.TextColor(LIGHTGRAY);
+                Door.TextColor(Door.LightGray);
                 double lineTemp = Math.Round(baseTemp / 5) * 5;
                 // The labels run from 0 upward by 5 to 100 on row 1, with no offset below the low
                 // as the temperature axis has. Row 1 is the box's top edge, so the top label is

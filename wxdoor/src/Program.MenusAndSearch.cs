@@ -28,7 +28,7 @@ namespace wxdoor
         /// </summary>
         private static void ShowIntro()
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
             Door.GotoXY(1, 2);
             Door.Write("\x1b[33;1m" + _productName + " \x1b[37;1mv" + _version);
@@ -45,10 +45,10 @@ namespace wxdoor
 
         private static void IntroductionMenu()
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
             Door.GotoXY(1, 2);
-            Door.TextColor(YELLOW);
+            Door.TextColor(Door.Yellow);
             Door.Write("\x1b[37;1mWelcome \x1b[33;1m" + Door.DropInfo.Alias + " \x1b[37;1mto the \x1b[33;1mAI-WX Weather door.");
 
             Door.GotoXY(1, 4);
@@ -97,14 +97,14 @@ namespace wxdoor
                 return;
             }
 
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
 
             Door.GotoXY(1, 1);
             Door.Write("\x1b[33;1m" + _bbsName + " " + _bbsNameSuffix);
 
             Door.GotoXY(1, 2);
-            Door.TextColor(LIGHTGREEN);
+            Door.TextColor(Door.LightGreen);
 
             if (!commandLine)
                 Door.Write($"Location: \x1b[37m{_city}, {_admin1}, {_country}. \x1b[36mPop:\x1b[37m {_population}");
@@ -179,14 +179,14 @@ namespace wxdoor
                 return;
             }
 
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
 
             Door.GotoXY(1, 1);
             Door.Write("\x1b[33;1m" + _bbsName + " " + _bbsNameSuffix);
 
             Door.GotoXY(1, 2);
-            Door.TextColor(LIGHTGREEN);
+            Door.TextColor(Door.LightGreen);
 
             if (!commandLine)
                 Door.Write($"Location: \x1b[37m{_city}, {_admin1}, {_country}. \x1b[36mPop:\x1b[37m {_population}");
@@ -283,9 +283,9 @@ namespace wxdoor
 
         private static void UnregisteredNotice()
         {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
-            Door.TextColor(LIGHTGRAY);
+            Door.TextColor(Door.LightGray);
             Door.GotoXY(1, 1);
             Door.Write("Unregistered shareware evaluation copy of AI-WX Weather Door.");
 
@@ -296,14 +296,14 @@ namespace wxdoor
             Door.Write("Registration costs less than a fancy cup of coffee.");
 
             Door.GotoXY(1, 7);
-            Door.TextColor(YELLOW);
+            Door.TextColor(Door.Yellow);
             Door.Write("The registered version includes many more weather trends plus live radar!");
 
             Door.GotoXY(1, 9);
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.Write("Registration information can be found at\x1b[33;1m https://www.weatherdoor.example");
             Door.GotoXY(1, 11);
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.Write("Or by emailing Example Devs at\x1b[33;1m register@weatherdoor.example");
 
             // The art moves one column to the right on each of the six passes (GotoXY 1 + x). The
@@ -356,7 +356,7 @@ namespace wxdoor
                 // seconds before the prompt appears.
                 System.Threading.Thread.Sleep(500);
             }
-            Door.TextColor(LIGHTCYAN);
+            Door.TextColor(Door.LightCyan);
             Door.GotoXY(1, 24);
             Door.Write("Any key to continue");
         }
@@ -374,17 +374,17 @@ namespace wxdoor
             int x = 0;
             int index = 0;
             string choice = null;
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
 
             Door.GotoXY(1, 1);
             Door.Write("\x1b[33;1m" + _bbsName + " " + _bbsNameSuffix);
 
-            Door.TextColor(LIGHTGRAY);
+            Door.TextColor(Door.LightGray);
             Door.GotoXY(1, 5);
             Door.Write("Or hit ESC to return to Menu");
 
-            Door.TextColor(WHITE);
+            Door.TextColor(Door.White);
             Door.GotoXY(1, 3);
             Door.Write("Enter a City Name or Postal Code: ");
 
@@ -413,7 +413,7 @@ namespace wxdoor
                 Door.GotoXY(1, 5);
                 Door.ClrEol();
                 Door.GotoXY(1, 5);
-                Door.TextColor(LIGHTGREEN);
+                Door.TextColor(Door.LightGreen);
                 Door.Write("Geocoding " + zipCity + ", please wait...");
 
                 // Asks for up to 100 matches. The paging checks below stop at index 99 for the
@@ -438,7 +438,7 @@ namespace wxdoor
                             Door.GotoXY(1, 5);
                             Door.ClrEol();
                             Door.GotoXY(1, 1);
-                            Door.TextColor(WHITE);
+                            Door.TextColor(Door.White);
                             Door.Write("Your search returned multiple results.");
                             // Lists the results 20 per page. y is the result's index and is the
                             // number shown, so a typed number maps straight back to
@@ -447,7 +447,7 @@ namespace wxdoor
                             for (int y = 0;  y < search.results.Count; y++)
                             {
                                 if (GameUtility.IsEven(y)) Door.TextColor(6);
-                                else Door.TextColor(YELLOW);
+                                else Door.TextColor(Door.Yellow);
 
                                 Door.GotoXY(1, x + 3);
                                 Door.Write($"{y}. {search.results[y].name}, {search.results[y].admin1}, \x1b[37m{search.results[y].country}");
@@ -458,7 +458,7 @@ namespace wxdoor
                                 if (y == 19 || y == 39 || y == 59 || y == 79 || y == 99)
                                 {
                                     Door.GotoXY(1, x + 4);
-                                    Door.TextColor(WHITE);
+                                    Door.TextColor(Door.White);
                                     Door.GotoXY(1, 24);
 
                                     // If the page boundary is also the last result, no prompt is
@@ -474,9 +474,9 @@ namespace wxdoor
                                         choice = null;
                                         Door.ClrScr();
                                         Door.GotoXY(1, 1);
-                                        Door.TextColor(WHITE);
+                                        Door.TextColor(Door.White);
                                         Door.Write("Your search returned multiple results.");
-                                        Door.TextColor(YELLOW);
+                                        Door.TextColor(Door.Yellow);
                                         x = 0;
                                     }
                                     else break;
@@ -491,7 +491,7 @@ namespace wxdoor
                             {
                                 if (choice == null)
                                 {
-                                    Door.TextColor(WHITE);
+                                    Door.TextColor(Door.White);
                                     Door.GotoXY(1, 24);
                                     Door.Write("Enter your selection: ");
                                     choice = Door.TextBox("", "1234567890", '\0', 2, 2, 11, 0);
@@ -556,7 +556,7 @@ namespace wxdoor
                     Door.GotoXY(1, 5);
                     Door.ClrEol();
                     Door.GotoXY(1, 1);
-                    Door.TextColor(WHITE);
+                    Door.TextColor(Door.White);
                     Door.Write("Your search did not return any results. Any key to try again.");
                     Door.ReadKey();
                     // Retries with the same text pre-filled. Each retry is another nested call,
@@ -603,7 +603,7 @@ namespace wxdoor
         private static async Task CheckAlerts()
         {
             _alertCount = 0;
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
 
             Door.GotoXY(1, 1);

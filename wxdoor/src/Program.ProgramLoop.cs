@@ -287,17 +287,17 @@ partial class Program
 	{
 		if (!_skipPromoScreens)
 		{
-			Door.TextBackground(BLACK);
+			Door.TextBackground(Door.Black);
 			Door.ClrScr();
 
-			Door.TextColor(WHITE);
+			Door.TextColor(Door.White);
 			Door.GotoXY(32, 3);
 			Door.Write("AI-WX Weather");
-			Door.TextColor(YELLOW);
+			Door.TextColor(Door.Yellow);
 			Door.GotoXY(30, 5);
 			Door.Write("Greyfield Games");
 			Door.GotoXY(31, 7);
-			Door.TextColor(LIGHTGRAY);
+			Door.TextColor(Door.LightGray);
 			Door.Write("bbs-host.example");
 	
 			// The two registration checks are mutually exclusive, so exactly one status line is
@@ -305,7 +305,7 @@ partial class Program
 			if (_isRegistered)
 			{
 				Door.GotoXY(16, 9);
-				Door.TextColor(LIGHTGRAY);
+				Door.TextColor(Door.LightGray);
 				// The raw escape switches to bright yellow inline, so the BBS name is coloured
 				// differently from the label before it.
 				Door.Write("This door is registered to: \u001B[33;1m" + _bbsName);
@@ -314,19 +314,19 @@ partial class Program
 			if (!_isRegistered)
 			{
 				Door.GotoXY(24, 9);
-				Door.TextColor(LIGHTGRAY);
+				Door.TextColor(Door.LightGray);
 				Door.Write("This door is \u001B[33;1mUNREGISTERED");
 			}
 	
 			Door.GotoXY(32, 11);
-			Door.TextColor(DARKGRAY);
+			Door.TextColor(Door.DarkGray);
 			Door.Write("Credits...");
 	
 			Door.GotoXY(5, 12);
-			Door.TextColor(DARKGRAY);
+			Door.TextColor(Door.DarkGray);
 			Door.Write("open-meteo.com, openstreetmap.com, rainviewer.com, bigdatacloud.com");
 			Door.GotoXY(26, 13);
-			Door.TextColor(DARKGRAY);
+			Door.TextColor(Door.DarkGray);
 			Door.Write("weather.com, rainbow.ai");
 			// Waits for a key press so the credits stay visible before the door closes.
 			Door.More();

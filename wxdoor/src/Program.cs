@@ -112,14 +112,14 @@ internal partial class Program {
             // private or reserved addresses.
             if (ipInfoModel.status == "fail") {
               if (ipInfoModel.message.Contains("invalid")) {
-                Door.TextBackground(BLACK);
+                Door.TextBackground(Door.Black);
                 Door.ClrScr();
                 Door.Msg(1, 12, $"Invalid ip address of: {Door.IpAddress}.", 14, 0);
                 Door.Msg(1, 13, $"API message: {ipInfoModel.message}.", 7, 0);
                 Door.Msg(1, 14, $"API status: {ipInfoModel.status}.", 12, 0);
                 Door.ClearBuffers();
                 Door.More();
-                Door.TextBackground(BLACK);
+                Door.TextBackground(Door.Black);
                 Door.ClrScr();
                 // CloseDoor is followed by no return here. If it does not end the process,
                 // execution continues with success still false.
@@ -166,12 +166,12 @@ internal partial class Program {
             }
           }
           else {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
             Door.Msg(1, 12, $"Failed to geo-code ip address: {Door.IpAddress}.", 14, 0);
             Door.ClearBuffers();
             Door.More();
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
             CloseDoor(0);
           }
@@ -181,14 +181,14 @@ internal partial class Program {
           if (ipModel != null) {
             if (ipModel.status == "fail") {
               if (ipModel.message.Contains("invalid")) {
-                Door.TextBackground(BLACK);
+                Door.TextBackground(Door.Black);
                 Door.ClrScr();
                 Door.Msg(1, 12, $"Invalid ip address of: {Door.IpAddress}.", 14, 0);
                 Door.Msg(1, 13, $"API message: {ipModel.message}.", 7, 0);
                 Door.Msg(1, 14, $"API status: {ipModel.status}.", 12, 0);
                 Door.ClearBuffers();
                 Door.More();
-                Door.TextBackground(BLACK);
+                Door.TextBackground(Door.Black);
                 Door.ClrScr();
                 CloseDoor(0);
               }
@@ -215,12 +215,12 @@ internal partial class Program {
             }
           }
           else {
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
             Door.Msg(1, 12, $"Failed to geo-code ip address: {Door.IpAddress}.", 14, 0);
             Door.ClearBuffers();
             Door.More();
-            Door.TextBackground(BLACK);
+            Door.TextBackground(Door.Black);
             Door.ClrScr();
             CloseDoor(0);
           }
@@ -228,12 +228,12 @@ internal partial class Program {
 
       }
       else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, $"ip address is not defined on command line.", 14, 0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         CloseDoor(0);
       }
@@ -265,15 +265,15 @@ internal partial class Program {
         if (_latitude != 0) {
           await GetCurrentConditions(false);
         }
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       } else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14,0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       CloseDoor(0);
@@ -312,16 +312,16 @@ internal partial class Program {
         if (_latitude != 0) {
           await GetSevenDayForecast(false);
         }
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       CloseDoor(0);
@@ -338,15 +338,15 @@ internal partial class Program {
             await GetSevenDayForecast(false);
           }
         }
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       } else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       CloseDoor(0);
@@ -361,15 +361,15 @@ internal partial class Program {
             await GetSevenDayForecast(false);
           }
         }
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       } else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       CloseDoor(0);
@@ -379,16 +379,16 @@ internal partial class Program {
         if (_latitude != 0) {
           await GetHourlyForecast("T", 1, false);
         }
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       CloseDoor(0);
@@ -398,15 +398,15 @@ internal partial class Program {
         if (_latitude != 0) {
           await GetHourlyForecast("P", 1, false);
         }
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       } else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       CloseDoor(0);
@@ -416,15 +416,15 @@ internal partial class Program {
         if (_latitude != 0) {
           await PrecipAmtSevenDay(false);
         }
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       } else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line data entered, please try again.", 14, 0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       CloseDoor(0);
@@ -473,7 +473,7 @@ internal partial class Program {
             }
           }
 
-          Door.TextBackground(BLACK);
+          Door.TextBackground(Door.Black);
           Door.ClrScr();
         }
         else {
@@ -509,19 +509,19 @@ internal partial class Program {
             }
           }
 
-          Door.TextBackground(BLACK);
+          Door.TextBackground(Door.Black);
           Door.ClrScr();
         }
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       else {
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
         Door.Msg(1, 12, "Invalid command line location data entered, please try again.", 14, 0);
         Door.ClearBuffers();
         Door.More();
-        Door.TextBackground(BLACK);
+        Door.TextBackground(Door.Black);
         Door.ClrScr();
       }
       CloseDoor(0);
@@ -574,15 +574,15 @@ internal partial class Program {
 
   private static bool SixelSupport() {
     // clear window
-    Door.TextBackground(BLACK);
+    Door.TextBackground(Door.Black);
     Door.ClrScr();
 
     Door.GotoXY(1, 1);
-    Door.TextColor(YELLOW);
+    Door.TextColor(Door.Yellow);
     Door.Write("Please wait, checking your terminal software for Sixel support...");
     Door.Delay(1);
     // Black foreground, so any reply the terminal echoes onto the screen stays invisible.
-    Door.TextColor(BLACK);
+    Door.TextColor(Door.Black);
     Door.GotoXY(1, 2);
     // The query is sent on row 2, below the wait message, and reported back through the input
     // stream.
